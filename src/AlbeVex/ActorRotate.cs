@@ -1,0 +1,71 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using UnityEngine.EventSystems;
+
+namespace AlbeVex
+{
+    public class ActorRotate : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+    {
+        public UIActorShow actorshow;
+
+        bool m_isPress = false;
+        Vector3 m_touchPos;
+        int m_touchId = -1;
+
+        void Update()
+        {
+            ActorRotateUpdate();
+        }
+
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            // Only the first press is tracked, and other pointers are ignored until it is
+            // released.
+            if (m_isPress == true)
+                return;
+
+            m_isPress = true;
+            m_touchId = eventData.pointerId;
+            m_touchPos = eventData.pressPosition;
+
+            Debug.Log("actor press");
+        }
+
+        public void OnPointerUp(PointerEventData eventData)
+        {
+            if (m_isPress == false)
+                return;
+
+            m_isPress = false;
+            m_touchId = -1;
+        }
+
+        void ActorRotateUpdate()
+        {
+
+            if (m_isPress == false)
+                return;
+
+            Vector3 t;
+            // The pointer id is used as an index into Input.touches. A negative or out-of-range id
+            // falls back to the mouse position.
+            if (Input.touchCount >= (m_touchId + 1) && m_touchId >= 0)
+            {
+                Vector2 t2 = Input.touches[m_touchId].position;
+                t = new Vector3(t2.x, t2.y, 0);
+            }
+            else
+                t = Input.mousePosition;
+
+            // Only horizontal drag counts, and the reference point moves each frame. At 60 fps, a
+            // 10 px move in one frame turns the actor by about -8.3 degrees.
+            Vector3 deltapos = t - m_touchPos;
+            deltapos.y = 0;
+            deltapos.z = 0;
+            m_touchPos += deltapos;
+
+            actorshow.actorbd.transform.Rotate(0, -deltapos.x * 50 * Time.deltaTime, 0);
+        }
+    }
+}

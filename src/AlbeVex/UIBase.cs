@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace AlbeVex
+{
+    /// <summary>
+    /// Base for pages moved by UILevelScene between a stored home position and a hidden offset.
+    /// </summary>
+    public class UIBase : MonoBehaviour
+    {
+        public UILevelScene uilvsc;
+
+        [HideInInspector]
+        public Vector3 basepos;
+
+        [HideInInspector]
+        public Vector2 baseApos;
+
+        protected Vector3 hidepos;
+       
+        /// <summary>
+        /// Must run before ShowUI or HideUI, since both measure from the stored home position.
+        /// </summary>
+        public void InitUI()
+        {
+            basepos = transform.position;
+            baseApos = GetComponent<RectTransform>().anchoredPosition;
+        }
+
+        public void ShowUI()
+        {
+            uilvsc.UIMove(this.gameObject, uilvsc.pageCureve, basepos - transform.position, 0.5f, 1f);
+        }
+
+        public virtual void HideUI()
+        {
+            // HideUI(HideUIDir) must run first to set hidepos, or it stays at the zero vector.
+            uilvsc.UIMove(this.gameObject, uilvsc.pageCureve, hidepos - basepos, 0.5f, 1f);
+        }
+
+        public void HideUI(HideUIDir hidedir)
+        {
+            Vector3 b = new Vector3();
+            switch (hidedir)
+            {
+                case HideUIDir.Up:
+                    // Up and Down use the same positive offset, as do Left and Right, so the sign
+                    // does not depend on direction.
+                    b = new Vector3(0, GetComponent<RectTransform>().rect.height, 0);
+                    break;
+                case HideUIDir.Down:
+                    b = new Vector3(0, GetComponent<RectTransform>().rect.height, 0);
+                    break;
+                case HideUIDir.Left:
+                    b = new Vector3(GetComponent<RectTransform>().rect.width, 0, 0);
+                    break;
+                case HideUIDir.Right:
+                    b = new Vector3(GetComponent<RectTransform>().rect.width, 0, 0);
+                    break;
+                default:
+                    break;
+            }
+            gameObject.SetActive(true);
+            GetComponent<RectTransform>().anchoredPosition = baseApos + new Vector2(b.x, b.y);
+            // The world position is read after moving, which puts the hidden spot in the same
+            // space as basepos.
+            hidepos = transform.position;
+         } 
+        
+    }
+   
+}
