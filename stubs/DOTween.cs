@@ -375,6 +375,7 @@ namespace DG.Tweening
         internal static void Init()
         {
             EngineLoop.TweenStep += Update;
+            EngineLoop.ResetStatics += () => tweens.Clear();
         }
 
         internal static void Register(Tween t) => tweens.Add(t);

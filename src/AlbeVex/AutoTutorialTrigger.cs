@@ -237,7 +237,7 @@ namespace AlbeVex
             // also counts.
             while (true)
             {
-                if (GameInput.GameInputManager.gameInputType == GameInput.GameInputType.KEYBOARD)
+                if (GameInput.GameInputManager.gameInputType == GameInput.GameInputManager.GameInputType.KeyMouse)
                 {
                     if (GameInput.GameInputManager.GetAxis("PressMove") > 0)
                     {
@@ -407,7 +407,7 @@ namespace AlbeVex
             // ShootY.
             while (true)
             {
-                if (GameInput.GameInputManager.gameInputType == GameInput.GameInputType.KEYBOARD)
+                if (GameInput.GameInputManager.gameInputType == GameInput.GameInputManager.GameInputType.KeyMouse)
                 {
                     if (GameInput.GameInputManager.GetAxis("PressShoot") > 0)
                     {
@@ -493,7 +493,7 @@ namespace AlbeVex
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(367));
             while (true)
             {
-                if (GameInput.GameInputManager.gameInputType == GameInput.GameInputType.KEYBOARD)
+                if (GameInput.GameInputManager.gameInputType == GameInput.GameInputManager.GameInputType.KeyMouse)
                 {
                     if (GameInput.GameInputManager.GetAxis("PressShoot") > 0)
                     {

@@ -329,15 +329,15 @@ namespace AlbeVex
             int handindex = 0;
             switch (type)
             {
-                case WeaponAnchor.Right_hand:
+                case WeaponAnchor.Righthand:
                     parent = m_rightHand;
                     handindex = 1;
                     break;
-                case WeaponAnchor.Left_hand:
+                case WeaponAnchor.Lefthand:
                     parent = m_leftHand;
                     handindex = 2;
                     break;
-                case WeaponAnchor.Right_shold:
+                case WeaponAnchor.Backpack:
                     parent = m_shold;
                     handindex = 1;
                     break;

@@ -274,7 +274,7 @@ namespace AlbeVex
             itemmodu.gameObject.SetActive(false);
             for (int i = 0; i < ld.rewardtargetindexlist.Count; i++)
             {
-                if (ld.rewwardlootdatalist[i].loottype != LootType.None)
+                if (ld.rewwardlootdatalist[i].loottype != LootRewardType.Null)
                 {
                     // Reward target indexes are 1-based in the level data; 1 maps to
                     // targetlist[0].

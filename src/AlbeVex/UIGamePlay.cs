@@ -393,9 +393,9 @@ namespace AlbeVex
         public void ShowDamageText(GameObject target, DamageData damage)
         {
             UIDamageText duamage = m_damagetextlist[m_damagetextIndex];
-            // When the next pooled text is not in the show state, a new one is added to the pool
-            // and used for this hit.
-            if (duamage.State != UIDamageText.DamageTextState.show)
+            // When the next pooled text is still showing, a new one is added to the pool and used
+            // for this hit.
+            if (duamage.State != 0)
             {
                 duamage = Instantiate<UIDamageText>(damagetext, this.transform, false);
                 duamage.gameObject.SetActive(true);

@@ -66,7 +66,7 @@ namespace AlbeVex
 		{  
 			m_list1.Clear (); 
 			for(int i=0;i<m_iapdata.lootlist.Count;i++){
-				if(m_iapdata.lootlist[i].loottype!=LootType.Null&&m_iapdata.lootlist[i].id!=0){
+				if(m_iapdata.lootlist[i].loottype!=LootRewardType.Null&&m_iapdata.lootlist[i].id!=0){
 					UICollectionItem go = Instantiate (m_uicollectionItem, content.transform, false) ; 
 					go.transform.parent = content.transform;  
 					go.SetItemData (m_iapdata.lootlist[i]);

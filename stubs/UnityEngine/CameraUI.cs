@@ -16,7 +16,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
 
         /// <summary>The first active, enabled camera tagged "MainCamera", else the first active one.</summary>
         public static Camera main
@@ -38,8 +37,6 @@ namespace UnityEngine
                 return first;
             }
         }
-
-        public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
 
         // Screen pixels per world unit at the given depth.
         private float PixelsPerUnit(float z)

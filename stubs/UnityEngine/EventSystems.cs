@@ -115,10 +115,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-
         protected override void OnEnable()
         {
             if (!s_Systems.Contains(this))

@@ -249,27 +249,33 @@ namespace UnityEngine
             if (dt <= 0f) return;
             foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>()) Integrate(rb, dt);
 
-            List<Entry> entries = new List<Entry>();
+            List<Entry> bodies = new List<Entry>(), statics = new List<Entry>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
-                if (c.IsLive)
-                {
-                    entries.Add(new Entry { col = c, rb = c.attachedRigidbody, shape = c.GetShape(), layer = c.gameObject.layer & 31 });
-                }
+                if (!c.IsLive) continue;
+                Entry e = new Entry { col = c, rb = c.attachedRigidbody, shape = c.GetShape(), layer = c.gameObject.layer & 31 };
+                (e.rb != null ? bodies : statics).Add(e);
             }
+            // Colliders without a body only pair with bodies: sweep them sorted by their low x bound.
+            Entry[] st = statics.ToArray();
+            float[] keys = new float[st.Length];
+            float width = 0f;
+            for (int k = 0; k < st.Length; k++)
+            {
+                keys[k] = st[k].shape.min.x;
+                width = MathF.Max(width, st[k].shape.max.x - st[k].shape.min.x);
+            }
+            Array.Sort(keys, st);
 
             foreach (Pair p in s_Pairs.Values) p.touching = false;
-            // Each pair needs a rigidbody on one side: pair every body's collider with the others once.
-            for (int i = 0; i < entries.Count; i++)
+            for (int i = 0; i < bodies.Count; i++)
             {
-                if (entries[i].rb == null) continue;
-                for (int j = 0; j < entries.Count; j++)
-                {
-                    if (j != i && (entries[j].rb == null || j > i))
-                    {
-                        TestPair(entries[i], entries[j]);
-                    }
-                }
+                Entry body = bodies[i];
+                for (int j = i + 1; j < bodies.Count; j++) TestPair(body, bodies[j]);
+                float from = body.shape.min.x - width - ContactSkin;
+                int k = Array.BinarySearch(keys, from);
+                for (k = k < 0 ? ~k : k; k > 0 && keys[k - 1] >= from; k--) { }
+                for (; k < st.Length && keys[k] <= body.shape.max.x + ContactSkin; k++) TestPair(body, st[k]);
             }
 
             // Callbacks after detection: enter on the first touching step, stay after, exit when touching ends
@@ -307,7 +313,7 @@ namespace UnityEngine
             if (v.x != 0f || v.y != 0f || v.z != 0f) rb.transform.position += v * dt;
         }
 
-        private static void TestPair(Entry a, Entry b)
+        private static void TestPair(in Entry a, in Entry b)
         {
             // Colliders of one body never touch each other; solid contacts need a non-kinematic body.
             if (a.rb == b.rb || s_Ignore[a.layer, b.layer]) return;

@@ -105,6 +105,15 @@ namespace UnityEngine
     {
         [NonSerialized] private AudioClip m_lastOneShot;
 
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public float volume { get; set; } = 1f;
+        /// <summary>True from Play until Stop (a blank clip has no length, so only a looping clip keeps playing).</summary>
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = clip != null; }
+        public void Stop() { isPlaying = false; }
+
         /// <summary>Plays the clip once over whatever plays; records it as the last clip played.</summary>
         public void PlayOneShot(AudioClip clip) { m_lastOneShot = clip; }
     }

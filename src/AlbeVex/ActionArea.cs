@@ -1,0 +1,7 @@
+namespace AlbeVex
+{
+    public enum ActionArea
+    {
+        Center = 0,
+    }
+}

@@ -1,0 +1,7 @@
+namespace AlbeVex
+{
+    public enum AddType
+    {
+        Mul = 0,
+    }
+}

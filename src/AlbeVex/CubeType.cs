@@ -1,0 +1,6 @@
+namespace AlbeVex
+{
+    public enum CubeType
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace AlbeVex
+{
+    public enum DialogueSide
+    {
+        Left = 0,
+        Right = 1,
+    }
+}

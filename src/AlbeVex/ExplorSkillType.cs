@@ -1,0 +1,7 @@
+namespace AlbeVex
+{
+    public enum ExplorSkillType
+    {
+        ClickButton = 0,
+    }
+}

@@ -1,0 +1,10 @@
+namespace AlbeVex
+{
+    public enum HideUIDir
+    {
+        Up = 0,
+        Down = 1,
+        Left = 2,
+        Right = 3,
+    }
+}

@@ -1,0 +1,8 @@
+namespace AlbeVex
+{
+    public enum MapShowType
+    {
+        RoundBig = 0,
+        RoundSmall = 1,
+    }
+}

@@ -1,0 +1,11 @@
+namespace AlbeVex
+{
+    /// <summary>
+    /// Key of a GameManager setting flag.
+    /// </summary>
+    public enum SettingType
+    {
+        MoveJoy = 0,
+        ShootJoy = 1,
+    }
+}

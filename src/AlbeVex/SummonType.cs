@@ -1,0 +1,8 @@
+namespace AlbeVex
+{
+    public enum SummonType
+    {
+        Up = 0,
+        Scale = 1,
+    }
+}
