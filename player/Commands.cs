@@ -109,6 +109,8 @@ namespace AlbeVexPlayer
         private static PointerEventData Pointer(GameObject go, Vector2? at)
         {
             Vector3 p = go.transform.position;
+            // A press or drag at a screen point is where the mouse (the first touch) now is.
+            if (at.HasValue) Input.mousePosition = at.Value;
             return new PointerEventData(EventSystem.current) { position = at ?? new Vector2(p.x, p.y), pressPosition = at ?? new Vector2(p.x, p.y) };
         }
 
@@ -139,7 +141,7 @@ namespace AlbeVexPlayer
             if (s_dragging.Remove(go)) Each<IEndDragHandler>(go, h => h.OnEndDrag(data));
         }
 
-        /// <summary>The active scene, every active Text with its path and content, then every active root object.</summary>
+        /// <summary>The active scene, every active Text with its path and content, every image filled part way (bars), then every active root object.</summary>
         public static void Show(TextWriter output)
         {
             output.WriteLine("scene: " + SceneManager.GetActiveScene().name);
@@ -149,6 +151,11 @@ namespace AlbeVexPlayer
                 foreach (Text text in t.GetComponents<Text>())
                 {
                     if (text.enabled) output.WriteLine("text " + PathOf(t) + ": " + text.text);
+                }
+                // Bars (life, boss, buff, cooldown) are images filled part way.
+                foreach (Image image in t.GetComponents<Image>())
+                {
+                    if (image.enabled && image.fillAmount < 1f) output.WriteLine("fill " + PathOf(t) + ": " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
                 }
             }
             foreach (GameObject root in EngineLoop.Roots())

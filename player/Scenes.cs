@@ -15,6 +15,9 @@ namespace AlbeVexPlayer
         public static void Register()
         {
             SceneManager.Builders["StartScene"] = StartScene;
+            SceneManager.Builders["archor"] = Archor;
+            BattleScenes.Register();
+            LegacyScenes.Register();
         }
 
         private static GameObject Canvas(string name)
@@ -49,6 +52,94 @@ namespace AlbeVexPlayer
             ui.resetbtn = Ui<Button>("resetbtn", canvas, new Vector2(800f, -450f), new Vector2(200f, 80f));
             ui.resetbtn.onClick.AddListener(ui.NewGame);
             ui.versiontext = Ui<Text>("versiontext", canvas, new Vector2(800f, -500f), new Vector2(300f, 40f));
+        }
+
+        /// <summary>NPC page of each hub module (module 0 is the base itself and has none; 8 is the hard levels).</summary>
+        private static readonly string[] ModulePages =
+        {
+            null, "prefeb/ui/UIChooseLevel", "prefeb/ui/UIEquipShop", "prefeb/ui/UIEquip", "prefeb/ui/UIAttribute",
+            "prefeb/ui/UIChalengeMode", "prefeb/ui/UILottery", "prefeb/ui/UIWatchTV", "prefeb/ui/UIChooseLevelHard",
+        };
+
+        /// <summary>Page of each hero stand-in, parallel to ActorConfig.actorlist; [1] is the hero offered for trial.</summary>
+        private static readonly string[] ActorPages = { "prefeb/ui/UIChooseActor0", "prefeb/ui/UIChooseActor", "prefeb/ui/UIChooseActor2" };
+
+        private static GameObject Load(string path)
+        {
+            return Resources.Load(path) as GameObject ?? throw new System.InvalidOperationException("No prefab " + path);
+        }
+
+        /// <summary>A point on the hub's ring: angle in degrees from +z, clockwise seen from above.</summary>
+        private static Vector3 Ring(float degrees, float radius)
+        {
+            float a = degrees * Mathf.Deg2Rad;
+            return new Vector3(Mathf.Sin(a) * radius, 0f, Mathf.Cos(a) * radius);
+        }
+
+        /// <summary>An enter-bar object that opens its page: the hub's NPCs, hero stand-ins and mode triggers.</summary>
+        private static UICreatTrigger Npc(string name, Transform parent, Vector3 pos, string page)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.position = pos;
+            UICreatTrigger trigger = go.AddComponent<UICreatTrigger>();
+            trigger.uipage = Load(page);
+            return trigger;
+        }
+
+        /// <summary>
+        /// The hub: Headquarter (made first, so that its Awake registers the HUD and the camera in AutoGameControl
+        /// before they wake) with its nav mesh builder, the shared HUD and camera rig, the hero loader, nine sections
+        /// on a ring around the base (section i's NPC 12 units out, its spawn point 8 units out; section 6 holds the
+        /// lottery machine), the hero stand-ins behind the base, the level and endless mode triggers, and the
+        /// tutorial's dialogue list.
+        /// </summary>
+        public static void Archor()
+        {
+            var hqobj = new GameObject("Headquarter");
+            hqobj.AddComponent<LocalNavMeshBuilder>();
+            Headquarter hq = hqobj.AddComponent<Headquarter>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            hq.heroCamera = Object.Instantiate(Load("prefeb/camera/VirtualCamera")).GetComponent<VirtualCamera>();
+            hq.uigame = Object.Instantiate(Load("prefeb/ui/UIGamePlay")).GetComponent<UIGamePlay>();
+            hq.heroLoader = Load("prefeb/actor/HeroLoader").GetComponent<HeroLoader>();
+            hq.loottrans = new GameObject("loottrans").transform;
+            hq.dialogueList = Load("prefeb/ui/DialogueList");
+            new GameObject("AssistantAiming").AddComponent<AssistantAiming>();
+
+            Transform spawns = new GameObject("loadpos").transform;
+            spawns.SetParent(hqobj.transform, false);
+            hq.loadposlist = new Transform[ModulePages.Length];
+            hq.mapModuleList = new HeadQuarterModule[ModulePages.Length];
+            for (int i = 0; i < ModulePages.Length; i++)
+            {
+                float angle = (i - 1) * 45f;
+                var spawn = new GameObject("loadpos" + i).transform;
+                spawn.SetParent(spawns, false);
+                spawn.position = i == 0 ? Vector3.zero : Ring(angle, 8f);
+                hq.loadposlist[i] = spawn;
+
+                var module = new GameObject("module" + i);
+                module.transform.SetParent(hqobj.transform, false);
+                HeadQuarterModule hm = module.AddComponent<HeadQuarterModule>();
+                hm.Npclist = ModulePages[i] == null
+                    ? new UICreatTrigger[0]
+                    : new[] { Npc("npc" + i, module.transform, Ring(angle, 12f), ModulePages[i]) };
+                if (i == 6)
+                {
+                    LotteryModule lottery = module.AddComponent<LotteryModule>();
+                    lottery.machinePoint = hm.Npclist[0].transform;
+                }
+                hq.mapModuleList[i] = hm;
+            }
+
+            hq.actorlist = new GameObject[ActorPages.Length];
+            for (int i = 0; i < ActorPages.Length; i++)
+            {
+                hq.actorlist[i] = Npc("actor" + i, hqobj.transform, Ring(180f + (i - 1) * 40f, 5f), ActorPages[i]).gameObject;
+            }
+            hq.levelmodeTrigger = Npc("levelmode", hqobj.transform, Ring(-67.5f, 12f), "prefeb/ui/UIChooseLevel");
+            hq.wujinmodeTrigger = Npc("wujinmode", hqobj.transform, Ring(67.5f, 12f), "prefeb/ui/UIChalengeMode");
         }
     }
 }

@@ -8,7 +8,7 @@ namespace AlbeVex
     /// Floor grid of the older grid-built rooms: one MapGird per world cell (one unit square,
     /// cell (x, y) covering X in [x, x+1) and Z in [y, y+1)), created under this object the first
     /// time a room asks for it and reused afterwards. Rooms (ActionInforBase) give their cells in
-    /// world grid units.
+    /// world grid units. It also gives its room's monster triggers their monsters.
     /// </summary>
     public class AutoMapCreater : MonoBehaviour
     {
@@ -23,6 +23,40 @@ namespace AlbeVex
             if (config == null)
             {
                 config = AutoMapConfig.GetIns();
+            }
+        }
+
+        /// <summary>
+        /// Gives each monster trigger of its room that points at this creator its monsters, as
+        /// the wave spawner does for its areas (ActionMonsterTrigger.InitMonster): a boss room
+        /// gets the group's boss, any other room one Low, Poor, Normal and Elite monster, each a
+        /// copy parked out of play and inactive until the trigger places it.
+        /// </summary>
+        void Start()
+        {
+            foreach (AutoMonsterTrigger trigger in transform.root.GetComponentsInChildren<AutoMonsterTrigger>(true))
+            {
+                if (trigger.mapCreater != this || trigger.actinfor == null || trigger.loadlist.Count > 0)
+                {
+                    continue;
+                }
+                MonsterType[] types = trigger.actinfor.type == ActionType.Boss
+                    ? new MonsterType[] { MonsterType.Boss }
+                    : new MonsterType[] { MonsterType.Low, MonsterType.Poor, MonsterType.Normal, MonsterType.Elite };
+                for (int i = 0; i < types.Length; i++)
+                {
+                    GameObject newobj = Instantiate(AutoMapConfig.GetIns().GetMonster(types[i]));
+                    newobj.transform.position = new Vector3(0, 10000, 0);
+                    newobj.SetActive(false);
+                    MonsterLoadInofr minfor = new MonsterLoadInofr();
+                    minfor.monster = newobj;
+                    minfor.level = AutoMapConfig.GetIns().MonsterLevel;
+                    minfor.defficult = AutoMapConfig.GetIns().GameDifficulty;
+                    minfor.mtype = types[i];
+                    // RewardType lists the monster ranks in MonsterType's order.
+                    minfor.rewardtype = (RewardType)(int)types[i];
+                    trigger.loadlist.Add(minfor);
+                }
             }
         }
 

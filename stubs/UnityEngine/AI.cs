@@ -152,7 +152,8 @@ namespace UnityEngine.AI
             m_Velocity = v;
             if (dt <= 0f || (v.x == 0f && v.z == 0f)) return;
             float dist = Flat(m_Destination - transform.position).magnitude;
-            float step = MathF.Min(speed * dt, dist - stoppingDistance);
+            // The last step ends a hair inside the stopping distance, so remainingDistance then reads as arrived.
+            float step = MathF.Min(speed * dt, dist - stoppingDistance + 1e-3f);
             Vector3 dir = v / speed;
             if (updatePosition) transform.position += dir * step;
             if (updateRotation) transform.rotation = Quaternion.LookRotation(dir);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's animation module: Animator (a small state machine read from prefab data: states with a
 // length, loop flag, StateMachineBehaviours, animation events and transitions on float parameters),
-// AnimatorStateInfo, AnimationEvent, StateMachineBehaviour and the IK enums. No poses are computed; IK values are stored.
+// AnimatorStateInfo, AnimationEvent, StateMachineBehaviour and the IK enums. No poses are computed; IK values are stored,
+// except the look-at body weight, which turns the upper-body bone the prefab names (the hero aims its guns with it).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -107,6 +108,8 @@ namespace UnityEngine
         public string defaultState;
         public List<AnimatorParameterData> parameters = new List<AnimatorParameterData>();
         public List<AnimatorTransitionData> anyStateTransitions = new List<AnimatorTransitionData>();
+        /// <summary>The upper body that SetLookAtWeight's body weight turns toward the look-at position (none: no turn).</summary>
+        public Transform lookAtBody;
 
         private sealed class Layer
         {
@@ -383,16 +386,30 @@ namespace UnityEngine
                     MethodInfo m = FindMethod(mb.GetType(), "OnAnimatorIK", typeof(int));
                     if (mb.enabled && m != null) Messages.Invoke(mb, m, new object[] { l.index });
                 }
+                TurnLookAtBody();
                 if (l.version != v) continue;
                 if (!Each(l, (b, a, i, n) => b.OnStateIK(a, i, n))) continue;
                 CheckTransitions(l, prev);
             }
         }
 
+        /// <summary>The body faces the look-at position on the ground plane by weight × body weight, else the object's facing.</summary>
+        private void TurnLookAtBody()
+        {
+            if (lookAtBody == null) return;
+            Quaternion rest = transform.rotation;
+            float w = m_lookAtWeights == null ? 0f : Mathf.Clamp01(m_lookAtWeights[0] * m_lookAtWeights[1]);
+            Vector3 to = m_lookAtPosition - lookAtBody.position;
+            to.y = 0f;
+            lookAtBody.rotation = w > 0f && to.sqrMagnitude > 1e-6f ? Quaternion.Slerp(rest, Quaternion.LookRotation(to), w) : rest;
+        }
+
         private static bool ExitReached(Layer l, float prev, float exitTime)
         {
             float len = Len(l.state);
             if (!l.state.loop) return l.time / len >= exitTime;
+            // An exit time past one cycle is reached once, after that many cycles; a fraction in every cycle.
+            if (exitTime >= 1f) return l.time / len >= exitTime && prev / len < exitTime;
             return Math.Floor(l.time / len - exitTime) > Math.Floor(prev / len - exitTime);
         }
 

@@ -97,7 +97,7 @@ namespace UnityEngine
                 GameObject go = PrefabLoader.Build(File.ReadAllText(basePath + ".prefab"), path);
                 return typeof(Component).IsAssignableFrom(type) ? (Object)go.GetComponent(type) : go;
             }
-            if (typeof(Texture).IsAssignableFrom(type) && File.Exists(basePath + ".texture"))
+            if ((type == typeof(Object) || typeof(Texture).IsAssignableFrom(type)) && File.Exists(basePath + ".texture"))
             {
                 return ReadTexture(File.ReadAllText(basePath + ".texture"), path);
             }
@@ -195,7 +195,8 @@ namespace UnityEngine
         public static Type FindType(string name)
         {
             if (s_types.TryGetValue(name, out Type t)) return t;
-            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            // The game's and the engine's types first: a short name such as "Text" is also a framework type.
+            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => IsFramework(a) ? 1 : 0))
             {
                 Type[] types;
                 try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(x => x != null).ToArray(); }
@@ -204,6 +205,12 @@ namespace UnityEngine
             }
             s_types[name] = t ?? throw new InvalidOperationException("Unknown type in prefab data: " + name);
             return t;
+        }
+
+        private static bool IsFramework(Assembly a)
+        {
+            string n = a.GetName().Name;
+            return n.StartsWith("System") || n.StartsWith("Microsoft") || n == "mscorlib" || n == "netstandard" || n.StartsWith("xunit");
         }
 
         private const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -429,9 +436,10 @@ namespace UnityEngine
             if (!clone.m_isAsset)
             {
                 foreach (Transform child in t.Walk()) EngineLoop.Register(child.gameObject);
-                foreach (Transform child in t.Walk())
+                // Snapshots: an Awake may add components or children (GameSound adds its AudioSources).
+                foreach (Transform child in t.Walk().ToArray())
                 {
-                    foreach (Component c in child.gameObject.m_components) if (c is MonoBehaviour) EngineLoop.ComponentAdded(c);
+                    foreach (Component c in child.gameObject.m_components.ToArray()) if (c is MonoBehaviour) EngineLoop.ComponentAdded(c);
                 }
             }
             return original is GameObject ? clone : map[original];
@@ -446,7 +454,10 @@ namespace UnityEngine
             go.layer = src.layer;
             go.tag = src.tag;
             go.m_activeSelf = src.m_activeSelf;
-            if (src.transform is RectTransform) go.Attach(new RectTransform());
+            if (src.transform is RectTransform srt)
+            {
+                go.Attach(new RectTransform { sizeDelta = srt.sizeDelta, pivot = srt.pivot, anchorMin = srt.anchorMin, anchorMax = srt.anchorMax });
+            }
             Transform st = src.transform, dt = go.transform;
             dt.localPosition = st.localPosition;
             dt.localRotation = st.localRotation;
