@@ -8,8 +8,8 @@ using UnityEngine.SceneManagement;
 namespace AlbeVexPlayer
 {
     /// <summary>
-    /// The battle scenes (every level scene of the level table, each map group's challenge scene, and the Tutorial
-    /// unless another builder has it): a GameDirector as AutoGameControl.actDirector with the shared HUD, the camera
+    /// The battle scenes (every level scene of the level table and each map group's challenge scene; the Tutorial builds
+    /// on it): a GameDirector as AutoGameControl.actDirector with the shared HUD, the camera
     /// rig, the hero loader, the aim assist and the loot parent. The director plans and builds the rooms itself.
     /// </summary>
     public static class BattleScenes
@@ -19,10 +19,6 @@ namespace AlbeVexPlayer
             foreach (string scene in SceneNames())
             {
                 SceneManager.Builders[scene] = LevelScene;
-            }
-            if (!SceneManager.Builders.ContainsKey("Tutorial"))
-            {
-                SceneManager.Builders["Tutorial"] = LevelScene;
             }
         }
 

@@ -18,6 +18,7 @@ namespace AlbeVexPlayer
             SceneManager.Builders["archor"] = Archor;
             BattleScenes.Register();
             LegacyScenes.Register();
+            TutorialScenes.Register();
         }
 
         private static GameObject Canvas(string name)

@@ -170,10 +170,10 @@ namespace AlbeVex
 
         public int GetGoldShopGunIndex(CurrencyType type) { return PlayerPrefs.GetInt("ShopGunIndex_" + type, 0); }
 
-        /// <summary>Moves the stand on to the next gun and returns its index.</summary>
+        /// <summary>Moves the stand on to the next gun of GunManager's list (after the last, the first) and returns its index.</summary>
         public int ResetShopGunIndex(CurrencyType type)
         {
-            int index = GetGoldShopGunIndex(type) + 1;
+            int index = (GetGoldShopGunIndex(type) + 1) % GunManager.GetIns().GetGunList().Count;
             PlayerPrefs.SetInt("ShopGunIndex_" + type, index);
             return index;
         }
@@ -182,7 +182,7 @@ namespace AlbeVex
 
         public int ResetVideoGunIndex()
         {
-            int index = GetVideoGunIndex() + 1;
+            int index = (GetVideoGunIndex() + 1) % GunManager.GetIns().GetGunList().Count;
             PlayerPrefs.SetInt("VideoGunIndex", index);
             return index;
         }

@@ -59,7 +59,7 @@ namespace AlbeVex
         /// </summary>
         public void SetData()
         {
-                GameObject gun = null;
+                GameObject gun = GunManager.GetIns().GetGunList()[gunindex].GetGunObj();
                 //获得枪支的属性
                 GunAttribute gunAttribute = gun.GetComponent<GunAttribute>();
                 icon.sprite = gunAttribute.icon;

@@ -111,7 +111,7 @@ namespace AlbeVex
             }
             // Shows progress such as 3/5.
             videonum.text = TextConfig.GetIns().GetText(391) + gunpros + "/" + m_prosNum;
-            GameObject gunObj = null;
+            GameObject gunObj = GunManager.GetIns().GetGunList()[gunindex].GetGunObj();
             icon.sprite = gunObj.GetComponent<GunAttribute>().icon;
             gunlevel.text = "Lv." + wdata.unlockLevel;
             if (gunpros < m_prosNum)

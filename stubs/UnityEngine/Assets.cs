@@ -141,7 +141,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Builds a prefab asset from its JSON file: {"name","active","layer","tag","position","rotation","scale",
-    /// "components":[{"type":"Class", field: value, ...}], "children":[...]}. A value "@res/path" names a Resources
+    /// "components":[{"type":"Class", field: value, ...}], "children":[...]} ("$type" names the class instead where the
+    /// class has a field called type). A value "@res/path" names a Resources
     /// asset, "#a/b" an object inside the prefab ("#" is its root); enums are written by name.
     /// </summary>
     public static class PrefabLoader
@@ -174,7 +175,7 @@ namespace UnityEngine
             {
                 foreach (JsonElement ce in comps.EnumerateArray())
                 {
-                    Type t = FindType(ce.GetProperty("type").GetString());
+                    Type t = FindType(ClassKey(ce).GetString());
                     pending.Add((go.AddComponent(t), ce));
                 }
             }
@@ -190,6 +191,18 @@ namespace UnityEngine
                 foreach (JsonElement ch in children.EnumerateArray()) Create(ch, go.transform, pending);
             }
             return go;
+        }
+
+        private static JsonElement ClassKey(JsonElement e)
+        {
+            return e.TryGetProperty("$type", out JsonElement t) ? t : e.GetProperty("type");
+        }
+
+        /// <summary>Whether a "type" value names a class (the object's own or a subclass of it) rather than a field value.</summary>
+        private static bool ClassNamed(string name, Type type)
+        {
+            try { return type.IsAssignableFrom(FindType(name)) || FindType(name).IsAssignableFrom(type); }
+            catch (InvalidOperationException) { return false; }
         }
 
         public static Type FindType(string name)
@@ -219,7 +232,8 @@ namespace UnityEngine
         {
             foreach (JsonProperty p in e.EnumerateObject())
             {
-                if (p.Name == "type") continue;
+                if (p.Name == "$type" || (p.Name == "type" && !e.TryGetProperty("$type", out _) && p.Value.ValueKind == JsonValueKind.String
+                    && ClassNamed(p.Value.GetString(), target.GetType()))) continue;
                 SetMember(target, p.Name, p.Value, root);
             }
         }
@@ -294,7 +308,9 @@ namespace UnityEngine
             }
             if (e.ValueKind == JsonValueKind.Object)
             {
-                Type actual = e.TryGetProperty("type", out JsonElement tn) ? FindType(tn.GetString()) : type;
+                Type actual = type;
+                if (e.TryGetProperty("$type", out JsonElement tn)) actual = FindType(tn.GetString());
+                else if (e.TryGetProperty("type", out tn) && tn.ValueKind == JsonValueKind.String && ClassNamed(tn.GetString(), type)) actual = FindType(tn.GetString());
                 object o = actual.IsValueType ? Activator.CreateInstance(actual) : Activator.CreateInstance(actual, true);
                 SetFields(o, e, root);
                 return o;

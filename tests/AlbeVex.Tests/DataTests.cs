@@ -133,9 +133,9 @@ namespace AlbeVex.Tests
         {
             using var first = new GameRun();
             PluginData rolled = PluginManager.GetIns().GetRandomPlugin(PluginColor.Blue, 3);
-            // Blue (3) shares the red (1) and yellow (2) bits: types 1 to 4.
+            // Blue (4) rolls the types of the blue bit: 5 and 6.
             Assert.Equal(3, rolled.typeList.Count);
-            Assert.All(rolled.typeList, t => Assert.InRange(t, 1, 4));
+            Assert.All(rolled.typeList, t => Assert.InRange(t, 5, 6));
             PluginManager.GetIns().AddPlugin(rolled);
             GunData gun = GunManager.GetIns().GetGunByID(GunManager.GetIns().defaultunlcokgun);
             gun.SetPlugin1(rolled.pluginID);

@@ -45,6 +45,8 @@ namespace AlbeVex.Tests
                     }
                 }
             }
+            // The sticks' stored input values start empty too.
+            GameInput.GameInputManager.SwitchInputType(default);
         }
 
         /// <summary>Runs player commands and returns what they printed.</summary>
