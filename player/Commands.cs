@@ -70,9 +70,10 @@ namespace AlbeVexPlayer
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        /// <summary>The active object of that name (the last one made, as the one on top).</summary>
+        /// <summary>The active object of that name (the last one made, as the one on top); `light`: the control under the tutorial's spotlight.</summary>
         public static GameObject Find(string name)
         {
+            if (name == "light") return Lit() ?? throw new InvalidOperationException("no spotlight on a control");
             GameObject found = All().Where(t => t.gameObject.activeInHierarchy && (t.name == name || PathOf(t).EndsWith("/" + name)))
                 .Select(t => t.gameObject).LastOrDefault();
             return found ?? throw new InvalidOperationException("no active object named " + name);
@@ -141,6 +142,33 @@ namespace AlbeVexPlayer
             if (s_dragging.Remove(go)) Each<IEndDragHandler>(go, h => h.OnEndDrag(data));
         }
 
+        /// <summary>
+        /// The control the tutorial's spotlight (the hole of the full-screen mask) rests on: of the active controls
+        /// (click or press handlers) whose rect holds the hole's centre, the one centred nearest to it, the last made
+        /// on a tie. Null while no spotlight shows.
+        /// </summary>
+        public static GameObject Lit()
+        {
+            UIMaskFullScreen mask = UnityEngine.Object.FindObjectOfType<UIMaskFullScreen>();
+            if (mask == null || !mask.isActiveAndEnabled || mask.arrow == null) return null;
+            Vector3 c = mask.arrow.position;
+            GameObject best = null;
+            float bestd = float.MaxValue;
+            foreach (Transform t in All())
+            {
+                if (!t.gameObject.activeInHierarchy || t.IsChildOf(mask.transform) || !(t is RectTransform rt)) continue;
+                if (t.GetComponent<IPointerClickHandler>() == null && t.GetComponent<IPointerDownHandler>() == null) continue;
+                Vector3 d = t.position - c;
+                if (Mathf.Abs(d.x) > rt.sizeDelta.x / 2f || Mathf.Abs(d.y) > rt.sizeDelta.y / 2f) continue;
+                if (d.magnitude <= bestd)
+                {
+                    bestd = d.magnitude;
+                    best = t.gameObject;
+                }
+            }
+            return best;
+        }
+
         /// <summary>The active scene, every active Text with its path and content, every image filled part way (bars), then every active root object.</summary>
         public static void Show(TextWriter output)
         {
@@ -158,6 +186,8 @@ namespace AlbeVexPlayer
                     if (image.enabled && image.fillAmount < 1f) output.WriteLine("fill " + PathOf(t) + ": " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
                 }
             }
+            GameObject lit = Lit();
+            if (lit != null) output.WriteLine("light " + PathOf(lit.transform));
             foreach (GameObject root in EngineLoop.Roots())
             {
                 if (root.activeInHierarchy) output.WriteLine("object " + root.name + " " + root.transform.position);

@@ -266,7 +266,8 @@ namespace AlbeVex
         /// <summary>
         /// Tutorial: the battle tutorial is done (tutorial step 0 becomes 1) and the hub follows.
         /// Endless: the next floor starts. Level and challenge: a level that was the tutorial's
-        /// "play a level" step (2, 4 or 6) moves the tutorial on, and the clear board shows.
+        /// "play a level" step (2, 4, 6, or 9 after the level page's upgrade step) moves the tutorial on, and
+        /// the clear board shows.
         /// </summary>
         IEnumerator LevelComplete()
         {
@@ -309,7 +310,7 @@ namespace AlbeVex
                     if (config.GameMode == GameMode.Level)
                     {
                         int step = gm.GetTutoriolStep();
-                        if (step == 2 || step == 4 || step == 6)
+                        if (step == 2 || step == 4 || step == 6 || step == 9)
                         {
                             gm.SetTutoriolStep(step + 1);
                         }

@@ -48,6 +48,13 @@ namespace AlbeVex.Tests
                 if (line == "quit") break;
                 if (line == "state") { m_out.WriteLine(State()); continue; }
                 string[] w = line.Split(' ');
+                if (w[0] == "clicklit")
+                {
+                    var f = typeof(UITutorial).GetField("m_targetTrans", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                    AlbeVexPlayer.Commands.Click(((RectTransform)f.GetValue(AutoGameControl.GetIns().uigame.tutorialui)).gameObject);
+                    run.Do("wait 0.03");
+                    continue;
+                }
                 if (w[0] == "walk") { run.Do("down leftJoy 300 240", "drag leftJoy " + (300 + float.Parse(w[1])) + " " + (240 + float.Parse(w[2])), "wait " + w[3], "up leftJoy"); continue; }
                 if (w[0] == "sweep")
                 {
