@@ -143,15 +143,22 @@ namespace AlbeVexPlayer
         }
 
         /// <summary>
-        /// The control the tutorial's spotlight (the hole of the full-screen mask) rests on: of the active controls
-        /// (click or press handlers) whose rect holds the hole's centre, the one centred nearest to it, the last made
-        /// on a tie. Null while no spotlight shows.
+        /// The control the tutorial's spotlight (the hole of the full-screen mask) rests on: the page control the
+        /// tutorial aimed it at (UITutorial.SetLightTarget), while the hole still sits on it; else, of the active
+        /// controls (click or press handlers) whose rect holds the hole's centre, the one centred nearest to it, the
+        /// last made on a tie. Null while no spotlight shows.
         /// </summary>
         public static GameObject Lit()
         {
             UIMaskFullScreen mask = UnityEngine.Object.FindObjectOfType<UIMaskFullScreen>();
             if (mask == null || !mask.isActiveAndEnabled || mask.arrow == null) return null;
             Vector3 c = mask.arrow.position;
+            FieldInfo aimed = typeof(AlbeVex.UITutorial).GetField("m_targetTrans", BindingFlags.Instance | BindingFlags.NonPublic);
+            RectTransform target = aimed?.GetValue(mask.GetComponent<AlbeVex.UITutorial>()) as RectTransform;
+            if (target != null && target.gameObject.activeInHierarchy && target.position == c && target.sizeDelta == mask.arrow.sizeDelta)
+            {
+                return target.gameObject;
+            }
             GameObject best = null;
             float bestd = float.MaxValue;
             foreach (Transform t in All())

@@ -19,6 +19,7 @@ namespace AlbeVexPlayer
             BattleScenes.Register();
             LegacyScenes.Register();
             TutorialScenes.Register();
+            OutcomeScenes.Register();
         }
 
         private static GameObject Canvas(string name)

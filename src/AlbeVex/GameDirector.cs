@@ -29,6 +29,12 @@ namespace AlbeVex
         public RoomType[] roomlist;
 
         /// <summary>
+        /// Set in the arcade: the scene starts an endless run itself (the title's Continue loads
+        /// it without choosing a mode), with one revive, on the floor the save has reached.
+        /// </summary>
+        public bool endless;
+
+        /// <summary>
         /// Prefab that spawns the current hero.
         /// </summary>
         public HeroLoader heroLoader;
@@ -42,6 +48,12 @@ namespace AlbeVex
         public AssistantAiming autoaiming;
 
         /// <summary>
+        /// Optional minimap (the arcade's): it draws the rooms of the plan in a row and lights
+        /// each room as the hero reaches it.
+        /// </summary>
+        public UIMiniMap minimap;
+
+        /// <summary>
         /// Successive rooms are built this far apart along x, so a room can sink away while the
         /// next one rises.
         /// </summary>
@@ -50,6 +62,7 @@ namespace AlbeVex
         static readonly RoomType[] DefaultRooms = { RoomType.Little, RoomType.Mid, RoomType.Big, RoomType.Boss };
 
         List<RoomInfor> m_rooms = new List<RoomInfor>();
+        List<ActionInforBase> m_slots = new List<ActionInforBase>();
         int m_roomIndex = -1;
         int m_roomCount;
         ActionCreater m_action;
@@ -82,6 +95,10 @@ namespace AlbeVex
             GameManager.GetGameManager().SetChooseLevelName(SceneManager.GetActiveScene().name);
 
             AutoMapConfig config = AutoMapConfig.GetIns();
+            if (endless)
+            {
+                config.ResetGame(GameMode.Endless, 0, 0, 0);
+            }
             if (config.GameMode == GameMode.Endless)
             {
                 config.ResetLevelConfig();
@@ -95,13 +112,15 @@ namespace AlbeVex
 
         void Start()
         {
+            ShowMiniMap();
             StartCoroutine("PlayFirstRoom");
         }
 
         /// <summary>
         /// Tutorial: every tutorial room in order. Otherwise one room per kind in roomlist (or the
         /// default kinds), a random one of that kind, in layout variant difficulty + 1; kinds the
-        /// group has no room for are left out.
+        /// group has no room for are left out. An endless floor has its boss room only every
+        /// bossLevel floors (the last floor of each map group).
         /// </summary>
         void BuildRoomPlan()
         {
@@ -128,6 +147,10 @@ namespace AlbeVex
                         m_rooms.Add(new RoomInfor { roomtype = RoomType.Test, index = testcount % testmodulelist.Length, lv = lv });
                         testcount++;
                     }
+                    continue;
+                }
+                if (kinds[i] == RoomType.Boss && config.GameMode == GameMode.Endless && (config.autoLevel + 1) % config.bossLevel != 0)
+                {
                     continue;
                 }
                 int len = config.GetRoomLenth(kinds[i]);
@@ -172,7 +195,39 @@ namespace AlbeVex
             m_roomCount++;
             m_action = go.AddComponent<ActionCreater>();
             m_action.InitAction(m_rooms[index], true);
+            if (minimap != null)
+            {
+                minimap.LightRoom(index);
+            }
             return m_action.ShowActionRoom();
+        }
+
+        /// <summary>
+        /// Gives the minimap the plan as one row of rooms from the start room to the end room,
+        /// each joined to the next.
+        /// </summary>
+        void ShowMiniMap()
+        {
+            if (minimap == null || m_rooms.Count == 0)
+            {
+                return;
+            }
+            for (int i = 0; i < m_slots.Count; i++)
+            {
+                Destroy(m_slots[i].gameObject);
+            }
+            m_slots.Clear();
+            int last = m_rooms.Count - 1;
+            for (int i = 0; i <= last; i++)
+            {
+                ActionInforBase slot = new GameObject("minimap" + i).AddComponent<ActionInforBase>();
+                slot.transform.SetParent(transform, false);
+                slot.type = i == 0 ? ActionType.Start : (i == last ? ActionType.End : ActionType.Action);
+                slot.rect = new Rect(i, 0f, 1f, 1f);
+                slot.cross = (i > 0 ? 2 : 0) | (i < last ? 8 : 0);
+                m_slots.Add(slot);
+            }
+            minimap.SetMiniMapData(new ActionPath(m_rooms.Count, 1, m_slots));
         }
 
         /// <summary>
@@ -300,6 +355,7 @@ namespace AlbeVex
                     }
                     config.ResetLevelConfig();
                     BuildRoomPlan();
+                    ShowMiniMap();
                     if (m_rooms.Count > 0)
                     {
                         yield return PlayNextRoom(0);

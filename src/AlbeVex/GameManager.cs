@@ -75,10 +75,10 @@ namespace AlbeVex
         public int GetPlayerExp() { return PlayerPrefs.GetInt("PlayerExp", 0); }
         public void SetPlayerExp(int exp) { PlayerPrefs.SetInt("PlayerExp", exp); }
 
-        /// <summary>One gun, plus the guns the ADDGUN talent adds, at most three.</summary>
+        /// <summary>Two guns, plus the one the ADDGUN talent adds, which unlocks the third slot.</summary>
         public int GetPlayerEquepMaxNumber()
         {
-            return Mathf.Clamp(1 + (int)AttributeConfig.GetIns().GetAttributeByType(AttributeType.ADDGUN), 1, 3);
+            return Mathf.Clamp(2 + (int)AttributeConfig.GetIns().GetAttributeByType(AttributeType.ADDGUN), 2, 3);
         }
 
         public int GetSettingFlag(SettingType type) { return PlayerPrefs.GetInt("Setting_" + type, 0); }

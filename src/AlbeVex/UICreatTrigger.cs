@@ -12,6 +12,8 @@ namespace AlbeVex
     {
         /// <summary>
         /// The page prefab pushed by EnterCall (UIChooseLevel, UIEquipShop, UIChooseActor, ...).
+        /// None for an object that is only listed, so that its own EnterCall answers the enter
+        /// button (a kickable ExplosiveObj).
         /// </summary>
         public GameObject uipage;
         /// <summary>

@@ -68,7 +68,7 @@ namespace AlbeVex {
 
                 // Typing time grows with text length: 40 characters at showspeed 8 takes 5
                 // seconds.
-                float showt =m_dialogue.dialogues[step].Length / showspeed;
+                float showt =TextConfig.GetIns().GetText(m_dialogue.dialogues[step]).Length / showspeed;
                
                 m_dlist.Add( dia );
                 dia.gameObject.SetActive( true );

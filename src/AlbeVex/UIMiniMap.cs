@@ -58,7 +58,7 @@ namespace AlbeVex
 				level.text = "F:" + (GameManager.GetGameManager ().GetAutoLevel () + 1);
 			}
 			for (int i = 0; i < roomlist.Count; i++) {
-				Destroy (roomlist [i]);
+				Destroy (roomlist [i].gameObject);
 			}
 			roomlist.Clear ();
 			sercheFlagList.Clear ();

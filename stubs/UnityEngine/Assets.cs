@@ -143,11 +143,16 @@ namespace UnityEngine
     /// Builds a prefab asset from its JSON file: {"name","active","layer","tag","position","rotation","scale",
     /// "components":[{"type":"Class", field: value, ...}], "children":[...]} ("$type" names the class instead where the
     /// class has a field called type). A value "@res/path" names a Resources
-    /// asset, "#a/b" an object inside the prefab ("#" is its root); enums are written by name.
+    /// asset, "#a/b" an object inside the prefab ("#" is its root); enums are written by name. A view field written
+    /// as null stays empty (Unity's None) in the asset and its copies, where an unwritten one gets a placeholder.
     /// </summary>
     public static class PrefabLoader
     {
         private static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+
+        /// <summary>The fields each component's data sets to null, which placeholders leave empty.</summary>
+        internal static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Component, HashSet<string>> ExplicitNull =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<Component, HashSet<string>>();
 
         public static GameObject Build(string json, string name)
         {
@@ -240,6 +245,7 @@ namespace UnityEngine
 
         private static void SetMember(object target, string name, JsonElement value, GameObject root)
         {
+            if (value.ValueKind == JsonValueKind.Null && target is Component nc) ExplicitNull.GetOrCreateValue(nc).Add(name);
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
                 FieldInfo f = t.GetField(name, Inst | BindingFlags.DeclaredOnly);
@@ -408,7 +414,8 @@ namespace UnityEngine
                     FillObject(o, holder, depth + 1);
                     f.SetValue(target, o);
                 }
-                else if (depth == 0 && IsViewType(ft) && !f.IsDefined(typeof(HideInInspector), false))
+                else if (depth == 0 && IsViewType(ft) && !f.IsDefined(typeof(HideInInspector), false)
+                    && !(target is Component c && PrefabLoader.ExplicitNull.TryGetValue(c, out HashSet<string> nulls) && nulls.Contains(f.Name)))
                 {
                     f.SetValue(target, Make(f.Name, ft, holder));
                 }
@@ -443,7 +450,11 @@ namespace UnityEngine
             clone.m_activeSelf = src.m_activeSelf;
             foreach (var pair in map.ToArray())
             {
-                if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);
+                if (pair.Key is Component c && !(c is Transform))
+                {
+                    CopyFields(c, pair.Value, map);
+                    if (PrefabLoader.ExplicitNull.TryGetValue(c, out HashSet<string> nulls)) PrefabLoader.ExplicitNull.AddOrUpdate((Component)pair.Value, nulls);
+                }
             }
             Transform t = clone.transform;
             if (parent != null) t.SetParent(parent, worldStays);

@@ -163,7 +163,8 @@ namespace UnityEngine
                 GameObject g = t.gameObject;
                 if (Deferred(g)) continue;
                 if (after && g.activeInHierarchy) Activate(g);
-                if (!after && g.m_activeSelf) Deactivate(g);
+                // The object switched off itself has activeSelf false by now, and it was active before.
+                if (!after && (g == go || g.m_activeSelf)) Deactivate(g);
             }
         }
 

@@ -189,7 +189,7 @@ namespace AlbeVex.Tests
 
             AttributeConfig talents = AttributeConfig.GetIns();
             Assert.Equal(talents.unlockLevel.OrderBy(l => l), talents.unlockLevel);
-            Assert.Equal(1, Gm.GetPlayerEquepMaxNumber());
+            Assert.Equal(2, Gm.GetPlayerEquepMaxNumber());
             Gm.SetAttributeLevel(0, 3);
             Gm.SetAttributeLevel(4, 5);
             Assert.Equal((6f, 2f, 3), (talents.GetTalentAttribute()[AttType.Attack], talents.GetAttributeByType(AttributeType.ADDGUN), Gm.GetPlayerEquepMaxNumber()));

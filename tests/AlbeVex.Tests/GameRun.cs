@@ -23,6 +23,7 @@ namespace AlbeVex.Tests
             PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "albevex-" + Guid.NewGuid().ToString("N") + ".json");
             Environment.SetEnvironmentVariable("ALBEVEX_PLAYERPREFS", PrefsFile);
             EngineLoop.Reset();
+            UnityEngine.Random.InitState(7);
             ForgetSingletons();
             AndroidJavaClass.Calls.Clear();
             UnityEngine.Debug.Exceptions.Clear();

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -30,6 +31,52 @@ namespace AlbeVex.Tests
             run.Do("wait 3");
             return run;
         }
+
+        /// <summary>The arcade from the title's Continue on a finished-tutorial save at that floor, once the hero stands in the first room.</summary>
+        private static GameRun Arcade(int floor = 0, Action save = null)
+        {
+            var run = new GameRun(save: () =>
+            {
+                Finished();
+                Gm.SetAutoLevel(floor);
+                save?.Invoke();
+            });
+            run.Do("tap UIStartScene.ContinueGame", "wait 3");
+            return run;
+        }
+
+        private static ActionCreater Room { get { return GameRun.Find<ActionCreater>(); } }
+
+        /// <summary>The room the director plays next, once the hero stands in it.</summary>
+        private static ActionCreater NextRoom(GameRun run)
+        {
+            AutoGameControl.GetIns().actDirector.SendMessage("ChangeAction");
+            run.Do("wait 4");
+            return Room;
+        }
+
+        /// <summary>An endless floor's trap room (its second), with the hero at its launch point.</summary>
+        private static ActionCreater TrapRoom(GameRun run)
+        {
+            ActionCreater room = NextRoom(run);
+            Assert.Equal("trap_a_1(Clone)", room.transform.GetChild(0).name);
+            return room;
+        }
+
+        private static Transform Part(ActionCreater room, string name) { return room.transform.Find("trap_a_1(Clone)/" + name); }
+
+        private static void Stand(GameRun run, ActionCreater room, float x, float z, float seconds = 0.2f)
+        {
+            HeroNow.transform.position = room.transform.TransformPoint(new Vector3(x, 0f, z));
+            run.Do("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        private static void Hit(GameObject target, float damage)
+        {
+            DamageManager.GetIns().AddDamage(new AttackData { attacker = HeroNow.gameObject, attackLayer = HeroNow.gameObject.layer, beAttacker = target, damageValue = damage, damageRate = 1 });
+        }
+
+        private static int Life { get { return Mathf.RoundToInt(HeroNow.m_lifePercent * HeroNow.GetActorAttribute(AttType.Hp)); } }
 
         private static T Top<T>() where T : Component
         {
@@ -83,14 +130,17 @@ namespace AlbeVex.Tests
         }
 
         [Theory]
-        [InlineData("UpgradeWeapon", 14, 3)]
+        [InlineData("ExitLevel", 3, 1)]
+        [InlineData("UpgradeWeapon", 4, 3)]
         [InlineData("UpgradeAttribute", 14, 4)]
-        [InlineData("ExitLevel", 14, 1)]
         public void J72_TheFailedBoardLeadsToTheHubPage(string button, int step, int pos)
         {
             using var run = Level(() => Gm.SetTutoriolStep(step));
             AutoMapConfig.GetIns().ReviveTime = 0;
             Die(run);
+            // The weapon button shows from tutorial step 4, the talent button from step 5.
+            UIFaildedLevel board = Top<UIFaildedLevel>();
+            Assert.Equal(new[] { step > 3, step > 4 }, new[] { board.equepbtn.gameObject.activeSelf, board.attributebtn.gameObject.activeSelf });
             run.Do("tap UIFaildedLevel." + button, "wait 3");
             Assert.Equal("archor", run.Scene);
             Assert.Equal(pos, AutoMapConfig.GetIns().HeadPosIndex);
@@ -107,6 +157,16 @@ namespace AlbeVex.Tests
             Assert.Equal("archor", run.Scene);
             Assert.Equal(0, AutoMapConfig.GetIns().HeadPosIndex);
             Assert.Equal(1f, Time.timeScale);
+            Assert.Contains(AndroidJavaClass.Calls, c => c.Contains("FaildLevel") || c.Contains("level_0_0"));
+        }
+
+        [Fact]
+        public void J73_QuitFromPauseInTheTutorialGoesToTheTitle()
+        {
+            using var run = Level();
+            AutoMapConfig.GetIns().GameMode = GameMode.Tutorial;
+            run.Do("tap UIGamePlay.PauseGame", "wait 0.5", "tap UIPause.Exit", "wait 1");
+            Assert.Equal("StartScene", run.Scene);
         }
 
         [Fact]
@@ -120,6 +180,25 @@ namespace AlbeVex.Tests
             Assert.NotNull(GameRun.Find<GameDirector>());
             run.Do("tap UIGamePlay.GotoStartScreen", "wait 1");
             Assert.Equal("StartScene", run.Scene);
+        }
+
+        [Fact]
+        public void J70_NewStarsAddToOldOnesAndAReplayNeverMovesProgressBack()
+        {
+            // Earlier: the life star of level 1, and progress already at level 4.
+            using var run = Level(() =>
+            {
+                Gm.SetLevelStars(0, 0, 0, 4);
+                Gm.SetClearLevel(0, 3, 0);
+            });
+            HeroNow.BeAttack(new DamageData { damagevalue = HeroNow.GetActorAttribute(AttType.Hp) * 0.6f + HeroNow.GetActorAttribute(AttType.Defence) });
+            for (int i = 0; i < 4; i++) NextRoom(run);
+            UIGameFinish finish = Top<UIGameFinish>();
+            Assert.Equal(3, finish.GetStarNumber());
+            Assert.Equal(7, Gm.GetLevelStars(0, 0, 0));
+            Assert.Equal(3, Gm.GetClearLevel(0, 0));
+            run.Do("wait 2");
+            Assert.All(finish.stars, s => Assert.True(s.gameObject.activeSelf));
         }
 
         [Fact]
@@ -162,6 +241,279 @@ namespace AlbeVex.Tests
             Assert.Equal("Challenge 1", Hud.gameLevel.text);
             run.Do("wait 3");
             Assert.True(HeroNow.gameObject.activeInHierarchy);
+            // Cleared, the challenge leads back to its own NPC, whose page opens again.
+            for (int i = 0; i < 4; i++) NextRoom(run);
+            run.Do("tap UIGameFinish.GameFinish", "wait 1", "tap UIGameFinish.GameFinish", "wait 3");
+            Assert.Equal("archor", run.Scene);
+            Assert.Equal(5, AutoMapConfig.GetIns().HeadPosIndex);
+            Assert.NotNull(Top<UIChalengeMode>());
+        }
+
+        [Fact]
+        public void J59_TheKickedExplosiveRollsAwayAndItsBlastHurtsAllAround()
+        {
+            using var run = Arcade();
+            ActionCreater room = TrapRoom(run);
+            ExplosiveObj bomb = Part(room, "explosive").GetComponent<ExplosiveObj>();
+            Stand(run, room, 3f, 3.9f);
+            run.Do("click enterBar", "wait 0.1");
+            Assert.True(bomb.GetComponent<Rigidbody>().velocity.z > 2f);
+            run.Do("wait 1.5");
+            Assert.True(bomb.m_lifePercent < 1f);
+            Stand(run, room, bomb.transform.position.x - room.transform.position.x + 1.5f, bomb.transform.position.z - room.transform.position.z);
+            int before = Life;
+            Hit(bomb.gameObject, 1000);
+            Assert.NotNull(GameRun.Find<CirclePlane>());
+            run.Do("wait 1.1");
+            Assert.True(bomb == null);
+            Assert.Null(GameRun.Find<CirclePlane>());
+            Assert.Equal(before - Mathf.RoundToInt(HeroNow.GetActorAttribute(AttType.Hp) * 0.5f), Life);
+            Assert.True(Part(room, "breakcube") == null);
+        }
+
+        [Fact]
+        public void J60_BarrelsFlowerCannonsAndBreakCubesBreakUnderFire()
+        {
+            using var run = Arcade();
+            ActionCreater room = TrapRoom(run);
+            GameObject barrel = Part(room, "barrel").gameObject, cannon = Part(room, "flowercannon").gameObject, cube = Part(room, "breakcube").gameObject;
+            // A barrel goes when its life reaches 0, a flower cannon only below 0.
+            Hit(barrel, 29);
+            Hit(cannon, 30);
+            run.Do("wait 0.1");
+            Assert.True(barrel != null && cannon != null);
+            Hit(barrel, 1);
+            Hit(cannon, 1);
+            Hit(cube, 30);
+            run.Do("wait 0.1");
+            Assert.True(barrel == null && cannon == null && cube == null);
+            Assert.NotEmpty(AutoGameControl.GetIns().lootTrans.GetComponentsInChildren<AutoRewardBase>());
+        }
+
+        [Fact]
+        public void J61_ABurningFloorHurtsEachSecondMudSlowsABeltPushes()
+        {
+            using var run = Arcade();
+            ActionCreater room = TrapRoom(run);
+            int full = Life, tick = Mathf.RoundToInt(HeroNow.GetActorAttribute(AttType.Hp) * 0.05f);
+            Stand(run, room, 3f, 14f, 2.1f);
+            Assert.Equal(full - 3 * tick, Life);
+            Stand(run, room, 6f, 8f, 2f);
+            Assert.Equal(full - 3 * tick, Life);
+            float speed = HeroNow.GetActorAttribute(AttType.MoveSpeed);
+            Stand(run, room, 9f, 14f);
+            Assert.Equal(speed * 0.5f, HeroNow.GetActorAttribute(AttType.MoveSpeed), 3);
+            Stand(run, room, 9f, 11f);
+            Assert.Equal(speed, HeroNow.GetActorAttribute(AttType.MoveSpeed), 3);
+            Stand(run, room, 6f, 16f, 1f);
+            Assert.True(room.transform.InverseTransformPoint(HeroNow.transform.position).x < 5.9f);
+        }
+
+        [Fact]
+        public void J62_CrossingTheGateRaisesTheBridgeAndPostAndSinksTheRubble()
+        {
+            using var run = Arcade();
+            ActionCreater room = TrapRoom(run);
+            Transform planks = Part(room, "gate/bridge/planks"), post = Part(room, "gate/gatepost/post"), rubble = Part(room, "gate/rubble");
+            Vector3 postAt = room.transform.TransformPoint(new Vector3(10f, 0f, 12f));
+            Assert.False(planks.gameObject.activeSelf);
+            Assert.False(post.gameObject.activeSelf);
+            Stand(run, room, 6f, 10f, 0.5f);
+            Assert.True(planks.gameObject.activeSelf);
+            Assert.True(post.gameObject.activeSelf);
+            Assert.True(Part(room, "gate/bridge") == null);
+            run.Do("wait 1");
+            Assert.True(Vector3.Distance(postAt, post.position) < 0.1f);
+            Assert.Null(post.parent);
+            Assert.True(rubble != null);
+            run.Do("wait 1");
+            Assert.True(rubble == null);
+        }
+
+        [Fact]
+        public void J63_TheBuffCanGivesItsSkillToTheHeroAndGoes()
+        {
+            using var run = Arcade();
+            ActionCreater room = TrapRoom(run);
+            float speed = HeroNow.GetActorAttribute(AttType.AttackSpeed);
+            Stand(run, room, 6f, 6f);
+            Assert.True(Part(room, "bufftin") == null);
+            Assert.Equal(speed * 1.5f, HeroNow.GetActorAttribute(AttType.AttackSpeed), 3);
+            run.Do("wait 5");
+            Assert.Equal(speed, HeroNow.GetActorAttribute(AttType.AttackSpeed), 3);
+        }
+
+        [Fact]
+        public void J67_LootJumpsOutLandsAndFliesToTheHeroWhoIsPaidOnArrival()
+        {
+            using var run = Arcade();
+            ActionCreater room = TrapRoom(run);
+            Hit(Part(room, "breakcube").gameObject, 30);
+            run.Do("wait 1.5");
+            AutoRewardBase[] loot = AutoGameControl.GetIns().lootTrans.GetComponentsInChildren<AutoRewardBase>();
+            AutoRewardBase exp = loot.Single(l => l.name == "exp(Clone)");
+            Assert.Equal(0, Gm.GetPlayerExp());
+            HeroNow.transform.position = exp.transform.position;
+            run.Do("wait 0.2");
+            Assert.True(exp.transform.position.y > 1f);
+            run.Do("wait 1");
+            Assert.True(exp == null);
+            Assert.Equal(5, Gm.GetPlayerExp());
+            // Loot for the run's end is only queued on arrival and paid all at once.
+            LootConfig.GetIns().DropLootReward(new System.Collections.Generic.List<LootData> { new LootData { loottype = LootRewardType.Currecy, id = 2, count = 4 } },
+                HeroNow.transform.position, AutoRewardBase.LootType.ToLootConfig);
+            run.Do("wait 1.5");
+            Transform gem = AutoGameControl.GetIns().lootTrans.Find("gem(Clone)");
+            HeroNow.transform.position = gem.position;
+            run.Do("wait 1.5");
+            Assert.True(gem == null);
+            Assert.Equal(0, Gm.GetCurrencyByType(CurrencyType.Gem));
+            LootConfig.GetIns().RewardLootList();
+            LootConfig.GetIns().RewardLootList();
+            Assert.Equal(4, Gm.GetCurrencyByType(CurrencyType.Gem));
+        }
+
+        /// <summary>The remote setting loot_type, which has no setter but its defaults.</summary>
+        private static void LootTypeSetting(string value)
+        {
+            var defaults = (System.Collections.Generic.Dictionary<string, object>)typeof(FibManager)
+                .GetField("m_defaults", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(FibManager.GetIns());
+            defaults[FibManager.LootType] = value;
+        }
+
+        private static AutoReward Pickup(ItemType type, int value, Vector3 offset)
+        {
+            AutoReward r = Object.Instantiate(Resources.Load("prefeb/loot/coin") as GameObject, HeroNow.transform.position + offset, Quaternion.identity).GetComponent<AutoReward>();
+            r.SetRewardData(type, value);
+            return r;
+        }
+
+        [Theory]
+        [InlineData("normal", 2f)]
+        [InlineData("auto", 20f)]
+        [InlineData("hide", 20f)]
+        public void J68_ACoinIsTakenByTheLootTypeSetting(string lootType, float reach)
+        {
+            using var run = Level();
+            LootTypeSetting(lootType);
+            AutoReward coin = Pickup(ItemType.Gold, 7, new Vector3(6f, 0f, 0f));
+            Assert.Equal(reach, coin.GetComponent<SphereCollider>().radius);
+            Assert.Equal(lootType != "hide", coin.goldcoin.activeSelf);
+            Assert.Equal(lootType == "hide", coin.goldparticle.activeSelf);
+            run.Do("wait 1.5");
+            Assert.Equal(reach > 6f ? 7 : 0, Gm.GetCurrencyByType(CurrencyType.Gold));
+            HeroNow.transform.position = coin.transform.position;
+            run.Do("wait 1");
+            Assert.True(coin == null);
+            Assert.Equal(7, Gm.GetCurrencyByType(CurrencyType.Gold));
+            Assert.Contains("topboard/gold: 7", run.Do("show"));
+        }
+
+        [Fact]
+        public void J68_GemLifeAndExpPickupsPayTheirKind()
+        {
+            using var run = Level();
+            LootTypeSetting("hide");
+            HeroNow.BeAttack(new DamageData { damagevalue = 100 + HeroNow.GetActorAttribute(AttType.Defence) });
+            int hurt = Life;
+            Pickup(ItemType.Gem, 3, Vector3.zero);
+            Pickup(ItemType.Life, 40, Vector3.zero);
+            Pickup(ItemType.Exp, 9, Vector3.zero);
+            run.Do("wait 1");
+            Assert.Equal(3, Gm.GetCurrencyByType(CurrencyType.Gem));
+            Assert.Equal(hurt + 40, Life);
+            Assert.Equal(9, Gm.GetPlayerExp());
+            Assert.Null(GameRun.Find<AutoReward>());
+        }
+
+        private static UIMiniMap MiniMap { get { return GameRun.Find<UIMiniMap>(); } }
+
+        /// <summary>The minimap's room pictures, left to right.</summary>
+        private static Image[] MapRooms { get { return MiniMap.transform.Cast<Transform>().Where(t => t.name == "roompic(Clone)").Select(t => t.GetComponent<Image>()).ToArray(); } }
+
+        [Fact]
+        public void J102_TheMinimapShowsTheFloorsRoomsAndLightsThemAsTheHeroGoes()
+        {
+            using var run = Arcade(1);
+            Assert.Contains("UIMiniMap(Clone)/level: F:2", run.Do("show"));
+            Image[] rooms = MapRooms;
+            Assert.Equal(5, rooms.Length);
+            Assert.Equal(new[] { 0.8f, 0.2f }, rooms.Take(2).Select(r => (float)System.Math.Round(r.color.a, 2)));
+            Assert.All(rooms.Skip(2), r => Assert.False(r.gameObject.activeSelf));
+            NextRoom(run);
+            Assert.Equal(new[] { 0.5f, 0.8f, 0.2f }, rooms.Take(3).Select(r => (float)System.Math.Round(r.color.a, 2)));
+            Assert.Equal(rooms[1].transform.localPosition, MiniMap.indexpic.transform.localPosition);
+        }
+
+        [Fact]
+        public void Endless_ContinuePlaysTheSavedFloorAndEachClearedFloorLeadsToTheNext()
+        {
+            using var run = Arcade(8);
+            AutoMapConfig map = AutoMapConfig.GetIns();
+            Assert.Equal(GameMode.Endless, map.GameMode);
+            Assert.Equal(1, map.ReviveTime);
+            Assert.Equal("AutoCubeConfig_1", map.cubeConfig.name);
+            Assert.False(Hud.gameLevel.gameObject.activeSelf);
+            Assert.False(Hud.gametime.gameObject.activeSelf);
+            // The ninth floor ends its map group with the boss.
+            Assert.Equal(6, MapRooms.Length);
+            for (int i = 0; i < 5; i++) NextRoom(run);
+            Assert.Equal("boss_a_1(Clone)", Room.transform.GetChild(0).name);
+            ActionCreater next = NextRoom(run);
+            Assert.Equal(9, Gm.GetAutoLevel());
+            Assert.Equal("AutoCubeConfig_2", map.cubeConfig.name);
+            Assert.Equal("small_a_1(Clone)", next.transform.GetChild(0).name);
+            Assert.Contains("UIMiniMap(Clone)/level: F:10", run.Do("show"));
+            Assert.Equal(5, MapRooms.Length);
+            Assert.Null(Hud.GetTopUI());
+            Assert.Null(GameRun.Find<UIClearUI>());
+            Assert.True(HeroNow.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void Endless_ATrialHeroPlaysTheFirstFloorsAndLeavesTheSavedFloor()
+        {
+            string trial = null;
+            using var run = Arcade(5, () =>
+            {
+                trial = ActorConfig.GetIns().GetActorStrIdByID(ActorConfig.GetIns().actorid[1]);
+                Gm.SetTryHero(trial);
+            });
+            Assert.Equal(trial, HeroNow.actorID);
+            Assert.Equal(0, AutoMapConfig.GetIns().autoLevel);
+            Assert.Contains("UIMiniMap(Clone)/level: Hero Trial", run.Do("show"));
+            for (int i = 0; i < 5; i++) NextRoom(run);
+            Assert.Equal(5, Gm.GetAutoLevel());
+            Assert.Equal(0, AutoMapConfig.GetIns().autoLevel);
+        }
+
+        [Fact]
+        public void J98_ASectionBoxOpensAtItsStarsAndIsGrantedOnce()
+        {
+            // Two levels of section 1 with all three stars: 6 of 15, enough for the first box (5) but not the second (10).
+            using var run = new GameRun("archor", save: () =>
+            {
+                Finished();
+                Gm.SetLevelStars(0, 0, 0, 7);
+                Gm.SetLevelStars(0, 1, 0, 7);
+            });
+            run.Do("wait 1.5");
+            Transform npc = AutoGameControl.GetIns().headquarter.mapModuleList[1].Npclist[0].transform;
+            HeroNow.transform.position = npc.position + new Vector3(0f, 0f, -1.5f);
+            run.Do("wait 0.2", "click enterBar", "wait 0.5", "click box1", "wait 0.5");
+            Assert.Contains("UIGetBox(Clone)/board/getBtn/text: 未解锁", run.Do("show"));
+            run.Do("click getBtn", "tap UIGetBox.CloseUI", "wait 0.5", "click box0", "wait 0.5");
+            Assert.Equal(0, Gm.GetSectionBoxReward(2));
+            string shown = run.Do("show");
+            Assert.Contains("UIGetBox(Clone)/board/content/item(Clone)/count: x500", shown);
+            Assert.Contains("UIGetBox(Clone)/board/getBtn/text: 领取", shown);
+            run.Do("click getBtn", "wait 0.2", "click getBtn", "wait 1");
+            Assert.Equal(500, Gm.GetCurrencyByType(CurrencyType.Gold));
+            Assert.Equal(1, Gm.GetSectionBoxReward(1));
+            Assert.Contains("UIGetBox(Clone)/board/getBtn/text: 已领取", run.Do("show"));
+            run.Do("tap UIGetBox.CloseUI", "wait 0.5");
+            UIChooseLevel page = Top<UIChooseLevel>();
+            Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1f), page.boxBtns[0].GetComponent<Image>().color);
         }
     }
 }

@@ -462,27 +462,27 @@ namespace AlbeVex.Tests
         [Fact]
         public void J85_EquippingAGunFillsAFreeSlotOrReplacesOne()
         {
-            // One slot: the equip button asks which gun to replace.
+            // A free slot takes the gun.
             using (var run = Hub(save: () => Unlock(1)))
-            {
-                UIGunBoard board = Board(run, 1);
-                run.Do("click equipbtn", "wait 0.5");
-                UIEquipGun choose = Top<UIEquipGun>();
-                Assert.Equal(new[] { true, false, false }, choose.equipsgun.Select(b => b.gameObject.activeSelf));
-                run.Do("click gun0", "wait 0.5");
-                Assert.Equal((1, 0), (Gun(1).equepState, Gun(2).equepState));
-                Assert.Equal(1, GunInHand());
-                Assert.Same(board.gameObject, Hud.GetTopUI());
-                Assert.True(board.equiped.gameObject.activeSelf);
-            }
-            // The ADDGUN talent gives a second slot: the gun goes into it.
-            using (var run = Hub(save: () => { Unlock(1); Gm.SetAttributeLevel(4, 1); }))
             {
                 UIGunBoard board = Board(run, 1);
                 run.Do("click equipbtn", "wait 0.5");
                 Assert.Same(board.gameObject, Hud.GetTopUI());
                 Assert.Equal((2, 1), (Gun(1).equepState, Gun(2).equepState));
                 Assert.True(Hud.swapBtn.gameObject.activeSelf);
+                Assert.True(board.equiped.gameObject.activeSelf);
+            }
+            // With both slots full, the equip button asks which gun to replace.
+            using (var run = Hub(save: () => { Unlock(1); Unlock(3); GunManager.GetIns().SetGunEquip(3, 2); GunManager.GetIns().SaveGunData(); }))
+            {
+                UIGunBoard board = Board(run, 1);
+                run.Do("click equipbtn", "wait 0.5");
+                UIEquipGun choose = Top<UIEquipGun>();
+                Assert.Equal(new[] { true, true, false }, choose.equipsgun.Select(b => b.gameObject.activeSelf));
+                // The list starts with the gun in the last slot.
+                run.Do("click gun0", "wait 0.5");
+                Assert.Equal((2, 1, 0), (Gun(1).equepState, Gun(2).equepState, Gun(3).equepState));
+                Assert.Same(board.gameObject, Hud.GetTopUI());
             }
         }
 
@@ -689,7 +689,7 @@ namespace AlbeVex.Tests
         [Fact]
         public void J93_TheCharacterSheetListsTheHeroAndItsGuns()
         {
-            using var run = Hub(save: () => { Unlock(1); Gm.SetAttributeLevel(4, 1); });
+            using var run = Hub(save: () => Unlock(1));
             run.Do("tap UIHeroBar.OnHeadPhotoOnClick", "wait 0.5");
             UICharacter sheet = Top<UICharacter>();
             Assert.True(sheet.characterItemList.Count > 0);
