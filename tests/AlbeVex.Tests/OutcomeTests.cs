@@ -205,20 +205,15 @@ namespace AlbeVex.Tests
         public void J70_ClearingTheLastRoomGivesStarsRewardsAndTheNextLevel()
         {
             using var run = Level();
-            GameObject director = AutoGameControl.GetIns().actDirector;
-            for (int i = 0; i < 4; i++)
-            {
-                director.SendMessage("ChangeAction");
-                run.Do("wait 4");
-            }
-            UIGameFinish finish = Top<UIGameFinish>();
-            Assert.NotNull(finish);
+            for (int i = 0; i < 4; i++) NextRoom(run);
+            Assert.NotNull(Top<UIGameFinish>());
             Assert.Equal(7, Gm.GetLevelStars(0, 0, 0));
             Assert.Equal(1, Gm.GetClearLevel(0, 0));
-            Assert.True(Gm.GetCurrencyByType(CurrencyType.Gold) >= 100);
-            string shown = run.Do("show");
-            Assert.Contains("Clear the level within 120 seconds", shown);
-            run.Do("tap UIGameFinish.GameFinish", "wait 1", "tap UIGameFinish.GameFinish", "wait 3");
+            Assert.Equal(100, Gm.GetCurrencyByType(CurrencyType.Gold));
+            Assert.Contains("targetboard/target1/text: Clear the level within 120 seconds", run.Do("show"));
+            run.Do("tap UIGameFinish.GameFinish", "wait 1");
+            Assert.Contains("rewardboard/itemmodu(Clone)/count: x100", run.Do("show"));
+            run.Do("tap UIGameFinish.GameFinish", "wait 3");
             Assert.Equal("archor", run.Scene);
             Assert.Contains("UIChooseLevel(Clone)/levelname: 1-2", run.Do("show"));
         }
