@@ -46,11 +46,6 @@ namespace AlbeVexPlayer
             return names;
         }
 
-        private static GameObject Load(string path)
-        {
-            return Resources.Load(path) as GameObject ?? throw new System.InvalidOperationException("No prefab " + path);
-        }
-
         /// <summary>
         /// A battle scene. The director is made first so that its Awake registers the scene's parts in AutoGameControl
         /// before the HUD and the camera wake.
@@ -59,9 +54,9 @@ namespace AlbeVexPlayer
         {
             GameDirector director = new GameObject("GameDirector").AddComponent<GameDirector>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
-            director.heroCamera = Object.Instantiate(Load("prefeb/camera/VirtualCamera")).GetComponent<VirtualCamera>();
-            director.uigame = Object.Instantiate(Load("prefeb/ui/UIGamePlay")).GetComponent<UIGamePlay>();
-            director.heroLoader = Load("prefeb/actor/HeroLoader").GetComponent<HeroLoader>();
+            director.heroCamera = Object.Instantiate(Scenes.Load("prefeb/camera/VirtualCamera")).GetComponent<VirtualCamera>();
+            director.uigame = Object.Instantiate(Scenes.Load("prefeb/ui/UIGamePlay")).GetComponent<UIGamePlay>();
+            director.heroLoader = Scenes.Load("prefeb/actor/HeroLoader").GetComponent<HeroLoader>();
             director.autoaiming = new GameObject("AssistantAiming").AddComponent<AssistantAiming>();
             director.loottrans = new GameObject("loottrans").transform;
         }

@@ -28,19 +28,9 @@ namespace AlbeVexPlayer
             SceneManager.Builders[AutoMap] = AutoMapBattle;
         }
 
-        private static T Ui<T>(string name, Transform parent, Vector2 pos, Vector2 size) where T : Component
-        {
-            var go = new GameObject(name);
-            var rt = go.AddComponent<RectTransform>();
-            rt.SetParent(parent, false);
-            rt.anchoredPosition = pos;
-            rt.sizeDelta = size;
-            return typeof(T) == typeof(RectTransform) ? rt as T : go.AddComponent<T>();
-        }
-
         private static Button Btn(string name, Transform parent, Vector2 pos, UnityEngine.Events.UnityAction call)
         {
-            Button b = Ui<Button>(name, parent, pos, new Vector2(160f, 80f));
+            Button b = Scenes.Ui<Button>(name, parent, pos, new Vector2(160f, 80f));
             b.gameObject.AddComponent<Image>();
             if (call != null) b.onClick.AddListener(call);
             return b;
@@ -65,13 +55,13 @@ namespace AlbeVexPlayer
             PassiveManager passives = Object.Instantiate(Resources.Load("prefeb/legacy/PassiveManager") as GameObject).GetComponent<PassiveManager>();
 
             // The hero page controller and its passive skill board (pages: 0 heroes, 1 weapons, 2 settings, 3 shop).
-            UIChooseScene choose = Ui<UIChooseScene>("chooseui", canvas, new Vector2(450f, 0f), new Vector2(800f, 700f));
+            UIChooseScene choose = Scenes.Ui<UIChooseScene>("chooseui", canvas, new Vector2(450f, 0f), new Vector2(800f, 700f));
             choose.pages = new GameObject[4];
             for (int i = 0; i < choose.pages.Length; i++)
             {
-                choose.pages[i] = Ui<RectTransform>("page" + i, choose.transform, Vector2.zero, new Vector2(800f, 700f)).gameObject;
+                choose.pages[i] = Scenes.Ui<RectTransform>("page" + i, choose.transform, Vector2.zero, new Vector2(800f, 700f)).gameObject;
             }
-            UIActorStars stars = Ui<UIActorStars>("actorstars", choose.pages[0].transform, Vector2.zero, new Vector2(800f, 700f));
+            UIActorStars stars = Scenes.Ui<UIActorStars>("actorstars", choose.pages[0].transform, Vector2.zero, new Vector2(800f, 700f));
             stars.passivemanager = passives;
             stars.chooseui = choose;
             stars.strength = new Button[3];
@@ -79,14 +69,14 @@ namespace AlbeVexPlayer
             {
                 int slot = i;
                 stars.strength[i] = Btn("strength" + i, stars.transform, new Vector2(-200f + 200f * i, 150f), () => stars.SetChoosePassive(slot));
-                Image icon = Ui<Image>("icon", stars.strength[i].transform, Vector2.zero, new Vector2(120f, 120f));
-                Ui<Image>("lock", icon.transform, Vector2.zero, new Vector2(60f, 60f));
+                Image icon = Scenes.Ui<Image>("icon", stars.strength[i].transform, Vector2.zero, new Vector2(120f, 120f));
+                Scenes.Ui<Image>("lock", icon.transform, Vector2.zero, new Vector2(60f, 60f));
             }
             stars.levelup = Btn("levelup", stars.transform, new Vector2(0f, -250f), stars.UnlockPossive);
             choose.actorstars = stars;
 
             // Top board.
-            UITopBoard top = Ui<UITopBoard>("topui", canvas, new Vector2(0f, 490f), new Vector2(Screen.width, 100f));
+            UITopBoard top = Scenes.Ui<UITopBoard>("topui", canvas, new Vector2(0f, 490f), new Vector2(Screen.width, 100f));
             top.uichoose = choose;
             top.back = Btn("back", top.transform, new Vector2(-880f, 0f), choose.BackUI);
             Btn("goldbtn", top.transform, new Vector2(500f, 0f), top.OpenGoldShop);
@@ -94,7 +84,7 @@ namespace AlbeVexPlayer
             ui.topui = top.gameObject;
 
             // Bottom board, arrows.
-            RectTransform bottom = Ui<RectTransform>("bottomui", canvas, new Vector2(0f, -480f), new Vector2(Screen.width, 120f));
+            RectTransform bottom = Scenes.Ui<RectTransform>("bottomui", canvas, new Vector2(0f, -480f), new Vector2(Screen.width, 120f));
             ui.bottomui = bottom.gameObject;
             Btn("weaponbtn", bottom, new Vector2(-600f, 0f), ui.ShowWeaponUI);
             Btn("settingbtn", bottom, new Vector2(-400f, 0f), ui.ShowSettingUI);
@@ -102,58 +92,58 @@ namespace AlbeVexPlayer
             Btn("gemshopbtn", bottom, new Vector2(0f, 0f), ui.ShowGemShopUI);
             Btn("levelchoosebtn", bottom, new Vector2(200f, 0f), ui.ShowLevelChooseUI);
             Btn("backbtn", bottom, new Vector2(800f, 0f), ui.ClearShowUI);
-            ui.leftui = Ui<RectTransform>("leftui", canvas, new Vector2(-880f, 0f), new Vector2(160f, 400f)).gameObject;
+            ui.leftui = Scenes.Ui<RectTransform>("leftui", canvas, new Vector2(-880f, 0f), new Vector2(160f, 400f)).gameObject;
             Btn("leftbtn", ui.leftui.transform, Vector2.zero, ui.ChooseLeftActor);
-            ui.rightui = Ui<RectTransform>("rightui", canvas, new Vector2(880f, 0f), new Vector2(160f, 400f)).gameObject;
+            ui.rightui = Scenes.Ui<RectTransform>("rightui", canvas, new Vector2(880f, 0f), new Vector2(160f, 400f)).gameObject;
             Btn("rightbtn", ui.rightui.transform, Vector2.zero, ui.ChooseRightActor);
 
             // Hero board: the preview (turned by dragging its rotate area), choose button, unlock card and passives.
-            RectTransform board = Ui<RectTransform>("actorBoard", canvas, new Vector2(-450f, 0f), new Vector2(700f, 700f));
+            RectTransform board = Scenes.Ui<RectTransform>("actorBoard", canvas, new Vector2(-450f, 0f), new Vector2(700f, 700f));
             ui.actorBoard = board.gameObject;
-            UIActorShow show = Ui<UIActorShow>("actorshow", board, Vector2.zero, new Vector2(700f, 700f));
-            show.actorbd = Ui<RectTransform>("actorbd", show.transform, Vector2.zero, new Vector2(400f, 500f)).gameObject;
-            show.actorpic = Ui<Image>("actorpic", show.actorbd.transform, Vector2.zero, new Vector2(400f, 500f));
+            UIActorShow show = Scenes.Ui<UIActorShow>("actorshow", board, Vector2.zero, new Vector2(700f, 700f));
+            show.actorbd = Scenes.Ui<RectTransform>("actorbd", show.transform, Vector2.zero, new Vector2(400f, 500f)).gameObject;
+            show.actorpic = Scenes.Ui<Image>("actorpic", show.actorbd.transform, Vector2.zero, new Vector2(400f, 500f));
             show.choosebtn = Btn("choosebtn", show.transform, new Vector2(0f, -300f), show.ChooseActor);
-            UIUnlockActor unlock = Ui<UIUnlockActor>("unlockactor", show.transform, new Vector2(0f, -300f), new Vector2(300f, 100f));
+            UIUnlockActor unlock = Scenes.Ui<UIUnlockActor>("unlockactor", show.transform, new Vector2(0f, -300f), new Vector2(300f, 100f));
             unlock.choosesc = choose;
             show.unlockactor = unlock;
             choose.unlockactor = unlock;
-            UIActorPossive possive = Ui<UIActorPossive>("actorpossive", show.transform, new Vector2(250f, 0f), new Vector2(100f, 400f));
+            UIActorPossive possive = Scenes.Ui<UIActorPossive>("actorpossive", show.transform, new Vector2(250f, 0f), new Vector2(100f, 400f));
             possive.passivemanager = passives;
             possive.posiveList = new Image[3];
             for (int i = 0; i < possive.posiveList.Length; i++)
             {
-                possive.posiveList[i] = Ui<Image>("possive" + i, possive.transform, new Vector2(0f, 120f - 120f * i), new Vector2(80f, 80f));
-                Ui<Image>("owned", possive.posiveList[i].transform, Vector2.zero, new Vector2(80f, 80f));
+                possive.posiveList[i] = Scenes.Ui<Image>("possive" + i, possive.transform, new Vector2(0f, 120f - 120f * i), new Vector2(80f, 80f));
+                Scenes.Ui<Image>("owned", possive.posiveList[i].transform, Vector2.zero, new Vector2(80f, 80f));
             }
             show.actorpossive = possive;
             choose.actorpossive = possive;
             ui.actorshow = show;
-            ActorRotate rotate = Ui<ActorRotate>("rotatearea", board, Vector2.zero, new Vector2(500f, 600f));
+            ActorRotate rotate = Scenes.Ui<ActorRotate>("rotatearea", board, Vector2.zero, new Vector2(500f, 600f));
             rotate.actorshow = show;
 
             // Weapon, settings and gold/gem shop pages.
-            WeaponList weapons = Ui<WeaponList>("weaponui", canvas, Vector2.zero, new Vector2(1200f, 800f));
+            WeaponList weapons = Scenes.Ui<WeaponList>("weaponui", canvas, Vector2.zero, new Vector2(1200f, 800f));
             weapons.uilvsc = ui;
-            weapons.scroll = Ui<ScrollRect>("scroll", weapons.transform, Vector2.zero, new Vector2(1100f, 700f));
+            weapons.scroll = Scenes.Ui<ScrollRect>("scroll", weapons.transform, Vector2.zero, new Vector2(1100f, 700f));
             ui.weaponui = weapons.gameObject;
-            UIBase setting = Ui<UIBase>("settingui", canvas, new Vector2(0f, Screen.height), new Vector2(800f, 600f));
+            UIBase setting = Scenes.Ui<UIBase>("settingui", canvas, new Vector2(0f, Screen.height), new Vector2(800f, 600f));
             setting.uilvsc = ui;
             ui.settingui = setting.gameObject;
-            UIGoldGemShop shop = Ui<UIGoldGemShop>("goldGemui", canvas, Vector2.zero, new Vector2(1200f, 800f));
+            UIGoldGemShop shop = Scenes.Ui<UIGoldGemShop>("goldGemui", canvas, Vector2.zero, new Vector2(1200f, 800f));
             shop.uilvsc = ui;
             ui.goldGemui = shop.gameObject;
 
             // Level list: section buttons cloned from the template, level buttons of the chosen section, start.
-            LevelList levels = Ui<LevelList>("levelChooseui", canvas, Vector2.zero, new Vector2(1200f, 800f));
+            LevelList levels = Scenes.Ui<LevelList>("levelChooseui", canvas, Vector2.zero, new Vector2(1200f, 800f));
             levels.uilvsc = ui;
-            levels.content = Ui<RectTransform>("content", levels.transform, new Vector2(-400f, 0f), new Vector2(300f, 700f));
-            levels.iconmodule = Ui<Image>("iconmodule", levels.content, new Vector2(0f, 300f), new Vector2(280f, 80f));
+            levels.content = Scenes.Ui<RectTransform>("content", levels.transform, new Vector2(-400f, 0f), new Vector2(300f, 700f));
+            levels.iconmodule = Scenes.Ui<Image>("iconmodule", levels.content, new Vector2(0f, 300f), new Vector2(280f, 80f));
             levels.iconmodule.gameObject.AddComponent<UIButtonSection>();
             levels.sectionList = new GameObject[3];
             for (int i = 0; i < levels.sectionList.Length; i++)
             {
-                levels.sectionList[i] = Ui<Image>("section" + i, levels.transform, new Vector2(-400f, 300f - 100f * i), new Vector2(280f, 80f)).gameObject;
+                levels.sectionList[i] = Scenes.Ui<Image>("section" + i, levels.transform, new Vector2(-400f, 300f - 100f * i), new Vector2(280f, 80f)).gameObject;
                 levels.sectionList[i].SetActive(false);
             }
             levels.levelBtnList = new GameObject[3];
@@ -175,10 +165,10 @@ namespace AlbeVexPlayer
             });
 
             // Hero list page, opened from the hero board.
-            ActorList actors = Ui<ActorList>("actorlist", canvas, new Vector2(0f, -300f), new Vector2(1200f, 200f));
+            ActorList actors = Scenes.Ui<ActorList>("actorlist", canvas, new Vector2(0f, -300f), new Vector2(1200f, 200f));
             actors.uilvsc = ui;
-            actors.content = Ui<RectTransform>("content", actors.transform, Vector2.zero, new Vector2(1100f, 160f));
-            actors.iconmodule = Ui<Button>("iconmodule", actors.content, new Vector2(-480f, 0f), new Vector2(120f, 120f));
+            actors.content = Scenes.Ui<RectTransform>("content", actors.transform, Vector2.zero, new Vector2(1100f, 160f));
+            actors.iconmodule = Scenes.Ui<Button>("iconmodule", actors.content, new Vector2(-480f, 0f), new Vector2(120f, 120f));
             actors.iconmodule.gameObject.AddComponent<UIButtonActor>();
             actors.actorList = ActorConfig.GetIns().actorlist;
             Btn("herosbtn", board, new Vector2(-250f, -300f), () =>
@@ -190,12 +180,12 @@ namespace AlbeVexPlayer
             });
 
             // Level panel over a section picture, with its level buttons and the go-to-game popup.
-            UIStartGame start = Ui<UIStartGame>("startgame", canvas, Vector2.zero, new Vector2(1200f, 800f));
+            UIStartGame start = Scenes.Ui<UIStartGame>("startgame", canvas, Vector2.zero, new Vector2(1200f, 800f));
             start.uilvsc = ui;
             start.curve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
-            start.secboard = Ui<RectTransform>("secboard", start.transform, new Vector2(-300f, 0f), new Vector2(500f, 600f)).gameObject;
-            start.lvboard = Ui<RectTransform>("lvboard", start.transform, new Vector2(300f, 0f), new Vector2(500f, 600f)).gameObject;
-            UIGotoGame gotoGame = Ui<UIGotoGame>("gotogame", start.lvboard.transform, Vector2.zero, new Vector2(400f, 300f));
+            start.secboard = Scenes.Ui<RectTransform>("secboard", start.transform, new Vector2(-300f, 0f), new Vector2(500f, 600f)).gameObject;
+            start.lvboard = Scenes.Ui<RectTransform>("lvboard", start.transform, new Vector2(300f, 0f), new Vector2(500f, 600f)).gameObject;
+            UIGotoGame gotoGame = Scenes.Ui<UIGotoGame>("gotogame", start.lvboard.transform, Vector2.zero, new Vector2(400f, 300f));
             Btn("gobtn", gotoGame.transform, new Vector2(80f, -100f), gotoGame.GotoGame);
             Btn("closebtn", gotoGame.transform, new Vector2(-80f, -100f), gotoGame.CloseUI);
             start.uiGotoGame = gotoGame;
@@ -203,7 +193,7 @@ namespace AlbeVexPlayer
             start.levelBtnList[0] = Btn("protobtn", start.lvboard.transform, new Vector2(0f, 200f), () => start.ChooseLevel(Prototype)).gameObject;
             start.levelBtnList[1] = Btn("automapbtn", start.lvboard.transform, new Vector2(0f, 100f), () => gotoGame.ShowUI(AutoMap)).gameObject;
             Btn("playbtn", start.lvboard.transform, new Vector2(0f, -250f), start.StartGame);
-            Image sectionpic = Ui<Image>("sectionpic", levels.transform, new Vector2(300f, 250f), new Vector2(200f, 120f));
+            Image sectionpic = Scenes.Ui<Image>("sectionpic", levels.transform, new Vector2(300f, 250f), new Vector2(200f, 120f));
             Button sectionbtn = sectionpic.gameObject.AddComponent<Button>();
             sectionbtn.onClick.AddListener(() => start.ShowStartUI(sectionpic.gameObject));
             Btn("closestart", start.transform, new Vector2(500f, 350f), start.HideUI);

@@ -22,11 +22,6 @@ namespace AlbeVexPlayer
             SceneManager.Builders["arcade"] = Arcade;
         }
 
-        private static GameObject Load(string path)
-        {
-            return Resources.Load(path) as GameObject ?? throw new System.InvalidOperationException("No prefab " + path);
-        }
-
         /// <summary>A battle scene in endless mode, with the minimap in the HUD's top right corner.</summary>
         public static void Arcade()
         {
@@ -34,7 +29,7 @@ namespace AlbeVexPlayer
             GameDirector director = Object.FindObjectOfType<GameDirector>();
             director.endless = true;
             director.roomlist = FloorRooms;
-            director.minimap = Object.Instantiate(Load("prefeb/ui/UIMiniMap"), director.uigame.transform, false).GetComponent<UIMiniMap>();
+            director.minimap = Object.Instantiate(Scenes.Load("prefeb/ui/UIMiniMap"), director.uigame.transform, false).GetComponent<UIMiniMap>();
         }
     }
 }

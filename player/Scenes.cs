@@ -22,7 +22,7 @@ namespace AlbeVexPlayer
             OutcomeScenes.Register();
         }
 
-        private static GameObject Canvas(string name)
+        internal static GameObject Canvas(string name)
         {
             var go = new GameObject(name);
             go.AddComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
@@ -30,7 +30,7 @@ namespace AlbeVexPlayer
             return go;
         }
 
-        private static T Ui<T>(string name, Transform parent, Vector2 pos, Vector2 size) where T : Component
+        internal static T Ui<T>(string name, Transform parent, Vector2 pos, Vector2 size) where T : Component
         {
             var go = new GameObject(name);
             var rt = go.AddComponent<RectTransform>();
@@ -66,7 +66,7 @@ namespace AlbeVexPlayer
         /// <summary>Page of each hero stand-in, parallel to ActorConfig.actorlist; [1] is the hero offered for trial.</summary>
         private static readonly string[] ActorPages = { "prefeb/ui/UIChooseActor0", "prefeb/ui/UIChooseActor", "prefeb/ui/UIChooseActor2" };
 
-        private static GameObject Load(string path)
+        internal static GameObject Load(string path)
         {
             return Resources.Load(path) as GameObject ?? throw new System.InvalidOperationException("No prefab " + path);
         }
