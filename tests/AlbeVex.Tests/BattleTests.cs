@@ -316,8 +316,8 @@ namespace AlbeVex.Tests
             Assert.False(Hud.virualjoy.leftJoy.GetComponent<GameInput.VirtualJoy>().enabled);
             Assert.Same(GameSound.GetIns().bossbgm, GameSound.GetIns().GetComponent<AudioSource>().clip);
             Monster butcher = bar.m_boss.GetComponent<Monster>();
-            butcher.BeAttack(new DamageData { damagevalue = 1000 + butcher.GetActorAttribute(AttType.Defence) });
-            Assert.Equal((int)(butcher.GetActorAttribute(AttType.Hp) - 1000), int.Parse(bar.clifetext.text));
+            butcher.BeAttack(new DamageData { damagevalue = 100 + butcher.GetActorAttribute(AttType.Defence) });
+            Assert.Equal((int)(butcher.GetActorAttribute(AttType.Hp) - 100), int.Parse(bar.clifetext.text));
             run.Do("wait 3.5");
             Assert.False(bar.bossshow.gameObject.activeSelf);
             Assert.True(Hud.virualjoy.leftJoy.GetComponent<GameInput.VirtualJoy>().enabled);
