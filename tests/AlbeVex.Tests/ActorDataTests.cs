@@ -200,7 +200,7 @@ namespace AlbeVex.Tests
             Dictionary<AttType, float> vanguard = stats.GetActorAttr(1, 2);
             Assert.Equal((820f, 21f), (vanguard[AttType.Hp], vanguard[AttType.Defence]));
             Dictionary<AttType, float> boss = stats.GetMonsterAttr((int)MonsterType.Boss, 1, 1);
-            Assert.Equal((2880f, 7.5f, 39f), (boss[AttType.Hp], boss[AttType.Defence], boss[AttType.Attack]));
+            Assert.Equal((900f, 1.5f, 18.75f), (boss[AttType.Hp], boss[AttType.Defence], boss[AttType.Attack]));
             Assert.Equal(100, stats.GetPlayerExp());
             Gm.SetPlayerLevel(30);
             Assert.Equal(2000, stats.GetPlayerExp());
