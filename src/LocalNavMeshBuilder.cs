@@ -18,24 +18,11 @@ public class LocalNavMeshBuilder : MonoBehaviour
     private static int s_updateWeight;
 
     private Vector3 m_center;
-    private int m_buildCount;
 
     /// <summary>Asks every builder for a rebuild on its next Update.</summary>
     public static void AddUpdateWeight()
     {
         s_updateWeight++;
-    }
-
-    /// <summary>Rebuilds done so far.</summary>
-    public int BuildCount
-    {
-        get { return m_buildCount; }
-    }
-
-    /// <summary>Centre of the box of the last rebuild.</summary>
-    public Vector3 BuiltCenter
-    {
-        get { return m_center; }
     }
 
     void OnEnable()
@@ -60,7 +47,6 @@ public class LocalNavMeshBuilder : MonoBehaviour
     {
         Vector3 pos = m_Tracked != null ? m_Tracked.position : transform.position;
         m_center = new Vector3(Snap(pos.x, m_Size.x * 0.1f), Snap(pos.y, m_Size.y * 0.1f), Snap(pos.z, m_Size.z * 0.1f));
-        m_buildCount++;
     }
 
     static float Snap(float v, float step)
