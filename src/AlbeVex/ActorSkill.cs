@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 namespace AlbeVex { 
@@ -38,6 +39,10 @@ public class ActorSkill : SkillBase
                     return false;
                 // A zero-length CrossFade switches to the state at once.
                 user.GetComponent<Animator>().CrossFade(animState, 0);
+                // The dash carries the user len units the way it faces over timelen seconds, with
+                // the after-image on meanwhile.
+                user.transform.DOBlendableMoveBy(user.transform.forward * len, timelen);
+                user.GetComponent<Hero>().ShowAfterEffect(timelen);
                 return true;
             }
             return false;

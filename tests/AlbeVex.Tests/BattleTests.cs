@@ -660,10 +660,16 @@ namespace AlbeVex.Tests
         {
             using var run = Level();
             Animator anim = HeroNow.GetComponent<Animator>();
-            run.Do("click skillBar1");
-            Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("sprint"));
-            run.Do("wait 0.4", "click skillBar1");
+            Vector3 start = HeroNow.transform.position;
+            run.Do("key Jump");
+            Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("sprint") && HeroNow.aftereff._OpenAfterImage);
+            run.Do("wait 0.4");
+            // The dash carries the hero len (3) units the way it faces; with no charge left a press moves nothing.
+            Near(start + HeroNow.transform.forward * 3f, HeroNow.transform.position);
+            Assert.False(HeroNow.aftereff._OpenAfterImage);
+            run.Do("key Jump", "wait 0.4");
             Assert.False(anim.GetCurrentAnimatorStateInfo(0).IsName("sprint"));
+            Near(start + HeroNow.transform.forward * 3f, HeroNow.transform.position);
             run.Do("wait 2", "click skillBar1");
             Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("sprint"));
         }
