@@ -3,5 +3,6 @@ namespace AlbeVex
     public enum ExplorSkillType
     {
         ClickButton = 0,
+        DragAim = 1,
     }
 }

@@ -53,7 +53,7 @@ namespace AlbeVex.Tests
             Assert.True(id != "ranger" || hero.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("sprint"));
             Assert.True(id != "vanguard" || hero.GetComponentInChildren<HeroShield>() != null);
             Assert.True(id != "engineer" || GameRun.Find<AutoBase>() != null);
-            run.Do("click skillbar2", "wait 0.1");
+            run.Do("down skillbar2", "up skillbar2", "wait 0.1");
             Assert.Equal(1.5f, hero.GetActorAttribute(AttType.AttackSpeed));
             run.Do("wait 3");
             Assert.Equal(ShootState.Hold, hero.shootState);

@@ -640,18 +640,24 @@ namespace AlbeVex.Tests
         public void J27_ASkillButtonSpendsItsChargeAndRefillsAfterTheCooldown()
         {
             using var run = Level(Arm(2, 0));
+            // The starting gun's skill is aimed: a click alone does nothing; the press shows the range and arrow, the
+            // drag aims it with the bar's stick, the release fires it.
             run.Do("click skillbar2", "wait 0.1");
+            Assert.Equal(1f, HeroNow.GetActorAttribute(AttType.AttackSpeed));
+            run.Do("down skillbar2", "drag skillbar2 1760 480", "wait 0.1");
+            Assert.True(HeroNow.heroCanvas.skillArrow.activeSelf && HeroNow.SkillInput.x > 0.9f);
+            run.Do("up skillbar2", "wait 0.1");
             Assert.Equal(1.5f, HeroNow.GetActorAttribute(AttType.AttackSpeed));
             // The hold bar runs down over the buff's time; no second use until the cooldown is over.
             Assert.InRange(Hud.skillbar2.iconlight.fillAmount, 0.9f, 1f);
             run.Do("wait 5.5");
             Assert.Equal(1f, HeroNow.GetActorAttribute(AttType.AttackSpeed));
-            run.Do("click skillbar2", "wait 0.1");
+            run.Do("down skillbar2", "up skillbar2", "wait 0.1");
             Assert.Equal(1f, HeroNow.GetActorAttribute(AttType.AttackSpeed));
             run.Do("wait 12");
             run.Do("key Jump", "wait 0.1");
             Assert.Equal("sprint", HeroNow.GetComponent<Animator>().states.First(s => HeroNow.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(s.name)).name);
-            run.Do("click skillbar2", "wait 0.1");
+            run.Do("down skillbar2", "up skillbar2", "wait 0.1");
             Assert.Equal(1.5f, HeroNow.GetActorAttribute(AttType.AttackSpeed));
         }
 

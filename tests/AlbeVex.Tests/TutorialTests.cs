@@ -227,9 +227,11 @@ namespace AlbeVex.Tests
             Until(run, () => Time.timeScale == 0f, 2f, "time to stop");
             Assert.Equal(5, skill2.child.childCount);
             Assert.Same(Hud.skillbar2.gameObject, Lit);
-            run.Do("wait 3");
+            run.Do("wait 3", "click light", "wait 0.1");
             Assert.Equal(0f, Time.timeScale);
-            run.Do("click light", "wait 0.1");
+            // The hand teaches a drag: the skill fires on the release.
+            Vector3 p = Lit.transform.position;
+            run.Do("down light", "drag light " + (p.x + 100) + " " + p.y, "up light", "wait 0.1");
             Assert.Equal(1f, Time.timeScale);
             ShootAll(run, skill2.child, "autoShootJoy");
             run.Do("wait 0.2");
