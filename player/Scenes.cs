@@ -40,7 +40,7 @@ namespace AlbeVexPlayer
             return go.AddComponent<T>();
         }
 
-        /// <summary>The title: UIStartScene with its title and side images; the background button starts the game.</summary>
+        /// <summary>The title: UIStartScene with its title and side images; the background button starts the game, the continue button plays the arcade.</summary>
         public static void StartScene()
         {
             Transform canvas = Canvas("StartCanvas").transform;
@@ -53,6 +53,7 @@ namespace AlbeVexPlayer
             ui.right = Ui<Image>("right", canvas, new Vector2(600f, 0f), new Vector2(500f, 800f));
             ui.resetbtn = Ui<Button>("resetbtn", canvas, new Vector2(800f, -450f), new Vector2(200f, 80f));
             ui.resetbtn.onClick.AddListener(ui.NewGame);
+            Ui<Button>("continuebtn", canvas, new Vector2(800f, -350f), new Vector2(200f, 80f)).onClick.AddListener(ui.ContinueGame);
             ui.versiontext = Ui<Text>("versiontext", canvas, new Vector2(800f, -500f), new Vector2(300f, 40f));
         }
 

@@ -41,7 +41,7 @@ namespace AlbeVex.Tests
                 Gm.SetAutoLevel(floor);
                 save?.Invoke();
             });
-            run.Do("tap UIStartScene.ContinueGame", "wait 3");
+            run.Do("click continuebtn", "wait 3");
             return run;
         }
 

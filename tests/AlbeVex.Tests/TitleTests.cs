@@ -65,11 +65,13 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J04_ContinueLoadsArcade()
+        public void J04_ContinueLoadsArcadeAndPlaysItsFloor()
         {
-            using var run = new GameRun();
-            run.Do("tap UIStartScene.ContinueGame");
+            using var run = new GameRun(save: Finished);
+            run.Do("click continuebtn", "wait 3");
             Assert.Equal("arcade", run.Scene);
+            Assert.Contains("text UIGamePlay(Clone)/UIMiniMap(Clone)/level: F:1", run.Do("show"));
+            Assert.NotNull(GameRun.Find<ActionCreater>());
         }
 
         [Fact]
