@@ -690,7 +690,7 @@ namespace AlbeVex.Tests
         public void J93_TheCharacterSheetListsTheHeroAndItsGuns()
         {
             using var run = Hub(save: () => Unlock(1));
-            run.Do("tap UIHeroBar.OnHeadPhotoOnClick", "wait 0.5");
+            run.Do("click heroBar/icon", "wait 0.5");
             UICharacter sheet = Top<UICharacter>();
             Assert.True(sheet.characterItemList.Count > 0);
             Assert.Contains("content/item(Clone)/nametext: Life", run.Do("show"));
@@ -708,7 +708,7 @@ namespace AlbeVex.Tests
         public void J93_OutsideTheHubTheSheetPausesTheGameAndOnlyShows()
         {
             using var run = new GameRun(LevelConfig.GetIns().GetLevelData(0, 0, 0).scname, save: () => PlayerPrefs.SetInt("TutoriolStep", 14));
-            run.Do("wait 3", "tap UIHeroBar.OnHeadPhotoOnClick", "wait 0.5");
+            run.Do("wait 3", "click heroBar/icon", "wait 0.5");
             UICharacter sheet = Top<UICharacter>();
             Assert.Equal(0f, Time.timeScale);
             Assert.False(sheet.ReplaceBtn.interactable || sheet.LookBtn.interactable);
@@ -720,7 +720,7 @@ namespace AlbeVex.Tests
         public void J94_ASlotsGunIsReplacedOrAnEmptySlotFilled()
         {
             using var run = Hub(save: () => { Unlock(1); Unlock(5); Gm.SetAttributeLevel(4, 1); });
-            run.Do("tap UIHeroBar.OnHeadPhotoOnClick", "wait 0.5");
+            run.Do("click heroBar/icon", "wait 0.5");
             UICharacter sheet = Top<UICharacter>();
             // Replace the gun in slot 1: the list offers the unlocked guns not equipped.
             run.Do("click replacebtn", "wait 0.5");
