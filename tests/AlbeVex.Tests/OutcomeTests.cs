@@ -170,16 +170,18 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J08_RestartReloadsTheLevelAndTheTitleIsOneTapAway()
+        public void J08_RestartReloadsTheLevelWithItsTimerAtZero()
         {
-            using var run = Level();
+            using var run = Level(() => AutoMapConfig.GetIns().ResetGame(GameMode.Level, 0, 1, 0));
             GameDirector first = GameRun.Find<GameDirector>();
-            run.Do("tap UIGamePlay.GameRestart", "wait 3");
+            Assert.Contains("topboard/gametime: 00:02", run.Do("show"));
+            run.Do("click restartbtn", "wait 0.5");
             Assert.Equal("Level_0", run.Scene);
             Assert.True(first == null);
             Assert.NotNull(GameRun.Find<GameDirector>());
-            run.Do("tap UIGamePlay.GotoStartScreen", "wait 1");
-            Assert.Equal("StartScene", run.Scene);
+            string shown = run.Do("show");
+            Assert.Contains("topboard/gameLevel: 1-2", shown);
+            Assert.Contains("topboard/gametime: 00:00", shown);
         }
 
         [Fact]
