@@ -105,6 +105,9 @@ namespace AlbeVexPlayer
             new GameObject("EventSystem").AddComponent<EventSystem>();
             hq.heroCamera = Object.Instantiate(Load("prefeb/camera/VirtualCamera")).GetComponent<VirtualCamera>();
             hq.uigame = Object.Instantiate(Load("prefeb/ui/UIGamePlay")).GetComponent<UIGamePlay>();
+            // The hub's HUD has no pause or restart: there the back key leaves the game (UIGamePlay.CancelPress).
+            hq.uigame.topboard.Find("pausebtn").gameObject.SetActive(false);
+            hq.uigame.topboard.Find("restartbtn").gameObject.SetActive(false);
             hq.heroLoader = Load("prefeb/actor/HeroLoader").GetComponent<HeroLoader>();
             hq.loottrans = new GameObject("loottrans").transform;
             hq.dialogueList = Load("prefeb/ui/DialogueList");

@@ -163,19 +163,12 @@ namespace AlbeVex.Tests
                 Assert.Null(Hud.GetTopUI());
                 Assert.Equal(1f, Time.timeScale);
             }
+            // The hub's HUD has no pause or restart button. With nothing open, the back key in the hub leaves through
+            // the SDK; during a transition it does nothing.
             using var hub = Hub();
-            hub.Do("click pausebtn", "wait 0.5");
-            Assert.NotNull(Hud.GetTopUI().GetComponent<UIPause>());
-            Assert.Equal(0f, Time.timeScale);
-            Assert.False(StickOn(Hud.virualjoy.leftJoy));
-            Assert.Contains("text UIGamePlay(Clone)/UIPause(Clone)/board/title: Paused", hub.Do("show"));
-            hub.Do("key Cancel");
-            Assert.Null(Hud.GetTopUI());
-            hub.Do("wait 0.6");
-            Assert.Equal(1f, Time.timeScale);
-            Assert.True(StickOn(Hud.virualjoy.leftJoy));
-            Assert.Null(GameRun.Find<UIPause>());
-            // With nothing open, the back key in the hub leaves through the SDK; during a transition it does nothing.
+            string shown = hub.Do("show");
+            Assert.DoesNotContain("pausebtn", shown);
+            Assert.DoesNotContain("restartbtn", shown);
             Hud.ShowUITransition(false);
             hub.Do("key Cancel");
             Assert.DoesNotContain("org.SdkHelper.Exit()", AndroidJavaClass.Calls);
@@ -187,15 +180,16 @@ namespace AlbeVex.Tests
         [Fact]
         public void J14_PopupsStackBlurAndHideTheSticksUntilTheLastCloses()
         {
-            using var run = Hub();
-            var blur = Hq.heroCamera.mycamera.GetComponent<UnityStandardAssets.ImageEffects.Blur>();
+            using var run = new GameRun(LevelConfig.GetIns().GetLevelData(0, 0, 0).scname, save: () => PlayerPrefs.SetInt("TutoriolStep", 14));
+            run.Do("wait 3");
+            var blur = AutoGameControl.GetIns().heroCamera.mycamera.GetComponent<UnityStandardAssets.ImageEffects.Blur>();
             Assert.False(blur.enabled);
             run.Do("click optionbtn", "wait 0.5");
             GameObject option = Hud.GetTopUI();
             Assert.True(blur.enabled);
             Assert.False(StickOn(Hud.virualjoy.leftJoy));
             Near(new Vector3(0f, 120f, 0f), Hud.topboard.anchoredPosition3D);
-            run.Do("tap UIGamePlay.PauseGame", "wait 0.5");
+            run.Do("click pausebtn", "wait 0.5");
             GameObject pause = Hud.GetTopUI();
             Assert.NotSame(option, pause);
             Near(Vector3.zero, option.GetComponent<UIAnimation>().board.localScale);
