@@ -40,7 +40,7 @@ namespace AlbeVexPlayer
             return go.AddComponent<T>();
         }
 
-        /// <summary>The title: UIStartScene with its title and side images; the background button starts the game.</summary>
+        /// <summary>The title: UIStartScene with its title and side images; the background button starts the game, the continue button plays the arcade.</summary>
         public static void StartScene()
         {
             Transform canvas = Canvas("StartCanvas").transform;
@@ -53,6 +53,7 @@ namespace AlbeVexPlayer
             ui.right = Ui<Image>("right", canvas, new Vector2(600f, 0f), new Vector2(500f, 800f));
             ui.resetbtn = Ui<Button>("resetbtn", canvas, new Vector2(800f, -450f), new Vector2(200f, 80f));
             ui.resetbtn.onClick.AddListener(ui.NewGame);
+            Ui<Button>("continuebtn", canvas, new Vector2(800f, -350f), new Vector2(200f, 80f)).onClick.AddListener(ui.ContinueGame);
             ui.versiontext = Ui<Text>("versiontext", canvas, new Vector2(800f, -500f), new Vector2(300f, 40f));
         }
 
@@ -104,6 +105,9 @@ namespace AlbeVexPlayer
             new GameObject("EventSystem").AddComponent<EventSystem>();
             hq.heroCamera = Object.Instantiate(Load("prefeb/camera/VirtualCamera")).GetComponent<VirtualCamera>();
             hq.uigame = Object.Instantiate(Load("prefeb/ui/UIGamePlay")).GetComponent<UIGamePlay>();
+            // The hub's HUD has no pause or restart: there the back key leaves the game (UIGamePlay.CancelPress).
+            hq.uigame.topboard.Find("pausebtn").gameObject.SetActive(false);
+            hq.uigame.topboard.Find("restartbtn").gameObject.SetActive(false);
             hq.heroLoader = Load("prefeb/actor/HeroLoader").GetComponent<HeroLoader>();
             hq.loottrans = new GameObject("loottrans").transform;
             hq.dialogueList = Load("prefeb/ui/DialogueList");
