@@ -151,9 +151,9 @@ namespace AlbeVex.Tests
         public void J73_QuitFromPauseGoesToTheHub()
         {
             using var run = Level();
-            run.Do("tap UIGamePlay.PauseGame", "wait 0.5");
+            run.Do("click pausebtn", "wait 0.5");
             Assert.Equal(0f, Time.timeScale);
-            run.Do("tap UIPause.Exit", "wait 3");
+            run.Do("click exitbtn", "wait 3");
             Assert.Equal("archor", run.Scene);
             Assert.Equal(0, AutoMapConfig.GetIns().HeadPosIndex);
             Assert.Equal(1f, Time.timeScale);
@@ -165,7 +165,7 @@ namespace AlbeVex.Tests
         {
             using var run = Level();
             AutoMapConfig.GetIns().GameMode = GameMode.Tutorial;
-            run.Do("tap UIGamePlay.PauseGame", "wait 0.5", "tap UIPause.Exit", "wait 1");
+            run.Do("click pausebtn", "wait 0.5", "click exitbtn", "wait 1");
             Assert.Equal("StartScene", run.Scene);
         }
 
