@@ -73,7 +73,7 @@ namespace AlbeVex.Tests
             Transform npc = AutoGameControl.GetIns().headquarter.mapModuleList[1].Npclist[0].transform;
             HeroNow.transform.position = npc.position + new Vector3(0f, 0f, -1.5f);
             run.Do("wait 0.2", "click enterBar", "wait 0.5");
-            Assert.Contains("UIChooseLevel(Clone)/levelname: 1-1", run.Do("show"));
+            Assert.Contains("UIChooseLevel(Clone)/board/levelname: 1-1", run.Do("show"));
             run.Do("click startgameBtn", "wait 3");
             Assert.Equal("Level_0", run.Scene);
             AutoMapConfig map = AutoMapConfig.GetIns();
@@ -82,6 +82,30 @@ namespace AlbeVex.Tests
             Assert.Contains(AndroidJavaClass.Calls, c => c.Contains("level_0_0"));
             Assert.Same(GameRun.Find<GameDirector>().gameObject, AutoGameControl.GetIns().actDirector);
             Assert.Equal("1-1", Hud.gameLevel.text);
+        }
+
+        [Fact]
+        public void J06_TheLevelPageChoosesAnOpenLevelOfAnOpenSection()
+        {
+            // Section 2 open to its level 2; level 1-4 holds targets 1 and 3.
+            using var run = new GameRun("archor", save: () =>
+            {
+                Finished();
+                PlayerPrefs.SetInt("ClearSection_0", 1);
+                PlayerPrefs.SetInt("ClearLevel_1_0", 1);
+                PlayerPrefs.SetInt("LevelStars_0_3_0", 5);
+            });
+            run.Do("wait 1.5");
+            HeroNow.transform.position = AutoGameControl.GetIns().headquarter.mapModuleList[1].Npclist[0].transform.position + new Vector3(0f, 0f, -1.5f);
+            run.Do("wait 0.2", "click enterBar", "wait 0.5", "click level4", "click nextSectionBtn");
+            Assert.Contains("UIChooseLevel(Clone)/board/levelname: 2-2", run.Do("show"));
+            run.Do("click prevSectionBtn", "click level3");
+            string shown = run.Do("show");
+            Assert.Contains("UIChooseLevel(Clone)/board/levelname: 1-4", shown);
+            Assert.Contains("UIChooseLevel(Clone)/board/target1: Clear the level within 150 seconds", shown);
+            Assert.Equal(new[] { true, false, true }, Hud.GetTopUI().GetComponent<UIChooseLevel>().stars.Select(s => s.gameObject.activeSelf).ToArray());
+            run.Do("click startgameBtn", "wait 3");
+            Assert.Equal((0, 3), (AutoMapConfig.GetIns().GameSection, AutoMapConfig.GetIns().GameLevel));
         }
 
         [Fact]

@@ -215,7 +215,7 @@ namespace AlbeVex.Tests
             Assert.Contains("rewardboard/itemmodu(Clone)/count: x100", run.Do("show"));
             run.Do("tap UIGameFinish.GameFinish", "wait 3");
             Assert.Equal("archor", run.Scene);
-            Assert.Contains("UIChooseLevel(Clone)/levelname: 1-2", run.Do("show"));
+            Assert.Contains("UIChooseLevel(Clone)/board/levelname: 1-2", run.Do("show"));
         }
 
         [Fact]
