@@ -92,9 +92,9 @@ namespace AlbeVexPlayer
         /// <summary>
         /// The hub: Headquarter (made first, so that its Awake registers the HUD and the camera in AutoGameControl
         /// before they wake) with its nav mesh builder, the shared HUD and camera rig, the hero loader, nine sections
-        /// on a ring around the base (section i's NPC 12 units out, its spawn point 8 units out; section 6 holds the
-        /// lottery machine), the hero stand-ins behind the base, the level and endless mode triggers, and the
-        /// tutorial's dialogue list.
+        /// on a ring around the base (section i's NPC 12 units out, its spawn point 8 units out; section 2 also holds the
+        /// gun shop's NPC, section 6 the lottery machine), the hero stand-ins behind the base, the level and endless
+        /// mode triggers, and the tutorial's dialogue list.
         /// </summary>
         public static void Archor()
         {
@@ -127,6 +127,10 @@ namespace AlbeVexPlayer
                 hm.Npclist = ModulePages[i] == null
                     ? new UICreatTrigger[0]
                     : new[] { Npc("npc" + i, module.transform, Ring(angle, 12f), ModulePages[i]) };
+                if (i == 2)
+                {
+                    hm.Npclist = new[] { hm.Npclist[0], Npc("gunshop", module.transform, Ring(angle - 15f, 12f), "prefeb/ui/UIGunShop") };
+                }
                 if (i == 6)
                 {
                     LotteryModule lottery = module.AddComponent<LotteryModule>();

@@ -43,10 +43,10 @@ namespace AlbeVex.Tests
             return top != null ? top.GetComponent<T>() : null;
         }
 
-        /// <summary>Walks up to the NPC of that hub section and opens its page.</summary>
-        private static T Npc<T>(GameRun run, int module) where T : Component
+        /// <summary>Walks up to that NPC (the first by default) of that hub section and opens its page.</summary>
+        private static T Npc<T>(GameRun run, int module, int index = 0) where T : Component
         {
-            Transform npc = AutoGameControl.GetIns().headquarter.mapModuleList[module].Npclist[0].transform;
+            Transform npc = AutoGameControl.GetIns().headquarter.mapModuleList[module].Npclist[index].transform;
             HeroNow.transform.position = npc.position + new Vector3(0.5f, 0f, 0f);
             run.Do("wait 0.2", "click enterBar", "wait 0.5");
             return Top<T>();
@@ -57,14 +57,6 @@ namespace AlbeVex.Tests
         {
             Commands.Click(c.gameObject);
             run.Do("wait 0.5");
-        }
-
-        /// <summary>Opens a page the way its caller pushes it on the HUD.</summary>
-        private static T Push<T>(GameRun run, string page) where T : Component
-        {
-            T ui = Hud.PushUI(Resources.Load<GameObject>("prefeb/ui/" + page)).GetComponent<T>();
-            run.Do("wait 0.5");
-            return ui;
         }
 
         private static UIGunItem[] GunTiles(UIEquip equip)
@@ -293,7 +285,7 @@ namespace AlbeVex.Tests
         public void J79_TheGunShopRefreshesItsStandsAndSellsForGoldOrGems()
         {
             using var run = Hub(gold: 150, gems: 15, save: () => Gm.ResetShopRefreshTime());
-            UIGunShop shop = Push<UIGunShop>(run, "UIGunShop");
+            UIGunShop shop = Npc<UIGunShop>(run, 2, 1);
             GunAttribute first = GunManager.GetIns().GetGunList()[0].GetGunObj().GetComponent<GunAttribute>();
             Assert.Same(first.icon, shop.goldbuy.icon.sprite);
             Assert.Equal("100", shop.goldbuy.pice.text);
@@ -331,7 +323,7 @@ namespace AlbeVex.Tests
         public void J80_WatchedVideosRevealTheVideoGunAtFive()
         {
             using var run = Hub(save: () => PlayerPrefs.SetInt("VideoGunPros", 3));
-            UIVideoBuy video = Push<UIGunShop>(run, "UIGunShop").videobuy;
+            UIVideoBuy video = Npc<UIGunShop>(run, 2, 1).videobuy;
             Assert.EndsWith("3/5", video.videonum.text);
             Assert.Equal("???%", video.bulletdamage.text);
             run.Do("tap UIVideoBuy.WatchCallBack 0");
