@@ -521,7 +521,9 @@ namespace AlbeVex.Tests
             run.Do("key Cancel", "wait 0.5");
             Assert.True(page.openshopbtn.gameObject.activeSelf);
             run.Do("click openshopbtn", "wait 0.5");
-            Assert.NotNull(Top<UIShop>());
+            // Opened without a page, the shop shows its gift tab only (J74).
+            UIShop shop = Top<UIShop>();
+            Assert.Equal((true, false, false), (shop.giftPage.activeSelf, shop.rechargePage.activeSelf, shop.goldPage.activeSelf));
             Gm.AddCurrencyByType(CurrencyType.Gold, 400);
             run.Do("key Cancel", "wait 0.5");
             Assert.True(page.levelbtn.gameObject.activeSelf);
