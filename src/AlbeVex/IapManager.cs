@@ -5,7 +5,8 @@ namespace AlbeVex
 {
     /// <summary>
     /// The store: started once through the billing plug-in; Buy asks it for an offer, pays the offer's loot on success
-    /// and tells the buyer through OnIapSuccessCall or OnIapFaildCall.
+    /// (a daily discount offer's loot scaled by its discount, as its gem path pays) and tells the buyer through
+    /// OnIapSuccessCall or OnIapFaildCall.
     /// </summary>
     public class IapManager : MonoBehaviour
     {
@@ -13,6 +14,7 @@ namespace AlbeVex
 
         private IapData m_buying;
         private GameObject m_caller;
+        private bool m_discount;
 
         public static IapManager GetIns()
         {
@@ -31,10 +33,11 @@ namespace AlbeVex
             OpenIAB.init(new Options());
         }
 
-        public void Buy(IapData data, GameObject caller)
+        public void Buy(IapData data, GameObject caller, bool discount = false)
         {
             m_buying = data;
             m_caller = caller;
+            m_discount = discount;
             OpenIAB.purchaseProduct(data.pid);
         }
 
@@ -46,7 +49,15 @@ namespace AlbeVex
                 return;
             }
             m_buying = null;
-            data.IapReward();
+            if (m_discount)
+            {
+                GameManager.GetGameManager().SetShopIsBuy(data.pid, data.BuyCount + 1);
+                data.ShopDscountReward();
+            }
+            else
+            {
+                data.IapReward();
+            }
             if (m_caller != null)
             {
                 m_caller.SendMessage("OnIapSuccessCall", data, SendMessageOptions.DontRequireReceiver);

@@ -7,7 +7,7 @@ namespace AlbeVex
     /// A daily discount offer in the equipment shop. A gem offer is paid here: the price is taken,
     /// the purchase counted and the offer's loot granted scaled by its discount
     /// (IapData.ShopDscountReward). A money offer goes through IapManager, which pays the offer's
-    /// loot on success and reports back through OnIapSuccessCall / OnIapFaildCall.
+    /// loot, scaled the same way, on success and reports back through OnIapSuccessCall / OnIapFaildCall.
     /// </summary>
     public class UIButtonGold : MonoBehaviour
     {
@@ -60,7 +60,7 @@ namespace AlbeVex
             }
             else if (m_data.buytype == BuyType.Iap)
             {
-                IapManager.GetIns().Buy(m_data, gameObject);
+                IapManager.GetIns().Buy(m_data, gameObject, true);
             }
         }
 

@@ -245,6 +245,17 @@ namespace AlbeVex.Tests
             // A money offer is refused by the store.
             run.Do("click offer1/buybtn");
             Assert.Equal((5, 0), (Gems, Gm.GetShopIsBuy("gem_1")));
+            // Paid, it gives its 60 gems with their 50% bonus.
+            OpenIAB.SetTestPurchaseResult(true);
+            try
+            {
+                run.Do("click offer1/buybtn", "wait 1");
+            }
+            finally
+            {
+                OpenIAB.SetTestPurchaseResult(false);
+            }
+            Assert.Equal((95, 1), (Gems, Gm.GetShopIsBuy("gem_1")));
             // On another day two new offers are drawn from the discount rows and kept.
             run.Do("key Cancel", "wait 0.5");
             PlayerPrefs.SetString("Time_GunShop", DateTime.Now.AddDays(-1).Ticks.ToString());
