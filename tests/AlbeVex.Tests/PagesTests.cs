@@ -43,10 +43,10 @@ namespace AlbeVex.Tests
             return top != null ? top.GetComponent<T>() : null;
         }
 
-        /// <summary>Walks up to the NPC of that hub section and opens its page.</summary>
-        private static T Npc<T>(GameRun run, int module) where T : Component
+        /// <summary>Walks up to that NPC (the first by default) of that hub section and opens its page.</summary>
+        private static T Npc<T>(GameRun run, int module, int index = 0) where T : Component
         {
-            Transform npc = AutoGameControl.GetIns().headquarter.mapModuleList[module].Npclist[0].transform;
+            Transform npc = AutoGameControl.GetIns().headquarter.mapModuleList[module].Npclist[index].transform;
             HeroNow.transform.position = npc.position + new Vector3(0.5f, 0f, 0f);
             run.Do("wait 0.2", "click enterBar", "wait 0.5");
             return Top<T>();
@@ -57,14 +57,6 @@ namespace AlbeVex.Tests
         {
             Commands.Click(c.gameObject);
             run.Do("wait 0.5");
-        }
-
-        /// <summary>Opens a page the way its caller pushes it on the HUD.</summary>
-        private static T Push<T>(GameRun run, string page) where T : Component
-        {
-            T ui = Hud.PushUI(Resources.Load<GameObject>("prefeb/ui/" + page)).GetComponent<T>();
-            run.Do("wait 0.5");
-            return ui;
         }
 
         private static UIGunItem[] GunTiles(UIEquip equip)
@@ -253,6 +245,17 @@ namespace AlbeVex.Tests
             // A money offer is refused by the store.
             run.Do("click offer1/buybtn");
             Assert.Equal((5, 0), (Gems, Gm.GetShopIsBuy("gem_1")));
+            // Paid, it gives its 60 gems with their 50% bonus.
+            OpenIAB.SetTestPurchaseResult(true);
+            try
+            {
+                run.Do("click offer1/buybtn", "wait 1");
+            }
+            finally
+            {
+                OpenIAB.SetTestPurchaseResult(false);
+            }
+            Assert.Equal((95, 1), (Gems, Gm.GetShopIsBuy("gem_1")));
             // On another day two new offers are drawn from the discount rows and kept.
             run.Do("key Cancel", "wait 0.5");
             PlayerPrefs.SetString("Time_GunShop", DateTime.Now.AddDays(-1).Ticks.ToString());
@@ -293,7 +296,7 @@ namespace AlbeVex.Tests
         public void J79_TheGunShopRefreshesItsStandsAndSellsForGoldOrGems()
         {
             using var run = Hub(gold: 150, gems: 15, save: () => Gm.ResetShopRefreshTime());
-            UIGunShop shop = Push<UIGunShop>(run, "UIGunShop");
+            UIGunShop shop = Npc<UIGunShop>(run, 2, 1);
             GunAttribute first = GunManager.GetIns().GetGunList()[0].GetGunObj().GetComponent<GunAttribute>();
             Assert.Same(first.icon, shop.goldbuy.icon.sprite);
             Assert.Equal("100", shop.goldbuy.pice.text);
@@ -331,7 +334,7 @@ namespace AlbeVex.Tests
         public void J80_WatchedVideosRevealTheVideoGunAtFive()
         {
             using var run = Hub(save: () => PlayerPrefs.SetInt("VideoGunPros", 3));
-            UIVideoBuy video = Push<UIGunShop>(run, "UIGunShop").videobuy;
+            UIVideoBuy video = Npc<UIGunShop>(run, 2, 1).videobuy;
             Assert.EndsWith("3/5", video.videonum.text);
             Assert.Equal("???%", video.bulletdamage.text);
             run.Do("tap UIVideoBuy.WatchCallBack 0");
@@ -529,7 +532,9 @@ namespace AlbeVex.Tests
             run.Do("key Cancel", "wait 0.5");
             Assert.True(page.openshopbtn.gameObject.activeSelf);
             run.Do("click openshopbtn", "wait 0.5");
-            Assert.NotNull(Top<UIShop>());
+            // Opened without a page, the shop shows its gift tab only (J74).
+            UIShop shop = Top<UIShop>();
+            Assert.Equal((true, false, false), (shop.giftPage.activeSelf, shop.rechargePage.activeSelf, shop.goldPage.activeSelf));
             Gm.AddCurrencyByType(CurrencyType.Gold, 400);
             run.Do("key Cancel", "wait 0.5");
             Assert.True(page.levelbtn.gameObject.activeSelf);
