@@ -599,10 +599,16 @@ namespace AlbeVex.Tests
             }
             using (var run = Armed(3))
             {
-                run.Do("down autoShootJoy 1620 240", "wait 1.5");
+                // The mortar's aim line narrows to its start width over the aim delay.
+                run.Do("down autoShootJoy 1620 240", "wait 0.5");
+                LineRenderer line = Gun<GunAmingShoot>().amintrans.GetComponentInChildren<LineRenderer>();
+                Assert.True(line.endWidth > 1f);
+                run.Do("wait 1");
+                Assert.Equal(line.startWidth, line.endWidth, 3);
                 Assert.Empty(Bullets("bullet_shell"));
                 run.Do("up autoShootJoy");
                 Assert.Single(FirstShots(run, "bullet_shell"));
+                Assert.True(line == null);
             }
         }
 
