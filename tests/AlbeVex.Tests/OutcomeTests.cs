@@ -286,6 +286,27 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
+        public void J59_J60_ShotsBreakTheBarrelTheFlowerCannonAndTheCubeAndSetOffTheExplosive()
+        {
+            using var run = Arcade();
+            ActionCreater room = TrapRoom(run);
+            GameObject barrel = Part(room, "barrel").gameObject, cannon = Part(room, "flowercannon").gameObject, cube = Part(room, "breakcube").gameObject;
+            ExplosiveObj bomb = Part(room, "explosive").GetComponent<ExplosiveObj>();
+            // The stick aims east to the right, west to the left.
+            Stand(run, room, 6f, 5f);
+            run.Do("down autoShootJoy 1620 240", "drag autoShootJoy 1720 240", "wait 2", "up autoShootJoy");
+            Stand(run, room, 6f, 8f);
+            run.Do("down autoShootJoy 1620 240", "drag autoShootJoy 1720 240", "wait 2", "drag autoShootJoy 1520 240", "wait 2", "up autoShootJoy");
+            Assert.True(barrel == null && cannon == null && cube == null);
+            Assert.NotEmpty(AutoGameControl.GetIns().lootTrans.GetComponentsInChildren<AutoRewardBase>());
+            Stand(run, room, 5f, 5f);
+            int before = Life;
+            run.Do("down autoShootJoy 1620 240", "drag autoShootJoy 1520 240", "wait 2", "up autoShootJoy", "wait 1.5");
+            Assert.True(bomb == null);
+            Assert.Equal(before - Mathf.RoundToInt(HeroNow.GetActorAttribute(AttType.Hp) * 0.5f), Life);
+        }
+
+        [Fact]
         public void J61_ABurningFloorHurtsEachSecondMudSlowsABeltPushes()
         {
             using var run = Arcade();
