@@ -303,6 +303,14 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
+        public void J17_WithTheDodgeTalentSomeHitsOnTheHeroMiss()
+        {
+            using var run = Level(() => GameManager.GetGameManager().SetAttributeLevel(Array.IndexOf(AttributeConfig.GetIns().attTypes, AttributeType.DODGE), 10));
+            EnterWave(run, 12f);
+            Assert.Contains("damagetext(Clone): Miss", run.Do("show"));
+        }
+
+        [Fact]
         public void J18_TheBossBarSlidesInWithItsNameAndAThreeSecondWarning()
         {
             using var run = Level();

@@ -777,6 +777,7 @@ namespace AlbeVex.Tests
             using var run = Hub(gems: 30);
             UIAttribute page = Npc<UIAttribute>(run, 4);
             UIAttributeModule module = page.attmodule;
+            Assert.Equal(17, page.contant.GetComponentsInChildren<UITalent>().Length);
             // The first talent is chosen: attack, level 0 of 10, 10 gems.
             Assert.Equal(("0", "/10", "10"), (module.currectLv.text, module.nextlv.text, module.lvGem.text));
             run.Do("click Levelup", "wait 0.1");
