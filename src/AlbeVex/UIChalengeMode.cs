@@ -5,7 +5,7 @@ namespace AlbeVex
 {
     /// <summary>
     /// The challenge NPC's page: starts a challenge run from level 0 through
-    /// Headquarter.StartChalenge (the run's later levels follow in battle).
+    /// Headquarter.StartChalenge (a cleared challenge goes back to the hub, where this page opens again).
     /// </summary>
     public class UIChalengeMode : MonoBehaviour
     {

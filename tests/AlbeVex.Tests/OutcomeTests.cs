@@ -238,7 +238,7 @@ namespace AlbeVex.Tests
             Assert.True(HeroNow.gameObject.activeInHierarchy);
             // Cleared, the challenge leads back to its own NPC, whose page opens again.
             for (int i = 0; i < 4; i++) NextRoom(run);
-            run.Do("tap UIGameFinish.GameFinish", "wait 1", "tap UIGameFinish.GameFinish", "wait 3");
+            run.Do("click UIGameFinish(Clone)/board/closebtn", "wait 1", "click UIGameFinish(Clone)/board/closebtn", "wait 3");
             Assert.Equal("archor", run.Scene);
             Assert.Equal(5, AutoMapConfig.GetIns().HeadPosIndex);
             Assert.NotNull(Top<UIChalengeMode>());
