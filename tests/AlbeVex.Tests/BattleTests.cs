@@ -327,6 +327,14 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
+        public void J17_WithTheDodgeTalentSomeHitsOnTheHeroMiss()
+        {
+            using var run = Level(() => GameManager.GetGameManager().SetAttributeLevel(Array.IndexOf(AttributeConfig.GetIns().attTypes, AttributeType.DODGE), 10));
+            EnterWave(run, 12f);
+            Assert.Contains("damagetext(Clone): Miss", run.Do("show"));
+        }
+
+        [Fact]
         public void J18_TheBossBarSlidesInWithItsNameAndAThreeSecondWarning()
         {
             using var run = Level();
@@ -623,10 +631,16 @@ namespace AlbeVex.Tests
             }
             using (var run = Armed(3))
             {
-                run.Do("down autoShootJoy 1620 240", "wait 1.5");
+                // The mortar's aim line narrows to its start width over the aim delay.
+                run.Do("down autoShootJoy 1620 240", "wait 0.5");
+                LineRenderer line = Gun<GunAmingShoot>().amintrans.GetComponentInChildren<LineRenderer>();
+                Assert.True(line.endWidth > 1f);
+                run.Do("wait 1");
+                Assert.Equal(line.startWidth, line.endWidth, 3);
                 Assert.Empty(Bullets("bullet_shell"));
                 run.Do("up autoShootJoy");
                 Assert.Single(FirstShots(run, "bullet_shell"));
+                Assert.True(line == null);
             }
         }
 

@@ -240,7 +240,7 @@ namespace AlbeVex.Tests
             Assert.True(HeroNow.gameObject.activeInHierarchy);
             // Cleared, the challenge leads back to its own NPC, whose page opens again.
             for (int i = 0; i < 4; i++) NextRoom(run);
-            run.Do("tap UIGameFinish.GameFinish", "wait 1", "tap UIGameFinish.GameFinish", "wait 3");
+            run.Do("click UIGameFinish(Clone)/board/closebtn", "wait 1", "click UIGameFinish(Clone)/board/closebtn", "wait 3");
             Assert.Equal("archor", run.Scene);
             Assert.Equal(5, AutoMapConfig.GetIns().HeadPosIndex);
             Assert.NotNull(Top<UIChalengeMode>());
@@ -285,6 +285,27 @@ namespace AlbeVex.Tests
             run.Do("wait 0.1");
             Assert.True(barrel == null && cannon == null && cube == null);
             Assert.NotEmpty(AutoGameControl.GetIns().lootTrans.GetComponentsInChildren<AutoRewardBase>());
+        }
+
+        [Fact]
+        public void J59_J60_ShotsBreakTheBarrelTheFlowerCannonAndTheCubeAndSetOffTheExplosive()
+        {
+            using var run = Arcade();
+            ActionCreater room = TrapRoom(run);
+            GameObject barrel = Part(room, "barrel").gameObject, cannon = Part(room, "flowercannon").gameObject, cube = Part(room, "breakcube").gameObject;
+            ExplosiveObj bomb = Part(room, "explosive").GetComponent<ExplosiveObj>();
+            // The stick aims east to the right, west to the left.
+            Stand(run, room, 6f, 5f);
+            run.Do("down autoShootJoy 1620 240", "drag autoShootJoy 1720 240", "wait 2", "up autoShootJoy");
+            Stand(run, room, 6f, 8f);
+            run.Do("down autoShootJoy 1620 240", "drag autoShootJoy 1720 240", "wait 2", "drag autoShootJoy 1520 240", "wait 2", "up autoShootJoy");
+            Assert.True(barrel == null && cannon == null && cube == null);
+            Assert.NotEmpty(AutoGameControl.GetIns().lootTrans.GetComponentsInChildren<AutoRewardBase>());
+            Stand(run, room, 5f, 5f);
+            int before = Life;
+            run.Do("down autoShootJoy 1620 240", "drag autoShootJoy 1520 240", "wait 2", "up autoShootJoy", "wait 1.5");
+            Assert.True(bomb == null);
+            Assert.Equal(before - Mathf.RoundToInt(HeroNow.GetActorAttribute(AttType.Hp) * 0.5f), Life);
         }
 
         [Fact]
