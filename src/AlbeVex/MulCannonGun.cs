@@ -35,9 +35,7 @@ namespace AlbeVex
                 int newbulletLayer = LayerMask.NameToLayer("Bullet_Hero");
                 newBullet.layer = newbulletLayer;
 
-                // The rotation and transform position use this barrel, but StartMove below is
-                // handed shootTrans.position, so the starting point given to the orbit is the main
-                // muzzle.
+                // Each bullet starts at its own barrel and flies along that barrel's -right.
                 Vector3 birthpos = shoottranslist[i].position;
                 Vector3 shootdir = -shoottranslist[i].right;
                 if (shootdir.magnitude > 0)
@@ -60,7 +58,7 @@ namespace AlbeVex
                         bulletLifeTime = 20;
                     }
                 }
-                newBullet.GetComponent<OrbitBase>().StartMove(null, shootTrans.position, shootdir, bulletSpeed[starsLevel], bulletLifeTime, true);
+                newBullet.GetComponent<OrbitBase>().StartMove(null, birthpos, shootdir, bulletSpeed[starsLevel], bulletLifeTime, true);
             }
 
 

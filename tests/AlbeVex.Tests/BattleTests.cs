@@ -525,6 +525,8 @@ namespace AlbeVex.Tests
                 AttackBase[] volley = FirstShots(run, "bullet_rocket");
                 Assert.Equal(3, volley.Length);
                 Assert.All(volley, r => Assert.Equal(Gun<MulCannonGun>().bulletSize[0], r.range));
+                // Each rocket leaves from its own barrel.
+                Assert.Equal(3, volley.Select(r => r.transform.position).Distinct().Count());
             }
         }
 
