@@ -624,6 +624,8 @@ namespace AlbeVex
         {
             RemoveAllDebuff();
             RemoveAllBuff();
+            // Hidden here so that the show in Revive has its matching hide.
+            SetWeaponShow(false);
             GetComponent<Rigidbody>().velocity = Vector3.zero;
             AutoGameControl.GetIns().heroLoader.deadPos = transform.position;
             Vector3 tv = transform.position;

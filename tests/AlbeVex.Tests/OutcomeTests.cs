@@ -105,6 +105,11 @@ namespace AlbeVex.Tests
             Assert.Null(Top<UIContinue>());
             Assert.Equal(0, AutoMapConfig.GetIns().ReviveTime);
             Assert.Equal(1f, Time.timeScale);
+            // The revive shows the guns that the death hid, so a later hide still hides them.
+            Transform gun = hero.GetComponentInChildren<GunShootBase>().transform;
+            Assert.Equal(Vector3.one, gun.localScale);
+            hero.SetWeaponShow(false);
+            Assert.Equal(Vector3.zero, gun.localScale);
             Die(run);
             Assert.NotNull(Top<UIFaildedLevel>());
             run.Do("tap UIFaildedLevel.ExitLevel", "wait 3");
