@@ -488,7 +488,7 @@ namespace AlbeVex
             jc["plugin1"] = new JSONData(plugin1);
             jc["plugin2"] = new JSONData(plugin2);
             jc["plugin3"] = new JSONData(plugin3);
-            // gundin is not written. After a load it keeps whatever value it had before.
+            jc["gundin"] = new JSONData(this.gundin);
             jc["equepState"] = new JSONData(this.equepState);
             return jc;
         }
@@ -513,6 +513,7 @@ namespace AlbeVex
             plugin1 = jn["plugin1"].AsInt;
             plugin2 = jn["plugin2"].AsInt;
             plugin3 = jn["plugin3"].AsInt;
+            this.gundin = jn["gundin"].AsInt;
             this.equepState = jn["equepState"].AsInt;
         }
 

@@ -135,12 +135,16 @@ namespace AlbeVex.Tests
                 Guns.SetGunEquip(5, 2);
                 Guns.AddGunBaseLevel(5, 5);
                 Guns.AddGunPartPiese(5, 7);
+                Guns.GetGunByID(3).SetGun(2);
                 Guns.SetEquipChooseIndex(1);
                 using var second = new GameRun(prefsFile: first.PrefsFile);
                 GunData rail = Guns.GetGunByID(5);
                 Assert.Equal((3, 5, 7, 2), (rail.gunStarsLevel, rail.gunBaseLevel, rail.gunPartCount, rail.equepState));
                 Assert.Equal(new[] { 5, 2 }, Guns.GetEquipGunList().Select(g => g.gunid));
                 Assert.Equal(1, Guns.GetEquipChooseIndex());
+                // The gun that gun 3 was set to is remembered, so setting another clears it.
+                Guns.GetGunByID(3).SetGun(0);
+                Assert.False(Guns.GetGunByID(2).IsEquip);
                 saved = Gm.GetGunDataList();
             }
 
