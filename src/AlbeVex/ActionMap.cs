@@ -53,6 +53,8 @@ namespace AlbeVex
             airwall.transform.localRotation = new Quaternion();
             airwall.transform.localScale = new Vector3(1, 1, 1);
 
+            LoadMap();
+            LoadAirWall();
             GetCubeBasePos();
             SetMapCubeStartState();
         }
