@@ -42,7 +42,6 @@ public class MapCubeColorEffect : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		Destroy(this.gameObject);
 		m_delay = 0;
 		AddColliderByType();
 		transform.position = transform.position + new Vector3(0,0.1f,0);
