@@ -144,7 +144,7 @@ public class MapCubeColorEffect : MonoBehaviour {
 	{
 		if (triggerPoint == TriggerPoint.Update)
 		{
-			if (other.gameObject.layer == LayerMask.NameToLayer("Map_static"))
+			if (other.gameObject.layer == LayerMask.NameToLayer("Map_floor"))
 			{
 				var data = new ColorEffectData(flashTime, colorcurve.Evaluate(m_delay / speed));
 				other.gameObject.SendMessage("HightLightFadeCube", data, SendMessageOptions.DontRequireReceiver);
