@@ -18,6 +18,7 @@ namespace AlbeVex
 		{
 			attackCount = 0;
 			hasGround = false;
+			bossStep = 0;
 		}
 		public override void GotoNextState(ActorState currectState)
 		{
