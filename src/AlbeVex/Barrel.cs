@@ -24,6 +24,11 @@ namespace AlbeVex
 
         public void BeAttack(DamageData damagenum)
         {
+            // A barrel that has already exploded ignores the hits that land before it is removed.
+            if (m_currectLife <= 0)
+            {
+                return;
+            }
             damagenum.CalDamage(0, 0);
             // Life is clamped at zero, so a hit exactly equal to the remaining life still triggers
             // the explosion.

@@ -37,8 +37,7 @@ namespace AlbeVex
             while (true)
             {
                 Vector3 newpos = Vector3.MoveTowards(loadOBJ.transform.position, m_basepos, speed * Time.deltaTime);
-                // The loop stops before the final step is assigned, so the object rests just short
-                // of m_basepos.
+                // The loop stops before the final step is assigned; that step is set after it.
                 if (newpos == m_basepos)
                 {
                     break;
@@ -46,6 +45,7 @@ namespace AlbeVex
                 loadOBJ.transform.position = newpos;
                 yield return null;
             }
+            loadOBJ.transform.position = m_basepos;
             loadOBJ.SetActive(true);
 
             // Unparenting keeps the loaded object alive when this trigger is destroyed.
