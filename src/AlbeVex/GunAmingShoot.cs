@@ -74,7 +74,7 @@ public override bool CancelFire(GameObject shooter)
 			eff = GameObject.Instantiate (aminline) as GameObject;
 			eff.transform.SetParent (amintrans);
 			eff.transform.localPosition = new Vector3 ();
-			eff.transform.localRotation = new Quaternion ();
+			eff.transform.localRotation = Quaternion.identity;
 		if (eff.GetComponent<ScaleAimingLine> ()) {
 			int index = GetComponent<GunAttribute>().GunData.gunStarsLevel-1;
 			eff.GetComponent<ScaleAimingLine> ().scaledelay = gunShootDelay [index];

@@ -1279,10 +1279,9 @@ namespace AlbeVex
                     float tvalue = m_animator.GetFloat("takeAim");
                     float tvaluetimenow = m_waittime - m_waitdelay - Time.deltaTime;
                     // Eases takeAim toward 1 so it arrives as the aiming time runs out. Example:
-                    // takeAim 0.4, 0.3 s left, 0.02 s frame gives 0.6 * 0.02 / 0.28 ≈ 0.043. When
-                    // the remaining time drops to or below one frame the divisor goes to zero or
-                    // negative, so the next frame normally takes the branch above instead.
-                    float tvalue_oneframe = (1 - tvalue) * Time.deltaTime / tvaluetimenow;
+                    // takeAim 0.4, 0.3 s left, 0.02 s frame gives 0.6 * 0.02 / 0.28 ≈ 0.043. With
+                    // one frame or less left, takeAim goes straight to 1.
+                    float tvalue_oneframe = tvaluetimenow > 0 ? (1 - tvalue) * Time.deltaTime / tvaluetimenow : 1 - tvalue;
                     m_animator.SetFloat("takeAim", tvalue + tvalue_oneframe);
                 }
                 m_animator.SetFloat("lookAim", 1.0f);
