@@ -150,6 +150,7 @@ namespace AlbeVex
 
         /// <summary>
         /// Each redeem row is [code id, then three (type, id, count) triples in columns 1 to 9].
+        /// An id absent from the table gives null.
         /// </summary>
         public CodeData GetCodeDataByIndex(int index)
         {
@@ -164,6 +165,10 @@ namespace AlbeVex
                     codeindex = i;
                     break;
                 }
+            }
+            if (codeindex == -1)
+            {
+                return null;
             }
             index = codeindex;
             // Reads exactly three rewards; j advances by 3 per pass.

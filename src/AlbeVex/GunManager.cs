@@ -263,7 +263,8 @@ namespace AlbeVex
 			catch (System.Exception)
 			{
 				// This is a fresh start: only defaultunlcokgun is unlocked, and it is given equip
-				// state 1 before the new state is saved.
+				// state 1 before the new state is saved. Guns read before the failure are dropped.
+				m_gunlist.Clear ();
 				m_equipchoseindex = 0;
 				for (int i = 0; i < m_gunid.Count; i++) {
 					GunData data = new GunData(m_gunid[i][0].AsInt);

@@ -51,6 +51,7 @@ namespace AlbeVex
                 return;
             }
             hasdrop = true;
+            m_loottype = loottype;
             switch (loottype)
             {
                 case LootRewardType.Null:
