@@ -34,7 +34,7 @@ namespace AlbeVex
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            if (m_isPress == false)
+            if (m_isPress == false || eventData.pointerId != m_touchId)
                 return;
 
             m_isPress = false;
@@ -47,16 +47,17 @@ namespace AlbeVex
             if (m_isPress == false)
                 return;
 
-            Vector3 t;
-            // The pointer id is used as an index into Input.touches. A negative or out-of-range id
-            // falls back to the mouse position.
-            if (Input.touchCount >= (m_touchId + 1) && m_touchId >= 0)
+            Vector3 t = Input.mousePosition;
+            // The pointer id is the fingerId of its touch. With no touch of that id (the mouse)
+            // the mouse position is used.
+            for (int i = 0; i < Input.touchCount; i++)
             {
-                Vector2 t2 = Input.touches[m_touchId].position;
-                t = new Vector3(t2.x, t2.y, 0);
+                if (Input.touches[i].fingerId == m_touchId)
+                {
+                    Vector2 t2 = Input.touches[i].position;
+                    t = new Vector3(t2.x, t2.y, 0);
+                }
             }
-            else
-                t = Input.mousePosition;
 
             // Only horizontal drag counts, and the reference point moves each frame. At 60 fps, a
             // 10 px move in one frame turns the actor by about -8.3 degrees.

@@ -58,12 +58,12 @@ namespace AlbeVex
             while (delay < efdata.flashTime)
             {
                 Color setcolor = new Color();
-                // Interpolates from the dimmed colour back to base, using raw elapsed seconds as
-                // the factor; it reaches base at 1 s, and larger flashTime values overshoot.
-                setcolor.a = (m_baseColor.a - color.a) * delay + color.a;
-                setcolor.r = (m_baseColor.r - color.r) * delay + color.r;
-                setcolor.g = (m_baseColor.g - color.g) * delay + color.g;
-                setcolor.b = (m_baseColor.b - color.b) * delay + color.b;
+                // Interpolates from the dimmed colour back to base over flashTime seconds.
+                float f = delay / efdata.flashTime;
+                setcolor.a = (m_baseColor.a - color.a) * f + color.a;
+                setcolor.r = (m_baseColor.r - color.r) * f + color.r;
+                setcolor.g = (m_baseColor.g - color.g) * f + color.g;
+                setcolor.b = (m_baseColor.b - color.b) * f + color.b;
                 GetComponent<MeshRenderer>().material.color = setcolor;
                 delay += Time.deltaTime;
                 yield return null;
