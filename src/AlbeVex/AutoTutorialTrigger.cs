@@ -1370,13 +1370,13 @@ namespace AlbeVex
             GameManager.GetGameManager().AddCurrencyByType(CurrencyType.Gem, 10);
             GameManager.GetGameManager().SetTutoriolStep(GameManager.GetGameManager().GetTutoriolStep() + 1);
          
-            // Done when attribute 0 reaches a level above 0. Leaving the attribute UI also counts
-            // as done. A null top UI here would throw.
+            // Done when attribute 0 reaches a level above 0. Leaving the attribute UI, or closing
+            // it, also counts as done.
             while (true)
             {
                 bool hasupgrade = false;
                 topui = AutoGameControl.GetIns().uigame.GetTopUI();
-                if (topui.GetComponent<UIAttribute>() != null)
+                if (topui != null && topui.GetComponent<UIAttribute>() != null)
                 {
 
                     AttriButeData adt = AttributeConfig.GetIns().GetAttributeByIndex(0);

@@ -415,6 +415,16 @@ namespace AlbeVex.Tests
                 Assert.Null(Station);
                 PointsAt(GameRun.Find<TargetArrow>(), Hq.GetLoadTransform(1));
             }
+            // Closing the page before upgrading ends the step too.
+            using (var run = Hub(7))
+            {
+                Guided(run, Hq.GetLoadTransform(4).gameObject);
+                Enter<UIAttribute>(run, Npc(4));
+                run.Do("tap UIAttribute.CloseUI", "wait 1.1");
+                Assert.Null(Lit);
+                Assert.Null(Station);
+                Assert.Equal(8, Gm.GetTutoriolStep());
+            }
             using (var run = Hub(8))
             {
                 run.Do("wait 1.5");
