@@ -213,7 +213,8 @@ namespace AlbeVex
             ishide = true;
         }
         /// <summary>
-        /// Fades the mask and ring alpha by 1 per second. From alpha 1 that takes about one second.
+        /// Fades the mask and ring alpha by 1 per real second, so it also ends while the game is
+        /// paused. From alpha 1 that takes about one second.
         /// </summary>
         IEnumerator HideMask()
         {
@@ -225,7 +226,7 @@ namespace AlbeVex
             while (true)
             {
                 Color c = GetComponent<UIMaskFullScreen>().color;
-                c.a -= Time.deltaTime;
+                c.a -= Time.unscaledDeltaTime;
                 if (c.a < 0)
                 {
                     c.a = 0;

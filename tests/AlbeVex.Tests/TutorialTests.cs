@@ -557,6 +557,13 @@ namespace AlbeVex.Tests
             Assert.False(light.gameObject.activeSelf);
             Assert.Equal(dark, mask.color);
             Assert.Equal(GameInput.VirtualJoy.PressType.AllTime, Hud.virualjoy.leftJoy.GetComponent<VirtualJoy>().pressType);
+            // The fade runs on real time, so it also ends while the game stands still.
+            light.LightSwapBtn();
+            TimeManager.GetIns().SetBaseTime(0f);
+            light.HideLight();
+            run.Do("wait 1.1");
+            Assert.False(light.gameObject.activeSelf);
+            TimeManager.GetIns().SetBaseTime(1f);
 
             light.LightSwapBtn();
             light.HideLightInmidiertily();
