@@ -104,12 +104,14 @@ namespace AlbeVex {
                 }
             }
             else {
-                if ( highLightObj != null ) {
-                    if ( highLightObj.GetComponent<HighlightableObject>() != null ) {
+                // A destroyed target compares equal to null; it gets no calls, but the prompt hides.
+                if ( (object)highLightObj != null ) {
+                    if ( highLightObj != null && highLightObj.GetComponent<HighlightableObject>() != null ) {
                         highLightObj.GetComponent<HighlightableObject>().FlashingOff();
                         DestroyImmediate( highLightObj.GetComponent<HighlightableObject>() );
                     }
-                    highLightObj.SendMessage( "InforCall" ,false,SendMessageOptions.DontRequireReceiver);
+                    if ( highLightObj != null )
+                        highLightObj.SendMessage( "InforCall" ,false,SendMessageOptions.DontRequireReceiver);
                     highLightObj = null;
                     transform.DOComplete();
                     transform.localScale = new Vector3(1f,1f,1f);

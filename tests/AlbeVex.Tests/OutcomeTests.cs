@@ -259,10 +259,14 @@ namespace AlbeVex.Tests
             Assert.True(bomb.m_lifePercent < 1f);
             Stand(run, room, bomb.transform.position.x - room.transform.position.x + 1.5f, bomb.transform.position.z - room.transform.position.z);
             int before = Life;
+            Assert.Same(bomb.gameObject, Hud.enterBar.GetEnterObj());
             Hit(bomb.gameObject, 1000);
             Assert.NotNull(GameRun.Find<CirclePlane>());
             run.Do("wait 1.1");
             Assert.True(bomb == null);
+            // The enter prompt it showed goes with it.
+            run.Do("wait 0.3");
+            Assert.Equal(Vector3.zero, Hud.enterBar.transform.localScale);
             Assert.Null(GameRun.Find<CirclePlane>());
             Assert.Equal(before - Mathf.RoundToInt(HeroNow.GetActorAttribute(AttType.Hp) * 0.5f), Life);
             Assert.True(Part(room, "breakcube") == null);
