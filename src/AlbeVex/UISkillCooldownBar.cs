@@ -197,7 +197,7 @@ namespace AlbeVex
             this.m_currectTime += UnityEngine.Time.deltaTime;
             this.UpdateSkillBar();
             // Keyboard or gamepad button fires the same paths as touch: a click for ClickButton
-            // skills, a release for aimed ones.
+            // skills, a press and release for aimed ones.
             if ((this.keyname != string.Empty) && UnityEngine.Input.GetButtonDown(this.keyname))
             {
                 if (this.m_skill.explorType == ExplorSkillType.ClickButton)
@@ -206,6 +206,7 @@ namespace AlbeVex
                 }
                 else
                 {
+                    this.OnPointerDown(null);
                     this.OnPointerUp(null);
                 }
             }
