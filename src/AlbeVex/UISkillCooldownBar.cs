@@ -306,7 +306,9 @@ namespace AlbeVex
                 this.m_currectNum--;
                 if (this.m_skill.step == SkillStep.HoldTime)
                 {
+                    // The hold is timed from 0, whatever part of the next charge had elapsed.
                     this.m_isHold = true;
+                    this.m_currectTime = 0f;
                     this.iconlight.fillAmount = 1f;
                     this.icon.color = new Color(0.5f, 0.5f, 0.5f, 1f);
                 }
