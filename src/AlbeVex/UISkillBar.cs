@@ -131,8 +131,14 @@ namespace AlbeVex
             {
                 m_lightNum--;
 
+                // The spent charge empties the bar, so energy fills it again from 0.
                 if (m_lightNum == 0)
                 {
+                    if (m_energyT != null)
+                    {
+                        m_energyT.Kill(false);
+                    }
+                    SetSkillInfor(0, m_maxEnergy, 0, m_size);
                 }
 
             }
