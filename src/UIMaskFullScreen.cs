@@ -21,11 +21,11 @@ public class UIMaskFullScreen : MaskableGraphic, ICanvasRaycastFilter
 
     /// <summary>
     /// Returning false inside the arrow rect lets clicks pass through the hole to whatever is
-    /// below; everywhere else this graphic takes the raycast.
+    /// below; everywhere else, and everywhere while no arrow is set, this graphic takes the raycast.
     /// </summary>
     public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
     {
-        return !RectTransformUtility.RectangleContainsScreenPoint(arrow, sp, eventCamera);
+        return !arrow || !RectTransformUtility.RectangleContainsScreenPoint(arrow, sp, eventCamera);
     }
 
     public void DoUpdate()
