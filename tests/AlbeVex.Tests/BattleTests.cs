@@ -304,6 +304,8 @@ namespace AlbeVex.Tests
             Assert.NotNull(TextSaying("Miss"));
             HeroNow.BeAttack(new DamageData { damagevalue = -40 });
             Assert.Equal(new Color(0.1f, 1f, 0.1f, 1f), TextSaying("+40").damgetext.color);
+            // Those took free texts of the pool of ten.
+            Assert.Equal(10, Object.FindObjectsOfType<UIDamageText>().Length);
             // One life bar per monster hit, at its life.
             two[1].SetActorAttribute(AttType.Dodge, 0f);
             two[1].BeAttack(new DamageData { damagevalue = two[1].GetActorAttribute(AttType.Hp) * 0.25f + two[1].GetActorAttribute(AttType.Defence) });
