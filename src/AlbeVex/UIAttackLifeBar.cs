@@ -37,9 +37,7 @@ namespace AlbeVex
         public void ShowBar(float tovalue)
         {
             greenBar.fillAmount = tovalue;
-            // This local zero shadows the showtime field, so the red tween finishes almost at once
-            // and the field only sets the idle wait.
-            float showtime = 0f;
+            // The red bar follows over showtime, which also sets the idle wait.
             if (mt != null)
             {
                 // An earlier tween is killed so two tweens never drive redBar at once.

@@ -23,6 +23,7 @@ namespace AlbeVex {
         private float m_delay;
         private Vector3 m_lastTargetpos;
         private Vector2 m_addpos;
+        private float m_moveDes;
 
         private int m_state;
 
@@ -60,6 +61,7 @@ namespace AlbeVex {
             GetComponent<RectTransform>().anchoredPosition = testscreenpos + m_addpos;
 
             m_delay = 0;
+            m_moveDes = moveDes;
             if ( damage.isMiss ) {
                 damgetext.text = TextConfig.GetIns().GetText( 374 );
                 // A miss never shows the crit styling, even if the hit was flagged crit.
@@ -78,9 +80,8 @@ namespace AlbeVex {
                 // Crits drop the sideways offset so they rise straight above the target.
                 m_addpos = new Vector2( 0,m_addpos.y );
 
-                // This scales the shared field in place, so every crit shown by the same instance
-                // shortens the rise again (50 becomes 30, then 18).
-                moveDes = moveDes * 0.6f;
+                // A crit rises 0.6 of moveDes (50 gives 30).
+                m_moveDes = moveDes * 0.6f;
 
                 transform.localScale = new Vector3( 0.75f,0.75f,0.75f );
                 cripic.gameObject.SetActive( true );
@@ -111,7 +112,7 @@ namespace AlbeVex {
             if ( tmepdelay < 0 ) {
                 tmepdelay = 0f;
             }
-            float addheight = curve.Evaluate( tmepdelay ) * moveDes;
+            float addheight = curve.Evaluate( tmepdelay ) * m_moveDes;
 
             // If the target is destroyed, the label keeps following its last known position.
             if ( m_target != null ) {
