@@ -115,10 +115,13 @@ public class UITestManager : MonoBehaviour
         {
             gunindex--;
         }
-        // Only a lower bound is checked; ChangeGun can index past the end of the gun list.
         if (gunindex < 0)
         {
             gunindex = 0;
+        }
+        if (gunindex >= GunManager.GetIns().GetGunList().Count)
+        {
+            gunindex = GunManager.GetIns().GetGunList().Count - 1;
         }
         ResetGunPic();
     }

@@ -542,6 +542,7 @@ namespace AlbeVex
             if (uilist.Count == 0)
             {
                 virualjoy.ShowVirualJoy();
+                SetTopBoardShow(true);
                 AutoGameControl.GetIns().heroCamera.mycamera.GetComponent<UnityStandardAssets.ImageEffects.Blur>().enabled = false;
             }
         }

@@ -91,7 +91,7 @@ namespace AlbeVex
                 delay += realdelay;
                 yield return null;
             }
-            GetComponent<RectTransform>().anchoredPosition3D += vp * (realdelay - (delay - 1));
+            GetComponent<RectTransform>().anchoredPosition3D -= vp * (delay - 1);
         }
     }
 

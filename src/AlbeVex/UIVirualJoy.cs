@@ -70,16 +70,16 @@ namespace AlbeVex
 
         public void ShowVirualJoy()
         {
-            // Touches are stopped and input disabled during the slide; the completion callbacks
-            // re-enable input only once the joysticks have arrived.
-            StopJoy(3);
-            HideEnd();
             // Running tweens are finished and killed first, so a new slide never competes with an
             // old one.
             leftJoy.DOComplete(true);
             rightJoy.DOComplete(true);
             DOTween.Kill(leftJoy, true);
             DOTween.Kill(rightJoy, true);
+            // Touches are stopped and input disabled during the slide; the completion callbacks
+            // re-enable input only once the joysticks have arrived.
+            StopJoy(3);
+            HideEnd();
             // SetUpdate(true) lets the slide run while game time is paused.
             leftJoy.DOAnchorPos3D(leftjoyApos, 0.5f).SetUpdate(true).OnComplete(LeftShowEnd);
             rightJoy.DOAnchorPos3D(rightjoyApos, 0.5f).SetUpdate(true).OnComplete(RightShowEnd);
