@@ -415,6 +415,16 @@ namespace AlbeVex.Tests
                 Assert.Null(Station);
                 PointsAt(GameRun.Find<TargetArrow>(), Hq.GetLoadTransform(1));
             }
+            // Closing the page before upgrading ends the step too.
+            using (var run = Hub(7))
+            {
+                Guided(run, Hq.GetLoadTransform(4).gameObject);
+                Enter<UIAttribute>(run, Npc(4));
+                run.Do("tap UIAttribute.CloseUI", "wait 1.1");
+                Assert.Null(Lit);
+                Assert.Null(Station);
+                Assert.Equal(8, Gm.GetTutoriolStep());
+            }
             using (var run = Hub(8))
             {
                 run.Do("wait 1.5");
@@ -547,6 +557,13 @@ namespace AlbeVex.Tests
             Assert.False(light.gameObject.activeSelf);
             Assert.Equal(dark, mask.color);
             Assert.Equal(GameInput.VirtualJoy.PressType.AllTime, Hud.virualjoy.leftJoy.GetComponent<VirtualJoy>().pressType);
+            // The fade runs on real time, so it also ends while the game stands still.
+            light.LightSwapBtn();
+            TimeManager.GetIns().SetBaseTime(0f);
+            light.HideLight();
+            run.Do("wait 1.1");
+            Assert.False(light.gameObject.activeSelf);
+            TimeManager.GetIns().SetBaseTime(1f);
 
             light.LightSwapBtn();
             light.HideLightInmidiertily();
