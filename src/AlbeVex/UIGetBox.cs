@@ -151,16 +151,16 @@ namespace AlbeVex
                 {
                     UIBoxItem ubi = Instantiate<UIBoxItem>(m_collectionItem, collectionContent.transform, false);
 
-                    // m_list is indexed by the reward index i, which matches only while no earlier
-                    // reward entry was skipped; a skipped entry shifts the positions.
-                    ubi.transform.position = m_list[i].transform.position + Vector3.up * m_Height;
+                    // m_list holds only the rewards shown, in order, so this reward's item is the
+                    // one at the count of items made so far; skipped entries do not shift it.
+                    ubi.transform.position = m_list[m_list1.Count].transform.position + Vector3.up * m_Height;
 
                     Tweener tweener = ubi.transform.DOBlendableMoveBy(Vector3.up * m_MoveUpDistance, m_MoveUpSpeed);
 
-                    GameObject eff = Instantiate(tx_huoquEffect, m_list[i].transform);
+                    GameObject eff = Instantiate(tx_huoquEffect, m_list[m_list1.Count].transform);
                     // Child 0 of the box item is taken as the effect anchor, so the item prefab
                     // needs at least one child.
-                    eff.transform.position = m_list[i].transform.GetChild(0).position;
+                    eff.transform.position = m_list[m_list1.Count].transform.GetChild(0).position;
                     Destroy(eff, 1.0f);
 
                     ubi.gameObject.SetActive(true);
@@ -170,9 +170,7 @@ namespace AlbeVex
                     m_list1.Add(ubi);
 
                     GameSound.GetIns().PlaySound(awakesound);
-                    // m_list1[i] uses the reward index too, so skipped entries put this index out
-                    // of step with the list.
-                    Destroy(m_list1[i].gameObject, 0.7f);
+                    Destroy(ubi.gameObject, 0.7f);
                     // Rewards pop one at a time; with the defaults, three rewards take about 1.5
                     // seconds.
                     yield return new WaitForSeconds(m_NextTime);

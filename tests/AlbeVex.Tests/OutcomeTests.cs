@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -516,6 +518,8 @@ namespace AlbeVex.Tests
                 Gm.SetLevelStars(0, 1, 0, 7);
             });
             run.Do("wait 1.5");
+            // The first box's row starts with an empty entry, which the box does not show.
+            ((JSONArray)typeof(LevelConfig).GetField("m_sectionboxjs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelConfig.GetIns()))[0] = JSON.Parse("[1, 0, 0, 0, 1, 1, 500]");
             Transform npc = AutoGameControl.GetIns().headquarter.mapModuleList[1].Npclist[0].transform;
             HeroNow.transform.position = npc.position + new Vector3(0f, 0f, -1.5f);
             run.Do("wait 0.2", "click enterBar", "wait 0.5", "click box1", "wait 0.5");
@@ -525,7 +529,10 @@ namespace AlbeVex.Tests
             string shown = run.Do("show");
             Assert.Contains("UIGetBox(Clone)/board/content/item(Clone)/count: x500", shown);
             Assert.Contains("UIGetBox(Clone)/board/getBtn/text: 领取", shown);
-            run.Do("click getBtn", "wait 0.2", "click getBtn", "wait 1");
+            run.Do("click getBtn", "wait 0.2");
+            // The shown reward pops up from its own item.
+            Assert.Contains("UIGetBox(Clone)/board/collection/item(Clone)/count: x500", run.Do("show"));
+            run.Do("click getBtn", "wait 1");
             Assert.Equal(500, Gm.GetCurrencyByType(CurrencyType.Gold));
             Assert.Equal(1, Gm.GetSectionBoxReward(1));
             Assert.Contains("UIGetBox(Clone)/board/getBtn/text: 已领取", run.Do("show"));
