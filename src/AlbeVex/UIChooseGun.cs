@@ -62,6 +62,8 @@ namespace AlbeVex
             // Hides the template item so only clones appear.
             content.transform.GetChild(0).gameObject.SetActive(false);
             yield return null;
+            // The highlight comes off the old items first, so it is not destroyed with them.
+            indexpic.transform.parent = transform;
             for (int i = 0; i < gunlist.Count; i++)
             {
                 Destroy(gunlist[i].gameObject);

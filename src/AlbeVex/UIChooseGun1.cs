@@ -55,7 +55,9 @@ namespace AlbeVex
 	    content.transform.GetChild(0).gameObject.SetActive(false);
 	    yield return null;
 	    
-	    // Tiles from a previous opening are destroyed first, so reopening never duplicates them.
+	    // Tiles from a previous opening are destroyed first, so reopening never duplicates them;
+	    // the marker comes off them first, so it is not destroyed with them.
+	    indexpic.transform.parent = transform;
 	    for(int i=0; i<gunlist.Count; i++)
 	    {
 		GameObject.Destroy(gunlist[i].gameObject);

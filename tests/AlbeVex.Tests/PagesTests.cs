@@ -731,6 +731,10 @@ namespace AlbeVex.Tests
             run.Do("click replacebtn", "wait 0.5");
             UIChooseGun choose = Top<UIChooseGun>();
             Assert.Equal(new[] { 1, 5 }, choose.GetComponentsInChildren<UIChooseGunItem>().Where(i => i.name == "gunitem(Clone)").Select(i => i.m_gd.gunid));
+            // Shown again, a chooser rebuilds its list and marks the first gun anew.
+            void Reshow(Component page) { page.gameObject.SetActive(false); page.gameObject.SetActive(true); run.Do("wait 0.1"); }
+            Reshow(choose);
+            Assert.Equal(1, choose.indexpic.GetComponentInParent<UIChooseGunItem>().m_gd.gunid);
             run.Do("click replacebtn", "wait 0.5");
             Assert.Equal((1, 0), (Gun(1).equepState, Gun(2).equepState));
             Assert.Equal(1, GunInHand());
@@ -738,6 +742,8 @@ namespace AlbeVex.Tests
             // The empty second slot: pick a gun for it.
             run.Do("click slot1", "wait 0.5");
             UIChooseGun1 fill = Top<UIChooseGun1>();
+            Reshow(fill);
+            Assert.Equal(2, fill.indexpic.GetComponentInParent<UIChooseGunItem>().m_gd.gunid);
             Commands.Click(fill.GetComponentsInChildren<UIChooseGunItem>().Last(i => i.name == "gunitem(Clone)").gameObject);
             run.Do("wait 0.1", "click choosebtn", "wait 0.5");
             Assert.Equal(2, Gun(5).equepState);
