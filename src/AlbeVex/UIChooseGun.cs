@@ -138,7 +138,8 @@ namespace AlbeVex
             {
                 if (i < list.Count + 1)
                 {
-                    
+                    // A row hidden for a gun with fewer stats shows again for this one.
+                    gundeslist[i].gameObject.SetActive(true);
                     gundeslist[i].SetGunDes(templist[i - 1], list[i - 1]);
                 }
                 else

@@ -124,11 +124,12 @@ namespace AlbeVex
 	    List<GunDes> maxlist = gattr.GetGunAttibuteList(gdd.MaxStars);
 	    List<GunDes> curlist = gattr.GetGunAttibuteList(gdd.gunStarsLevel);
 	    // Slot 0 holds damage; slot i shows attribute i-1, and slots beyond the attribute count
-	    // are hidden.
+	    // are hidden, until a gun with more attributes shows them again.
 	    for(int i=1; i<gundeslist.Length; i++)
 	    {
 		if(i < maxlist.Count + 1)
 		{
+		    gundeslist[i].gameObject.SetActive(true);
 		    gundeslist[i].SetGunDes(curlist[i-1], maxlist[i-1]);
 		}
 		else
