@@ -5,11 +5,12 @@ namespace AlbeVex
 {
     public class UIGotoGame : MonoBehaviour
     {
-        private string m_levelconfig;
+        // Starts empty here rather than in Start, which on a popup first shown by ShowUI runs
+        // after it and would drop the level just set.
+        private string m_levelconfig = null;
         // Use this for initialization
         void Start()
         {
-            m_levelconfig = null;
         }
 
         // Update is called once per frame
