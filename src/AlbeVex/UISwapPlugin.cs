@@ -98,9 +98,9 @@ namespace AlbeVex
                 Destroy(pluginlist[i].gameObject);
             }
             pluginlist.Clear();
-            // ShortPluginList empties m_chooselist, so the caller's list is empty afterward and a
-            // later reload with the same list shows no candidates.
-            List<PluginData> plglist = ShortPluginList(m_chooselist);
+            // ShortPluginList empties the list it is given, so it sorts a copy: the caller's list
+            // and m_chooselist stay whole for a later reload.
+            List<PluginData> plglist = ShortPluginList(new List<PluginData>(m_chooselist));
             for (int i = 0; i < plglist.Count; i++)
             {
                 UIPluginItem item = Instantiate<UIPluginItem>(plugitemmodule, plugitemmodule.transform.parent, true);
