@@ -153,6 +153,8 @@ namespace AlbeVex
         /// </summary>
         public void CreateIap()
         {
+            // A reveal still running for an earlier purchase stops; this one rebuilds the items.
+            StopAllCoroutines();
             Image ig = Instantiate(giftImage, gameObject.transform, false);
 
             ig.transform.position = giftImage.transform.position;
@@ -238,8 +240,8 @@ namespace AlbeVex
 
         IEnumerator DelayTime(int i)
         {
-            // Reads m_list[i] after a delay, so m_list must not be cleared or shrunk before it
-            // fires.
+            // Reads m_list[i] after a delay; closing the panel or a new purchase stops it before
+            // m_list is destroyed or cleared.
             yield return new WaitForSeconds(m_delayTime);
             m_list[i].GetComponent<Image>().enabled = true;
             foreach (Transform trans in m_list[i].transform)
@@ -253,6 +255,8 @@ namespace AlbeVex
 
         public void OnIapRewardBtnClick()
         {
+            // Reveals still pending would touch the items destroyed below.
+            StopAllCoroutines();
             rewardshowpage.gameObject.SetActive(false);
             List<Transform> hidelist = new List<Transform>();
             foreach (Transform trans in content.transform)
