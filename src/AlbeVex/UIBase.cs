@@ -44,15 +44,14 @@ namespace AlbeVex
             switch (hidedir)
             {
                 case HideUIDir.Up:
-                    // Up and Down use the same positive offset, as do Left and Right, so the sign
-                    // does not depend on direction.
+                    // One full height or width off toward the given direction.
                     b = new Vector3(0, GetComponent<RectTransform>().rect.height, 0);
                     break;
                 case HideUIDir.Down:
-                    b = new Vector3(0, GetComponent<RectTransform>().rect.height, 0);
+                    b = new Vector3(0, -GetComponent<RectTransform>().rect.height, 0);
                     break;
                 case HideUIDir.Left:
-                    b = new Vector3(GetComponent<RectTransform>().rect.width, 0, 0);
+                    b = new Vector3(-GetComponent<RectTransform>().rect.width, 0, 0);
                     break;
                 case HideUIDir.Right:
                     b = new Vector3(GetComponent<RectTransform>().rect.width, 0, 0);

@@ -51,12 +51,14 @@ namespace AlbeVex
         /// </summary>
         public void ReloadGunShop()
         {
-            // m_isfree is set only by TimeTick, so a free refresh can lag the real timer by up to
-            // 0.3 seconds.
+            // m_isfree is set by TimeTick, so a free refresh can lag the real timer by up to
+            // 0.3 seconds; a free refresh clears it at once, so a second tap before the next tick
+            // pays.
             if (m_isfree)
             {
                 // Resetting the refresh time restarts the countdown. Only the paid path refreshes
                 // the currency display.
+                m_isfree = false;
                 GameManager.GetGameManager().ResetShopRefreshTime();
                 goldbuy.ResetModule();
                 gembuy.ResetModule();

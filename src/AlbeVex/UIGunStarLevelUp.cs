@@ -41,9 +41,9 @@ namespace AlbeVex
             }
             for (int i = 0; i < starsold.Length; i++)
             {
-                // Slots go up to and including MaxStars. The arrays must hold more than MaxStars
+                // One slot per star up to MaxStars. The arrays must hold at least MaxStars
                 // entries.
-                if (i <= m_gundata.MaxStars)
+                if (i < m_gundata.MaxStars)
                 {
                     starsold[i].gameObject.SetActive(true);
                     starsnew[i].gameObject.SetActive(true);

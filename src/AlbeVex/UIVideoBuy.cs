@@ -128,6 +128,8 @@ namespace AlbeVex
                 bulletdamage.text = string.Empty + gunObj.GetComponent<GunAttribute>().GetBulletDamage(1) * 100f + "%";
                 // The attack range uses the values at 0 and 100.
                 gunAttack.text = string.Empty + wdata.GetAttack(0) + "-" + wdata.GetAttack(100);
+                // Shots per second from the first star to the fifth.
+                shootSpeed.text = (1f / gunObj.GetComponent<GunShootBase>().GetShootDelay(0)).ToString("f2") + "-" + (1f / gunObj.GetComponent<GunShootBase>().GetShootDelay(4)).ToString("f2");
                 shootMode.text = TextConfig.GetIns().GetText(gunObj.GetComponent<GunShootBase>().shootModeDes);
                 bulletMode.text = TextConfig.GetIns().GetText(gunObj.GetComponent<GunBase>().bulleDes);
             }
