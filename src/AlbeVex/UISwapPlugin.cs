@@ -184,6 +184,11 @@ namespace AlbeVex
         }
         public void ChoosePluginClick()
         {
+            // With no candidate listed none is picked, and there is nothing to swap in.
+            if (m_dp == null)
+            {
+                return;
+            }
             m_callpage.SendMessage("OnChoosePlugin", m_dp);
             CloseUI();
         }

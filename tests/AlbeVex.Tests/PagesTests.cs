@@ -668,6 +668,10 @@ namespace AlbeVex.Tests
             // The blue slot only offers the blue plugin.
             run.Do("click plugin3", "wait 0.5");
             Assert.Equal(blue.pluginID, Top<UIChoosePlugin>().chooseplugin.m_pd.pluginID);
+            // With no other blue plugin to swap in, the swap's choice does nothing.
+            run.Do("click choosebtn", "wait 0.5", "click swapplugin3", "wait 0.5", "click choosebtn", "wait 0.5");
+            Assert.Equal(blue.pluginID, Gun(2).plugin3);
+            Assert.NotNull(Top<UISwapPlugin>());
         }
 
         [Fact]
