@@ -62,6 +62,8 @@ namespace AlbeVex
             // Hides the template item so only clones appear.
             content.transform.GetChild(0).gameObject.SetActive(false);
             yield return null;
+            // The highlight comes off the old items first, so it is not destroyed with them.
+            indexpic.transform.parent = transform;
             for (int i = 0; i < gunlist.Count; i++)
             {
                 Destroy(gunlist[i].gameObject);
@@ -136,7 +138,8 @@ namespace AlbeVex
             {
                 if (i < list.Count + 1)
                 {
-                    
+                    // A row hidden for a gun with fewer stats shows again for this one.
+                    gundeslist[i].gameObject.SetActive(true);
                     gundeslist[i].SetGunDes(templist[i - 1], list[i - 1]);
                 }
                 else

@@ -55,7 +55,9 @@ namespace AlbeVex
 	    content.transform.GetChild(0).gameObject.SetActive(false);
 	    yield return null;
 	    
-	    // Tiles from a previous opening are destroyed first, so reopening never duplicates them.
+	    // Tiles from a previous opening are destroyed first, so reopening never duplicates them;
+	    // the marker comes off them first, so it is not destroyed with them.
+	    indexpic.transform.parent = transform;
 	    for(int i=0; i<gunlist.Count; i++)
 	    {
 		GameObject.Destroy(gunlist[i].gameObject);
@@ -122,11 +124,12 @@ namespace AlbeVex
 	    List<GunDes> maxlist = gattr.GetGunAttibuteList(gdd.MaxStars);
 	    List<GunDes> curlist = gattr.GetGunAttibuteList(gdd.gunStarsLevel);
 	    // Slot 0 holds damage; slot i shows attribute i-1, and slots beyond the attribute count
-	    // are hidden.
+	    // are hidden, until a gun with more attributes shows them again.
 	    for(int i=1; i<gundeslist.Length; i++)
 	    {
 		if(i < maxlist.Count + 1)
 		{
+		    gundeslist[i].gameObject.SetActive(true);
 		    gundeslist[i].SetGunDes(curlist[i-1], maxlist[i-1]);
 		}
 		else

@@ -668,6 +668,10 @@ namespace AlbeVex.Tests
             // The blue slot only offers the blue plugin.
             run.Do("click plugin3", "wait 0.5");
             Assert.Equal(blue.pluginID, Top<UIChoosePlugin>().chooseplugin.m_pd.pluginID);
+            // With no other blue plugin to swap in, the swap's choice does nothing.
+            run.Do("click choosebtn", "wait 0.5", "click swapplugin3", "wait 0.5", "click choosebtn", "wait 0.5");
+            Assert.Equal(blue.pluginID, Gun(2).plugin3);
+            Assert.NotNull(Top<UISwapPlugin>());
         }
 
         [Fact]
@@ -731,6 +735,10 @@ namespace AlbeVex.Tests
             run.Do("click replacebtn", "wait 0.5");
             UIChooseGun choose = Top<UIChooseGun>();
             Assert.Equal(new[] { 1, 5 }, choose.GetComponentsInChildren<UIChooseGunItem>().Where(i => i.name == "gunitem(Clone)").Select(i => i.m_gd.gunid));
+            // Shown again, a chooser rebuilds its list and marks the first gun anew.
+            void Reshow(Component page) { page.gameObject.SetActive(false); page.gameObject.SetActive(true); run.Do("wait 0.1"); }
+            Reshow(choose);
+            Assert.Equal(1, choose.indexpic.GetComponentInParent<UIChooseGunItem>().m_gd.gunid);
             run.Do("click replacebtn", "wait 0.5");
             Assert.Equal((1, 0), (Gun(1).equepState, Gun(2).equepState));
             Assert.Equal(1, GunInHand());
@@ -738,6 +746,8 @@ namespace AlbeVex.Tests
             // The empty second slot: pick a gun for it.
             run.Do("click slot1", "wait 0.5");
             UIChooseGun1 fill = Top<UIChooseGun1>();
+            Reshow(fill);
+            Assert.Equal(2, fill.indexpic.GetComponentInParent<UIChooseGunItem>().m_gd.gunid);
             Commands.Click(fill.GetComponentsInChildren<UIChooseGunItem>().Last(i => i.name == "gunitem(Clone)").gameObject);
             run.Do("wait 0.1", "click choosebtn", "wait 0.5");
             Assert.Equal(2, Gun(5).equepState);
