@@ -112,6 +112,17 @@ namespace AlbeVex
                 skill1 = UnityEngine.Random.Range(0, SkillConfig.GetIns().skillList.Length);
                 spentNum = videobuy.minstar;
             }
+            // A gun already owned is given as the pieces of the rolled stars instead.
+            GunData gundata = GunManager.GetIns().GetGunList()[gunindex];
+            if (gundata.IsLock)
+            {
+                gundata.UnlockGun(starnum, skill1, skill2);
+            }
+            else
+            {
+                GunManager.GetIns().AddGunPartPiese(gundata.gunid, GunManager.GetIns().GetGunPieceCount(gundata.gunid, starnum));
+            }
+            GunManager.GetIns().SaveGunData();
         }
         public GameObject GetTutorialBuyButton()
         {

@@ -319,11 +319,22 @@ namespace AlbeVex.Tests
             run.Do("click goldbuy/board/buybtn", "wait 1");
             Assert.Equal((50, 3), (Gold, Gm.GetGoldShopGunIndex(CurrencyType.Gold)));
             Assert.NotNull(Top<UIShopBuyEffectShow>());
+            // The stand's gun is given, with stars from minstar to below maxstar and one skill, and comes back from the save.
+            GunManager.GetIns().Init();
+            GunData bought = GunManager.GetIns().GetGunList()[2];
+            Assert.InRange(bought.gunStarsLevel, shop.goldbuy.minstar, shop.goldbuy.maxstar - 1);
+            Assert.Single(bought.gunSkillList);
             run.Do("key Cancel", "wait 0.5");
             run.Do("click goldbuy/board/buybtn", "wait 0.5");
             Assert.Equal(50, Gold);
             Assert.True(Top<UIShop>().goldPage.activeSelf);
             run.Do("key Cancel", "wait 0.5");
+            // A gun already owned is given as the pieces of the rolled stars.
+            Unlock(4);
+            Gm.SetCurrencyByType(CurrencyType.Gold, 100);
+            run.Do("click goldbuy/board/buybtn", "wait 1", "key Cancel", "wait 0.5");
+            Assert.Equal((0, 1), (Gold, Gun(4).gunStarsLevel));
+            Assert.Contains(Gun(4).gunPartCount, new[] { 10, 30 });
             // A tap turns a stand over to its back.
             run.Do("click gembuy", "wait 1");
             Assert.True(shop.gembuy.infor.gameObject.activeSelf);
