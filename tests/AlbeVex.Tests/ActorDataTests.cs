@@ -6,7 +6,7 @@ using Xunit;
 namespace AlbeVex.Tests
 {
     /// <summary>
-    /// Guns (J112); skills, heroes, talents and the hero and monster stats (J114); each hero as it plays.
+    /// Guns; skills, heroes, talents and the hero and monster stats; each hero as it plays.
     /// </summary>
     public class ActorDataTests
     {
@@ -96,7 +96,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J112_GunsLoadAndAnswerWithTheDefaultGunEquipped()
+        public void GunsLoadAndAnswerWithTheDefaultGunEquipped()
         {
             using var run = new GameRun();
             List<GunData> list = Guns.GetGunList();
@@ -126,7 +126,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J112_GunsComeBackFromTheSaveAndAnUnreadableSaveStartsOver()
+        public void GunsComeBackFromTheSaveAndAnUnreadableSaveStartsOver()
         {
             string saved;
             using (var first = new GameRun())
@@ -156,7 +156,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J112_StarsAreCappedAndFourStarsBringASecondSkill()
+        public void StarsAreCappedAndFourStarsBringASecondSkill()
         {
             using var run = new GameRun();
             Guns.UnlockGun(7, 9);
@@ -176,7 +176,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J114_SkillsHeroesTalentsAndStatsLoad()
+        public void SkillsHeroesTalentsAndStatsLoad()
         {
             using var run = new GameRun();
             Assert.Equal(new[] { typeof(AddBuff), typeof(ActorShield), typeof(AddLifeSkill), typeof(SummonSkill), typeof(TimeSkill), typeof(ActorSkill) },

@@ -11,7 +11,7 @@ using static AlbeVex.Tests.BattleTests;
 namespace AlbeVex.Tests
 {
     /// <summary>
-    /// A level plays: level select (J06), map and monster sets, rooms, waves and progression (J64–J66, J44).
+    /// A level plays: level select, map and monster sets, rooms, waves and progression.
     /// </summary>
     public class BattleTests
     {
@@ -66,7 +66,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J06_TheLevelNpcStartsSection1Level1()
+        public void TheLevelNpcStartsSection1Level1()
         {
             using var run = new GameRun("archor", save: Finished);
             run.Do("wait 1.5");
@@ -85,7 +85,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J06_TheLevelPageChoosesAnOpenLevelOfAnOpenSection()
+        public void TheLevelPageChoosesAnOpenLevelOfAnOpenSection()
         {
             // Section 2 open to its level 2; level 1-4 holds targets 1 and 3.
             using var run = new GameRun("archor", save: () =>
@@ -109,7 +109,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J64_TheSectionPicksItsMapGroupAndMonsterGroup()
+        public void TheSectionPicksItsMapGroupAndMonsterGroup()
         {
             // Section 2, level 3, hard: group 2 % 5, monster level 2*5+3+1*5, room layout 2 (only _1 exists: the highest found).
             using var run = Level(() => AutoMapConfig.GetIns().ResetGame(GameMode.Level, 2, 3, 1));
@@ -134,7 +134,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J65_TheFirstRoomRisesThenItsTriggersAreBuiltAndTheHeroArrives()
+        public void TheFirstRoomRisesThenItsTriggersAreBuiltAndTheHeroArrives()
         {
             using var run = new GameRun("Level_0", save: Finished);
             ActionCreater room = Room;
@@ -163,7 +163,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J66_WavesFollowEachOtherThenTheClearBannerTheArrowAndTheNextRoom()
+        public void WavesFollowEachOtherThenTheClearBannerTheArrowAndTheNextRoom()
         {
             using var run = Level();
             ActionCreater room = Room;
@@ -239,7 +239,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J44_WavesSpawnOneByOneAtTheirPointsAtRandomPointsOrRoundTheHero()
+        public void WavesSpawnOneByOneAtTheirPointsAtRandomPointsOrRoundTheHero()
         {
             using var run = Level();
             // One by one: a Low, a Low and a Poor at spawn points 0, 1, 2 in turn, half a second apart.
@@ -277,8 +277,8 @@ namespace AlbeVex.Tests
     }
 
     /// <summary>
-    /// The battle HUD's floating texts and bars (J17), the boss bar (J18), pickups, info text and banner (J19), the
-    /// hero hurt, healed and killed (J25) and levelling (J26).
+    /// The battle HUD's floating texts and bars, the boss bar, pickups, info text and banner, the
+    /// hero hurt, healed and killed and levelling.
     /// </summary>
     public class HudTests
     {
@@ -288,7 +288,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J17_DamageTextsLifeBarsTheReloadTimerAndChargePips()
+        public void DamageTextsLifeBarsTheReloadTimerAndChargePips()
         {
             using var run = Level(Arm(5));
             EnterWave(run, 1.4f);
@@ -329,7 +329,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J17_WithTheDodgeTalentSomeHitsOnTheHeroMiss()
+        public void WithTheDodgeTalentSomeHitsOnTheHeroMiss()
         {
             using var run = Level(() => GameManager.GetGameManager().SetAttributeLevel(Array.IndexOf(AttributeConfig.GetIns().attTypes, AttributeType.DODGE), 10));
             EnterWave(run, 12f);
@@ -337,7 +337,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J18_TheBossBarSlidesInWithItsNameAndAThreeSecondWarning()
+        public void TheBossBarSlidesInWithItsNameAndAThreeSecondWarning()
         {
             using var run = Level();
             ActionCreater boss = ExtraRoom(run, RoomType.Boss, 100f);
@@ -358,7 +358,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J19_PickupToastsTheInfoLineAndTheClearBanner()
+        public void PickupToastsTheInfoLineAndTheClearBanner()
         {
             using var run = Level();
             EnterWave(run);
@@ -389,7 +389,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J25_TheHeroIsHurtHealedAndDiesIntoTheContinuePopup()
+        public void TheHeroIsHurtHealedAndDiesIntoTheContinuePopup()
         {
             using var run = Level(() => AutoMapConfig.GetIns().ResetGame(GameMode.Level, 0, 0, 0));
             Hero hero = HeroNow;
@@ -409,7 +409,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J25_InTheTutorialAKillingBlowLeavesOneLife()
+        public void InTheTutorialAKillingBlowLeavesOneLife()
         {
             using var run = Level();
             AutoMapConfig.GetIns().GameMode = GameMode.Tutorial;
@@ -419,7 +419,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J26_ExpFromKillsFillsTheBarAndOverflowLevelsTheHeroUp()
+        public void ExpFromKillsFillsTheBarAndOverflowLevelsTheHeroUp()
         {
             using var run = Level();
             float hp = HeroNow.GetActorAttribute(AttType.Hp);
@@ -434,7 +434,7 @@ namespace AlbeVex.Tests
         }
     }
 
-    /// <summary>Each gun kind (J34–J39), the shoot modes (J40, J41), gun stat sheets (J42) and energy orbs (J43).</summary>
+    /// <summary>Each gun kind, the shoot modes, gun stat sheets and energy orbs.</summary>
     public class GunTests
     {
         /// <summary>A monster that stands still (no target) at room-local pos, with an Elite's stats.</summary>
@@ -483,7 +483,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J34_RifleBulletsFlyWithTheHerosDamageAndShotgunPelletsFanOut()
+        public void RifleBulletsFlyWithTheHerosDamageAndShotgunPelletsFanOut()
         {
             using (var run = Armed(1))
             {
@@ -508,7 +508,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J35_MortarShellsAreAimedThenBurstOverAnAreaRocketsFlyThreeAVolley()
+        public void MortarShellsAreAimedThenBurstOverAnAreaRocketsFlyThreeAVolley()
         {
             using (var run = Armed(3))
             {
@@ -533,7 +533,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J36_TheRailSlugHitsHarderTheLongerItCharged()
+        public void TheRailSlugHitsHarderTheLongerItCharged()
         {
             using var run = Armed(5);
             run.Do("down autoShootJoy 1620 240", "wait 0.6", "up autoShootJoy");
@@ -548,7 +548,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J37_TheFlameStaysOnTheGunBurningWhileHeldAndStopsOnRelease()
+        public void TheFlameStaysOnTheGunBurningWhileHeldAndStopsOnRelease()
         {
             using var run = Armed(6);
             Monster dummy = Dummy(new Vector3(6f, 0f, 5f));
@@ -566,7 +566,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J38_TheLaserBeamBurnsOneTargetTheArcChainsToASecond()
+        public void TheLaserBeamBurnsOneTargetTheArcChainsToASecond()
         {
             using (var run = Armed(7))
             {
@@ -587,7 +587,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J39_TheTurretsBeamBurnsTheNearestEnemyWithTheEngineersStats()
+        public void TheTurretsBeamBurnsTheNearestEnemyWithTheEngineersStats()
         {
             using var run = Level(() => GameManager.GetGameManager().SetCurrectHero("engineer"));
             Monster dummy = Dummy(new Vector3(6f, 0f, 9f));
@@ -600,7 +600,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J40_RepeatFireSpendsARoundAShotHoldFireARoundATick()
+        public void RepeatFireSpendsARoundAShotHoldFireARoundATick()
         {
             using (var run = Armed(1))
             {
@@ -620,7 +620,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J41_ChargeLightsItsPipsTheAimedShotFiresOnRelease()
+        public void ChargeLightsItsPipsTheAimedShotFiresOnRelease()
         {
             using (var run = Armed(5))
             {
@@ -649,7 +649,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J42_EachGunListsItsStatsAgainstTheBestGuns()
+        public void EachGunListsItsStatsAgainstTheBestGuns()
         {
             using var run = Level();
             foreach (GunData gun in GunManager.GetIns().GetGunList())
@@ -661,7 +661,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J43_AChestThrowsEnergyOrbsThatFlyToTheHero()
+        public void AChestThrowsEnergyOrbsThatFlyToTheHero()
         {
             using var run = Level();
             ActionCreater chest = ExtraRoom(run, RoomType.Chest, 100f);
@@ -675,11 +675,11 @@ namespace AlbeVex.Tests
         }
     }
 
-    /// <summary>The skill buttons (J27) and each skill kind (J28–J31), buffs and invulnerability (J32).</summary>
+    /// <summary>The skill buttons and each skill kind, buffs and invulnerability.</summary>
     public class SkillTests
     {
         [Fact]
-        public void J27_ASkillButtonSpendsItsChargeAndRefillsAfterTheCooldown()
+        public void ASkillButtonSpendsItsChargeAndRefillsAfterTheCooldown()
         {
             using var run = Level(Arm(2, 0));
             // The starting gun's skill is aimed: a click alone does nothing; the press shows the range and arrow, the
@@ -704,7 +704,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J28_TheSprintPlaysItsDashOnceAChargeAndTheTalentAddsCharges()
+        public void TheSprintPlaysItsDashOnceAChargeAndTheTalentAddsCharges()
         {
             using var run = Level();
             Animator anim = HeroNow.GetComponent<Animator>();
@@ -723,7 +723,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J29_ShieldRageAndHealSkills()
+        public void ShieldRageAndHealSkills()
         {
             using var run = Level(Arm(2, 1, 2));
             float hp = HeroNow.GetActorAttribute(AttType.Hp);
@@ -738,7 +738,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J30_TheTurretFlysInShootsAndScalesAwayAtTheEndOfItsLife()
+        public void TheTurretFlysInShootsAndScalesAwayAtTheEndOfItsLife()
         {
             using var run = Level(() => GameManager.GetGameManager().SetCurrectHero("engineer"));
             run.Do("click skillBar1", "wait 0.1");
@@ -754,7 +754,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J31_SlowTimeSlowsTheGameForItsTime()
+        public void SlowTimeSlowsTheGameForItsTime()
         {
             using var run = Level(Arm(2, 4));
             run.Do("click skillbar2", "wait 0.1");
@@ -766,7 +766,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J32_TimedBuffsAndTheRevivalGrace()
+        public void TimedBuffsAndTheRevivalGrace()
         {
             using var run = Level(() => AutoMapConfig.GetIns().ResetGame(GameMode.Level, 0, 0, 0));
             Hero hero = HeroNow;
@@ -787,8 +787,8 @@ namespace AlbeVex.Tests
     }
 
     /// <summary>
-    /// Monsters: stats and death (J46), attack events (J47), each AI class (J48–J50), the four bosses (J51–J54),
-    /// the move and special actions of their animator states (J55, J56).
+    /// Monsters: stats and death, attack events, each AI class, the four bosses,
+    /// the move and special actions of their animator states.
     /// </summary>
     public class MonsterTests
     {
@@ -856,7 +856,7 @@ namespace AlbeVex.Tests
         private static void HeroAway() { HeroNow.transform.position = Room.transform.TransformPoint(new Vector3(6f, 0f, -60f)); }
 
         [Fact]
-        public void J46_AMonsterHasItsRankStatsAndDiesDroppingItsLoot()
+        public void AMonsterHasItsRankStatsAndDiesDroppingItsLoot()
         {
             using var run = Level(() => AutoMapConfig.GetIns().ResetGame(GameMode.Level, 0, 2, 0));
             EnterWave(run);
@@ -890,7 +890,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J47_AttackEventsFireShotsFansRingsSlashesAndFloorFire()
+        public void AttackEventsFireShotsFansRingsSlashesAndFloorFire()
         {
             using var run = Level();
             Monster shooter = Spawn("m_shooter", new Vector3(6f, 0f, 12f), hunt: true);
@@ -937,7 +937,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J48_MeleeChasesAndSwingsOrShootsAfterALongChaseTheShooterKeepsAwayAndCircles()
+        public void MeleeChasesAndSwingsOrShootsAfterALongChaseTheShooterKeepsAwayAndCircles()
         {
             using var run = Level();
             Monster melee = Spawn("m_melee", new Vector3(6f, 0f, 10f));
@@ -957,7 +957,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J49_TheEliteSwingsOrDashesAndVolleysTheChargerRushesIn()
+        public void TheEliteSwingsOrDashesAndVolleysTheChargerRushesIn()
         {
             using var run = Level();
             Monster elite = Spawn("m_elite", new Vector3(6f, 0f, 10f), MonsterType.Elite);
@@ -981,7 +981,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J50_TheBruteShootsAndEveryFiveSecondsFansTheFlyerFliesStraightIn()
+        public void TheBruteShootsAndEveryFiveSecondsFansTheFlyerFliesStraightIn()
         {
             using var run = Level();
             Monster brute = Spawn("m_brute", new Vector3(6f, 0f, 8f));
@@ -1001,7 +1001,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J51_TheButcherChangesAttacksByPhaseAndIsUntouchableWhileChanging()
+        public void TheButcherChangesAttacksByPhaseAndIsUntouchableWhileChanging()
         {
             using var run = Level();
             Monster boss = Spawn("b_butcher", new Vector3(6f, 0f, 8f), MonsterType.Boss);
@@ -1025,7 +1025,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J52_LancelotRaisesAShieldThatBreaksAndSummonsMinionsInItsLastPhase()
+        public void LancelotRaisesAShieldThatBreaksAndSummonsMinionsInItsLastPhase()
         {
             using var run = Level();
             Monster boss = Spawn("b_lancelot", new Vector3(6f, 0f, 12f), MonsterType.Boss);
@@ -1048,7 +1048,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J53_M23ThrowsGroundShapesWithoutEndFromItsLastPhase()
+        public void M23ThrowsGroundShapesWithoutEndFromItsLastPhase()
         {
             using var run = Level();
             Monster boss = Spawn("b_m23", new Vector3(6f, 0f, 9f), MonsterType.Boss);
@@ -1066,7 +1066,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J54_TheMechSwingsThreeTimesThenUsesASkillAndFiresEnergyBallsFromPhaseOne()
+        public void TheMechSwingsThreeTimesThenUsesASkillAndFiresEnergyBallsFromPhaseOne()
         {
             using var run = Level();
             Monster boss = Spawn("b_mech", new Vector3(6f, 0f, 8f), MonsterType.Boss);
@@ -1086,7 +1086,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J55_MonstersWalkToTheirStopDistanceRushFlyAndMoveBehindAShield()
+        public void MonstersWalkToTheirStopDistanceRushFlyAndMoveBehindAShield()
         {
             using var run = Level();
             // MoveAction: the agent walks to the attack distance, then the attack starts.
@@ -1115,7 +1115,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J56_DashesTurnsSpinsFlightsShieldsPhaseStepsAndSummonEntrances()
+        public void DashesTurnsSpinsFlightsShieldsPhaseStepsAndSummonEntrances()
         {
             using var run = Level();
             // ChargeAction: the elite dashes 4 ahead toward the hero; NormalAttackAction faces the target.

@@ -8,8 +8,8 @@ using Xunit;
 namespace AlbeVex.Tests
 {
     /// <summary>
-    /// The game's data: shop, level, loot, plugin and component tables (J109–J113), map configs (J115), rewards of
-    /// every kind (J69), the save store across restarts (J116) and the session state across scenes (J117).
+    /// The game's data: shop, level, loot, plugin and component tables, map configs, rewards of
+    /// every kind, the save store across restarts and the session state across scenes.
     /// </summary>
     public class DataTests
     {
@@ -23,7 +23,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J69_EachKindOfRewardIsGrantedAndSaved()
+        public void EachKindOfRewardIsGrantedAndSaved()
         {
             using var first = new GameRun("archor", save: () => PlayerPrefs.SetInt("TutoriolStep", 14));
             first.Do("wait 1");
@@ -55,7 +55,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J109_ShopVideoLotteryAttributeTables()
+        public void ShopVideoLotteryAttributeTables()
         {
             using var run = new GameRun();
             DataConfig dc = DataConfig.GetIns();
@@ -78,7 +78,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J110_EveryLevelOfTheSelectHasItsRowTargetsAndBoxes()
+        public void EveryLevelOfTheSelectHasItsRowTargetsAndBoxes()
         {
             using var run = new GameRun();
             LevelConfig lc = LevelConfig.GetIns();
@@ -105,7 +105,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J111_PackagePricesDrawsAndLootModels()
+        public void PackagePricesDrawsAndLootModels()
         {
             using var run = new GameRun();
             LootConfig lc = LootConfig.GetIns();
@@ -129,7 +129,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J113_PluginsAndComponentsAreShownEquippedAndComeBackAfterARestart()
+        public void PluginsAndComponentsAreShownEquippedAndComeBackAfterARestart()
         {
             using var first = new GameRun();
             PluginData rolled = PluginManager.GetIns().GetRandomPlugin(PluginColor.Blue, 3);
@@ -186,7 +186,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J115_ChallengeGroupsStepEveryRoundAndWrap()
+        public void ChallengeGroupsStepEveryRoundAndWrap()
         {
             using var run = new GameRun();
             AutoMapConfig map = AutoMapConfig.GetIns();
@@ -202,7 +202,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J116_EveryValueAndSaveBlobComesBackAfterARestart()
+        public void EveryValueAndSaveBlobComesBackAfterARestart()
         {
             using var first = new GameRun();
             Gm.SetCurrencyByType(CurrencyType.Gold, 1234);
@@ -257,7 +257,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J117_MapAndTimeStateSurviveASceneLoad()
+        public void MapAndTimeStateSurviveASceneLoad()
         {
             using var run = new GameRun();
             AutoMapConfig map = AutoMapConfig.GetIns();

@@ -8,8 +8,8 @@ using Xunit;
 namespace AlbeVex.Tests
 {
     /// <summary>
-    /// The hub (J09–J12), the battle HUD and its popups (J13–J16), the sticks, firing, reload, swap and the hero's
-    /// loadout (J20–J24), music and stick settings (J101).
+    /// The hub, the battle HUD and its popups, the sticks, firing, reload, swap and the hero's
+    /// loadout, music and stick settings.
     /// </summary>
     public class HubTests
     {
@@ -56,7 +56,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J09_EnteringTheHubSpawnsTheHeroAtTheSpawnPointAndOpensThatNpc()
+        public void EnteringTheHubSpawnsTheHeroAtTheSpawnPointAndOpensThatNpc()
         {
             using (var run = Hub())
             {
@@ -83,7 +83,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J10_SectionsAndHeroNpcsShowByTutorialStepAndClearedSections()
+        public void SectionsAndHeroNpcsShowByTutorialStepAndClearedSections()
         {
             using var run = Hub(() =>
             {
@@ -99,7 +99,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J11_TheEnterButtonHighlightsTheNearestAndCallsIt()
+        public void TheEnterButtonHighlightsTheNearestAndCallsIt()
         {
             using var run = Hub(() => PlayerPrefs.SetInt("ClearSection_0", 2));
             GameObject near = Hq.actorlist[1], far = Hq.actorlist[2];
@@ -118,7 +118,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J12_EachNpcOpensItsPage()
+        public void EachNpcOpensItsPage()
         {
             using var run = Hub(() => PlayerPrefs.SetInt("ClearSection_0", 2));
             Type[] pages = { null, typeof(UIChooseLevel), typeof(UIEquipShop), typeof(UIEquip), typeof(UIAttribute),
@@ -151,7 +151,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J13_PauseStopsTimeAndTheBackKeyResumes()
+        public void PauseStopsTimeAndTheBackKeyResumes()
         {
             // In battle the back key pauses, and closes the pause popup again.
             using (var run = new GameRun(LevelConfig.GetIns().GetLevelData(0, 0, 0).scname, save: () => PlayerPrefs.SetInt("TutoriolStep", 14)))
@@ -178,7 +178,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J14_PopupsStackBlurAndHideTheSticksUntilTheLastCloses()
+        public void PopupsStackBlurAndHideTheSticksUntilTheLastCloses()
         {
             using var run = new GameRun(LevelConfig.GetIns().GetLevelData(0, 0, 0).scname, save: () => PlayerPrefs.SetInt("TutoriolStep", 14));
             run.Do("wait 3");
@@ -207,7 +207,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J15_TheOptionPopupOpensAndCloses()
+        public void TheOptionPopupOpensAndCloses()
         {
             using var run = Hub();
             run.Do("click optionbtn", "wait 0.5");
@@ -218,7 +218,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J16_GoldGemAndTimerReadouts()
+        public void GoldGemAndTimerReadouts()
         {
             using var run = Hub();
             GameManager.GetGameManager().AddCurrencyByType(CurrencyType.Gold, 120);
@@ -237,7 +237,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J20_TheLeftStickMovesTheHero()
+        public void TheLeftStickMovesTheHero()
         {
             using var run = Hub();
             RectTransform stick = Hud.virualjoy.leftJoy;
@@ -253,7 +253,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J21_TheShootSticksFire()
+        public void TheShootSticksFire()
         {
             // Setting 0: the auto-shoot stick fires at a touch.
             using (var run = Hub())
@@ -280,7 +280,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J22_ReloadWhenTheClipRunsOutOrTheClipBarIsTapped()
+        public void ReloadWhenTheClipRunsOutOrTheClipBarIsTapped()
         {
             using var run = Hub();
             run.Do("down autoShootJoy", "wait 4");
@@ -310,7 +310,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J23_TheSwapButtonChangesToTheNextEquippedGun()
+        public void TheSwapButtonChangesToTheNextEquippedGun()
         {
             using (var run = Hub())
             {
@@ -341,7 +341,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J24_HeroStatsComeFromLevelGunsTalentsAndTheGunInHandsPlugins()
+        public void HeroStatsComeFromLevelGunsTalentsAndTheGunInHandsPlugins()
         {
             using var run = Hub(() =>
             {
@@ -364,7 +364,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J101_HubMusicAndStickSettings()
+        public void HubMusicAndStickSettings()
         {
             using (var run = Hub())
             {

@@ -6,9 +6,8 @@ using Xunit;
 namespace AlbeVex.Tests
 {
     /// <summary>
-    /// The older path: the LevelScene menu (J103), its hero list and preview (J96) and passive skills (J33), the
-    /// prototype battle it starts, and the grid room's monster trigger (J45), push-block puzzle (J57) and reset pad
-    /// (J58).
+    /// The older path: the LevelScene menu, its hero list and preview and passive skills, the
+    /// prototype battle it starts, and the grid room's monster trigger, push-block puzzle and reset pad.
     /// </summary>
     public class LegacyTests
     {
@@ -22,7 +21,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J103_BoardsSlideInAndPagesCloseOneAtATime()
+        public void BoardsSlideInAndPagesCloseOneAtATime()
         {
             using var run = new GameRun("LevelScene");
             run.Do("wait 1.1");
@@ -44,7 +43,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J103_LevelListStartsAnOpenLevelAndThePrototypeBattleEndsAtOnce()
+        public void LevelListStartsAnOpenLevelAndThePrototypeBattleEndsAtOnce()
         {
             using var run = new GameRun("LevelScene");
             run.Do("click levelbtn", "wait 0.6", "click startbtn");
@@ -63,7 +62,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J103_LevelPanelAndGoToGamePopupStartTheGridRoomBattle()
+        public void LevelPanelAndGoToGamePopupStartTheGridRoomBattle()
         {
             using var run = new GameRun("LevelScene");
             run.Do("wait 1.1", "click sectionpic", "wait 0.6");
@@ -78,7 +77,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J96_HeroListPreviewAndGemUnlock()
+        public void HeroListPreviewAndGemUnlock()
         {
             using var run = new GameRun("LevelScene");
             ActorConfig config = ActorConfig.GetIns();
@@ -101,7 +100,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J96_DraggingThePreviewTurnsTheHero()
+        public void DraggingThePreviewTurnsTheHero()
         {
             using var run = new GameRun("LevelScene");
             Transform stand = GameRun.Find<UIActorShow>().actorbd.transform;
@@ -113,7 +112,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J33_PassiveSkillsShowTheirStateAndAreBoughtWithTheirCurrency()
+        public void PassiveSkillsShowTheirStateAndAreBoughtWithTheirCurrency()
         {
             using var run = new GameRun("LevelScene", save: () => PlayerPrefs.SetInt("Currency_Gold", 50));
             UIActorStars stars = GameRun.Find<UIActorStars>();
@@ -160,7 +159,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J45_GridSpawnerPutsTheRoomMonstersOnItsCentreCells()
+        public void GridSpawnerPutsTheRoomMonstersOnItsCentreCells()
         {
             using var run = GridRoom();
             AutoMonsterTrigger trigger = GameRun.Find<AutoMonsterTrigger>();
@@ -178,7 +177,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J57_PushingTheCrateOntoTheGoalClearsThePuzzle()
+        public void PushingTheCrateOntoTheGoalClearsThePuzzle()
         {
             using var run = GridRoom();
             AutoPushCubeTrigger puzzle = GameRun.Find<AutoPushCubeTrigger>();
@@ -198,7 +197,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J57_ACrateNeverGoesIntoAWall()
+        public void ACrateNeverGoesIntoAWall()
         {
             using var run = GridRoom();
             AutoPushCube crate = GameRun.Find<AutoPushCube>();
@@ -214,7 +213,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J58_TheResetPadPutsTheCratesBack()
+        public void TheResetPadPutsTheCratesBack()
         {
             using var run = GridRoom();
             AutoPushCube crate = GameRun.Find<AutoPushCube>();

@@ -10,8 +10,8 @@ using Object = UnityEngine.Object;
 namespace AlbeVex.Tests
 {
     /// <summary>
-    /// How a battle ends: level clear (J70), revive and game over (J71, J72), quitting (J73, J08), challenges (J07, J99),
-    /// section boxes (J98), map objects (J59–J63), loot (J67, J68), the minimap (J102) and the endless floors of the arcade.
+    /// How a battle ends: level clear, revive and game over, quitting, challenges,
+    /// section boxes, map objects, loot, the minimap and the endless floors of the arcade.
     /// </summary>
     public class OutcomeTests
     {
@@ -93,7 +93,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J71_AGemReviveThenGameOverBackToTheLevelNpc()
+        public void AGemReviveThenGameOverBackToTheLevelNpc()
         {
             using var run = Level(() => Gm.SetCurrencyByType(CurrencyType.Gem, 25));
             Hero hero = HeroNow;
@@ -121,7 +121,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J71_ShortOfGemsTheShopOpensAndClosingTheOfferIsGameOver()
+        public void ShortOfGemsTheShopOpensAndClosingTheOfferIsGameOver()
         {
             using var run = Level(() => Gm.SetCurrencyByType(CurrencyType.Gem, 9));
             Die(run);
@@ -140,7 +140,7 @@ namespace AlbeVex.Tests
         [InlineData("ExitLevel", 3, 1)]
         [InlineData("UpgradeWeapon", 4, 3)]
         [InlineData("UpgradeAttribute", 14, 4)]
-        public void J72_TheFailedBoardLeadsToTheHubPage(string button, int step, int pos)
+        public void TheFailedBoardLeadsToTheHubPage(string button, int step, int pos)
         {
             using var run = Level(() => Gm.SetTutoriolStep(step));
             AutoMapConfig.GetIns().ReviveTime = 0;
@@ -155,7 +155,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J73_QuitFromPauseGoesToTheHub()
+        public void QuitFromPauseGoesToTheHub()
         {
             using var run = Level();
             run.Do("click pausebtn", "wait 0.5");
@@ -168,7 +168,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J73_QuitFromPauseInTheTutorialGoesToTheTitle()
+        public void QuitFromPauseInTheTutorialGoesToTheTitle()
         {
             using var run = Level();
             AutoMapConfig.GetIns().GameMode = GameMode.Tutorial;
@@ -177,7 +177,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J08_RestartReloadsTheLevelWithItsTimerAtZero()
+        public void RestartReloadsTheLevelWithItsTimerAtZero()
         {
             using var run = Level(() => AutoMapConfig.GetIns().ResetGame(GameMode.Level, 0, 1, 0));
             GameDirector first = GameRun.Find<GameDirector>();
@@ -192,7 +192,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J70_NewStarsAddToOldOnesAndAReplayNeverMovesProgressBack()
+        public void NewStarsAddToOldOnesAndAReplayNeverMovesProgressBack()
         {
             // Earlier: the life star of level 1, and progress already at level 4.
             using var run = Level(() =>
@@ -211,7 +211,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J70_ClearingTheLastRoomGivesStarsRewardsAndTheNextLevel()
+        public void ClearingTheLastRoomGivesStarsRewardsAndTheNextLevel()
         {
             using var run = Level();
             for (int i = 0; i < 4; i++) NextRoom(run);
@@ -228,7 +228,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J07_TheChallengePageStartsAChallengeInItsGroupsScene()
+        public void TheChallengePageStartsAChallengeInItsGroupsScene()
         {
             using var run = new GameRun("archor", save: Finished);
             run.Do("wait 1.5");
@@ -254,7 +254,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J59_TheKickedExplosiveRollsAwayAndItsBlastHurtsAllAround()
+        public void TheKickedExplosiveRollsAwayAndItsBlastHurtsAllAround()
         {
             using var run = Arcade();
             ActionCreater room = TrapRoom(run);
@@ -280,7 +280,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J60_BarrelsFlowerCannonsAndBreakCubesBreakUnderFire()
+        public void BarrelsFlowerCannonsAndBreakCubesBreakUnderFire()
         {
             using var run = Arcade();
             ActionCreater room = TrapRoom(run);
@@ -299,7 +299,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J59_J60_ShotsBreakTheBarrelTheFlowerCannonAndTheCubeAndSetOffTheExplosive()
+        public void ShotsBreakTheBarrelTheFlowerCannonAndTheCubeAndSetOffTheExplosive()
         {
             using var run = Arcade();
             ActionCreater room = TrapRoom(run);
@@ -320,7 +320,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J61_ABurningFloorHurtsEachSecondMudSlowsABeltPushes()
+        public void ABurningFloorHurtsEachSecondMudSlowsABeltPushes()
         {
             using var run = Arcade();
             ActionCreater room = TrapRoom(run);
@@ -339,7 +339,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J62_CrossingTheGateRaisesTheBridgeAndPostAndSinksTheRubble()
+        public void CrossingTheGateRaisesTheBridgeAndPostAndSinksTheRubble()
         {
             using var run = Arcade();
             ActionCreater room = TrapRoom(run);
@@ -360,7 +360,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J63_TheBuffCanGivesItsSkillToTheHeroAndGoes()
+        public void TheBuffCanGivesItsSkillToTheHeroAndGoes()
         {
             using var run = Arcade();
             ActionCreater room = TrapRoom(run);
@@ -373,7 +373,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J67_LootJumpsOutLandsAndFliesToTheHeroWhoIsPaidOnArrival()
+        public void LootJumpsOutLandsAndFliesToTheHeroWhoIsPaidOnArrival()
         {
             using var run = Arcade();
             ActionCreater room = TrapRoom(run);
@@ -421,7 +421,7 @@ namespace AlbeVex.Tests
         [InlineData("normal", 2f)]
         [InlineData("auto", 20f)]
         [InlineData("hide", 20f)]
-        public void J68_ACoinIsTakenByTheLootTypeSetting(string lootType, float reach)
+        public void ACoinIsTakenByTheLootTypeSetting(string lootType, float reach)
         {
             using var run = Level();
             LootTypeSetting(lootType);
@@ -439,7 +439,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J68_GemLifeAndExpPickupsPayTheirKind()
+        public void GemLifeAndExpPickupsPayTheirKind()
         {
             using var run = Level();
             LootTypeSetting("hide");
@@ -461,7 +461,7 @@ namespace AlbeVex.Tests
         private static Image[] MapRooms { get { return MiniMap.transform.Cast<Transform>().Where(t => t.name == "roompic(Clone)").Select(t => t.GetComponent<Image>()).ToArray(); } }
 
         [Fact]
-        public void J102_TheMinimapShowsTheFloorsRoomsAndLightsThemAsTheHeroGoes()
+        public void TheMinimapShowsTheFloorsRoomsAndLightsThemAsTheHeroGoes()
         {
             using var run = Arcade(1);
             Assert.Contains("UIMiniMap(Clone)/level: F:2", run.Do("show"));
@@ -517,7 +517,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J98_ASectionBoxOpensAtItsStarsAndIsGrantedOnce()
+        public void ASectionBoxOpensAtItsStarsAndIsGrantedOnce()
         {
             // Two levels of section 1 with all three stars: 6 of 15, enough for the first box (5) but not the second (10).
             using var run = new GameRun("archor", save: () =>

@@ -10,9 +10,9 @@ using Xunit;
 namespace AlbeVex.Tests
 {
     /// <summary>
-    /// The hub's pages: the currency shop and store (J74, J75), the equipment shop and its reveal (J76–J78), the gun shop
-    /// (J79, J80), watch TV (J81), the lottery (J82), equipment, gun board and upgrades (J83–J90), plugins (J91, J92), the
-    /// character sheet (J93, J94), heroes (J95) and talents (J97).
+    /// The hub's pages: the currency shop and store, the equipment shop and its reveal, the gun shop,
+    /// watch TV, the lottery, equipment, gun board and upgrades, plugins, the
+    /// character sheet, heroes and talents.
     /// </summary>
     public class PagesTests
     {
@@ -114,7 +114,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J74_TheCurrencyShopShowsItsGiftGemAndGoldTabs()
+        public void TheCurrencyShopShowsItsGiftGemAndGoldTabs()
         {
             using var run = Hub();
             run.Do("tap UIGamePlay.ShowGemShop 3", "wait 0.5");
@@ -138,7 +138,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J74_ABoughtSingleBuyPackIsSoldOutAndMovesLast()
+        public void ABoughtSingleBuyPackIsSoldOutAndMovesLast()
         {
             using var run = Hub(save: () => Gm.SetShopIsBuy("iap_1", 1));
             run.Do("tap UIGamePlay.ShowGemShop 0", "wait 0.5");
@@ -152,7 +152,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J75_AnOfferIsBoughtWithGemsOrPaidForThroughTheStore()
+        public void AnOfferIsBoughtWithGemsOrPaidForThroughTheStore()
         {
             using var run = Hub(gems: 150);
             run.Do("tap UIGamePlay.ShowGemShop 2", "wait 0.5");
@@ -183,7 +183,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J76_EquipmentPackagesSellOneOrTenAndTheVideoItemGivesOne()
+        public void EquipmentPackagesSellOneOrTenAndTheVideoItemGivesOne()
         {
             using var run = Hub(gold: 10000);
             UIEquipShop shop = Npc<UIEquipShop>(run, 2);
@@ -217,7 +217,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J77_TheDailyOffersStayForTheDayAndPayTheirBonus()
+        public void TheDailyOffersStayForTheDayAndPayTheirBonus()
         {
             using var run = Hub(gems: 15, save: () =>
             {
@@ -268,7 +268,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J78_ThePackageRevealOpensTheBoxThenShowsTheCards()
+        public void ThePackageRevealOpensTheBoxThenShowsTheCards()
         {
             using var run = Hub(gold: 1000);
             Npc<UIEquipShop>(run, 2);
@@ -293,7 +293,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J79_TheGunShopRefreshesItsStandsAndSellsForGoldOrGems()
+        public void TheGunShopRefreshesItsStandsAndSellsForGoldOrGems()
         {
             using var run = Hub(gold: 150, gems: 15, save: () => Gm.ResetShopRefreshTime());
             UIGunShop shop = Npc<UIGunShop>(run, 2, 1);
@@ -342,7 +342,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J80_WatchedVideosRevealTheVideoGunAtFive()
+        public void WatchedVideosRevealTheVideoGunAtFive()
         {
             using var run = Hub(save: () => PlayerPrefs.SetInt("VideoGunPros", 3));
             UIVideoBuy video = Npc<UIGunShop>(run, 2, 1).videobuy;
@@ -360,7 +360,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J81_WatchingTvGivesGoldThenWaitsItsTime()
+        public void WatchingTvGivesGoldThenWaitsItsTime()
         {
             using var run = Hub();
             UIWatchTV tv = Npc<UIWatchTV>(run, 7);
@@ -382,7 +382,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J82_TheLotteryIsFreeOnceThenCostsGold()
+        public void TheLotteryIsFreeOnceThenCostsGold()
         {
             using var run = Hub(gold: 150);
             UILottery lottery = Npc<UILottery>(run, 6);
@@ -411,7 +411,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J83_TheEquipmentPagesListGunsPluginsAndParts()
+        public void TheEquipmentPagesListGunsPluginsAndParts()
         {
             using var run = Hub(save: () =>
             {
@@ -445,7 +445,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J84_TheGunBoardShowsTheGunAndItsUpgrades()
+        public void TheGunBoardShowsTheGunAndItsUpgrades()
         {
             using var run = Hub();
             UIGunBoard board = Board(run, 2);
@@ -474,7 +474,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J85_EquippingAGunFillsAFreeSlotOrReplacesOne()
+        public void EquippingAGunFillsAFreeSlotOrReplacesOne()
         {
             // A free slot takes the gun.
             using (var run = Hub(save: () => Unlock(1)))
@@ -501,7 +501,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J86_TheBaseLevelUpTakesGoldAndPartsForFiveLevels()
+        public void TheBaseLevelUpTakesGoldAndPartsForFiveLevels()
         {
             using var run = Hub(gold: 600, save: () =>
             {
@@ -523,7 +523,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J86_ShortOfPartsOrGoldTheBaseLevelUpSendsToTheShops()
+        public void ShortOfPartsOrGoldTheBaseLevelUpSendsToTheShops()
         {
             using var run = Hub(gold: 100, save: () =>
             {
@@ -543,7 +543,7 @@ namespace AlbeVex.Tests
             run.Do("key Cancel", "wait 0.5");
             Assert.True(page.openshopbtn.gameObject.activeSelf);
             run.Do("click openshopbtn", "wait 0.5");
-            // Opened without a page, the shop shows its gift tab only (J74).
+            // Opened without a page, the shop shows its gift tab only.
             UIShop shop = Top<UIShop>();
             Assert.Equal((true, false, false), (shop.giftPage.activeSelf, shop.rechargePage.activeSelf, shop.goldPage.activeSelf));
             Gm.AddCurrencyByType(CurrencyType.Gold, 400);
@@ -553,7 +553,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J87_ThePlusLevelUpGoesUpOneForGoldOrToTheTopForGems()
+        public void ThePlusLevelUpGoesUpOneForGoldOrToTheTopForGems()
         {
             using var run = Hub(gold: 250, gems: 1000, save: () => Compons(1, 5, 2, 5));
             UIGunBoard board = Board(run, 2);
@@ -577,7 +577,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J88_TheStarLevelUpSpendsPartsAndGold()
+        public void TheStarLevelUpSpendsPartsAndGold()
         {
             using var run = Hub(gold: 1500, save: () => Parts(2, 20));
             Board(run, 2);
@@ -596,7 +596,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J88_FromFourStarsAGunHasTwoSkills()
+        public void FromFourStarsAGunHasTwoSkills()
         {
             using var run = Hub(gold: 3000, save: () =>
             {
@@ -609,7 +609,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J89_PartsUnlockAGun()
+        public void PartsUnlockAGun()
         {
             using var run = Hub(save: () => Parts(3, 12));
             UIEquip equip = Npc<UIEquip>(run, 3);
@@ -630,7 +630,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J90_ResettingGunSkillsCostsGems()
+        public void ResettingGunSkillsCostsGems()
         {
             using var run = Hub(gems: 150);
             UIGunBoard board = Board(run, 2);
@@ -646,7 +646,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J91_PluginSlotsTakePluginsOfTheirColour()
+        public void PluginSlotsTakePluginsOfTheirColour()
         {
             PluginData red = null, red2 = null, blue = null;
             using var run = Hub(save: () =>
@@ -686,7 +686,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J92_PluginAndPartInfoPages()
+        public void PluginAndPartInfoPages()
         {
             using var run = Hub(save: () =>
             {
@@ -707,7 +707,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J93_TheCharacterSheetListsTheHeroAndItsGuns()
+        public void TheCharacterSheetListsTheHeroAndItsGuns()
         {
             using var run = Hub(save: () => Unlock(1));
             run.Do("click heroBar/icon", "wait 0.5");
@@ -725,7 +725,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J93_OutsideTheHubTheSheetPausesTheGameAndOnlyShows()
+        public void OutsideTheHubTheSheetPausesTheGameAndOnlyShows()
         {
             using var run = new GameRun(LevelConfig.GetIns().GetLevelData(0, 0, 0).scname, save: () => PlayerPrefs.SetInt("TutoriolStep", 14));
             run.Do("wait 3", "click heroBar/icon", "wait 0.5");
@@ -737,7 +737,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J94_ASlotsGunIsReplacedOrAnEmptySlotFilled()
+        public void ASlotsGunIsReplacedOrAnEmptySlotFilled()
         {
             using var run = Hub(save: () => { Unlock(1); Unlock(5); Gm.SetAttributeLevel(4, 1); });
             run.Do("click heroBar/icon", "wait 0.5");
@@ -767,7 +767,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J95_AHeroIsBoughtWithGemsThenChosenOrTried()
+        public void AHeroIsBoughtWithGemsThenChosenOrTried()
         {
             using var run = Hub(gems: 350, save: () => PlayerPrefs.SetInt("ClearSection_0", 1));
             GameObject stand = AutoGameControl.GetIns().headquarter.actorlist[1];
@@ -798,7 +798,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J97_TalentsAreRaisedWithGems()
+        public void TalentsAreRaisedWithGems()
         {
             using var run = Hub(gems: 30);
             UIAttribute page = Npc<UIAttribute>(run, 4);

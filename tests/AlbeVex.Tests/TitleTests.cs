@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AlbeVex.Tests
 {
-    /// <summary>The title screen (J01–J05), texts and settings (J108), the Android side (J118, J119), the store (J120).</summary>
+    /// <summary>The title screen, texts and settings, the Android side, the store.</summary>
     public class TitleTests
     {
         private static void Finished() { PlayerPrefs.SetInt("TutoriolStep", 14); }
@@ -16,7 +16,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J01_TitleSlidesInThenBobsWithVersionAndLogin()
+        public void TitleSlidesInThenBobsWithVersionAndLogin()
         {
             using var run = new GameRun();
             UIStartScene ui = GameRun.Find<UIStartScene>();
@@ -36,7 +36,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J02_StartGameGoesToTheTutorialOnANewSave()
+        public void StartGameGoesToTheTutorialOnANewSave()
         {
             using var run = new GameRun();
             run.Do("tap UIStartScene.StartGame");
@@ -46,7 +46,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J02_StartGameGoesToTheHubOnceTheTutorialIsDone()
+        public void StartGameGoesToTheHubOnceTheTutorialIsDone()
         {
             using var run = new GameRun(save: Finished);
             run.Do("click bg");
@@ -54,7 +54,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J03_NewGameWipesEverySave()
+        public void NewGameWipesEverySave()
         {
             using var run = new GameRun(save: Finished);
             GameManager.GetGameManager().AddCurrencyByType(CurrencyType.Gold, 50);
@@ -65,7 +65,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J04_ContinueLoadsArcadeAndPlaysItsFloor()
+        public void ContinueLoadsArcadeAndPlaysItsFloor()
         {
             using var run = new GameRun(save: Finished);
             run.Do("click continuebtn", "wait 3");
@@ -75,7 +75,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J05_BackKeyExitsThroughTheSdk()
+        public void BackKeyExitsThroughTheSdk()
         {
             using var run = new GameRun();
             run.Do("key Cancel");
@@ -83,7 +83,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J108_TextsByIdAndRemoteDefaults()
+        public void TextsByIdAndRemoteDefaults()
         {
             using var run = new GameRun();
             Assert.Equal("Version ", TextConfig.GetIns().GetText(390));
@@ -93,7 +93,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J118_AnalyticsReachTheAndroidSide()
+        public void AnalyticsReachTheAndroidSide()
         {
             using var run = new GameRun();
             TrackingManager.GetIns().StartLevel("level_1_1");
@@ -103,7 +103,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J119_NothingReachesJavaInTheWindowsEditor()
+        public void NothingReachesJavaInTheWindowsEditor()
         {
             using var run = new GameRun();
             Application.platform = RuntimePlatform.WindowsEditor;
@@ -120,7 +120,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J120_TheStoreStartsAndAnswersUnpaid()
+        public void TheStoreStartsAndAnswersUnpaid()
         {
             using var run = new GameRun();
             bool started = false;

@@ -8,8 +8,8 @@ using Xunit;
 namespace AlbeVex.Tests
 {
     /// <summary>
-    /// The tutorial: the battle tutorial of a new save (J104), the hub's steps 1 to 13 (J105), the spotlight with its
-    /// hand (J106) and the dialogues (J107).
+    /// The tutorial: the battle tutorial of a new save, the hub's steps 1 to 13, the spotlight with its
+    /// hand and the dialogues.
     /// </summary>
     public class TutorialTests
     {
@@ -79,7 +79,7 @@ namespace AlbeVex.Tests
 
         private static string Step(AutoTutorialTrigger station) { return station != null ? station.tstep.ToString() : "none"; }
 
-        // ---- J104: the battle tutorial ----
+        // ---- the battle tutorial ----
 
         /// <summary>A new save started from the title, up to the Move step's dialogue.</summary>
         private static GameRun NewGame(Action save = null)
@@ -110,7 +110,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J104_TheBattleTutorialTeachesMovingThenPicksUpTheGunAndPointsAtTheSwap()
+        public void TheBattleTutorialTeachesMovingThenPicksUpTheGunAndPointsAtTheSwap()
         {
             using var run = NewGame();
             Assert.Equal("Tutorial", run.Scene);
@@ -156,7 +156,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J104_TheAimShootStepSlowsTimeUntilTheStickIsUsedAndEndsWhenItsFourTargetsAreDown()
+        public void TheAimShootStepSlowsTimeUntilTheStickIsUsedAndEndsWhenItsFourTargetsAreDown()
         {
             using var run = NewGame();
             PlayMove(run);
@@ -185,7 +185,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J104_TheFreeShootVariantUsesTheManualStickAndTargetsAheadAndAside()
+        public void TheFreeShootVariantUsesTheManualStickAndTargetsAheadAndAside()
         {
             using var run = NewGame(() => PlayerPrefs.SetInt("Setting_ShootJoy", 1));
             PlayMove(run);
@@ -205,7 +205,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J104_TheSkillStepsFreezeTimeUntilTheSecondSkillIsUsedThenTheExitLeadsToTheHub()
+        public void TheSkillStepsFreezeTimeUntilTheSecondSkillIsUsedThenTheExitLeadsToTheHub()
         {
             using var run = NewGame();
             PlayMove(run);
@@ -245,7 +245,7 @@ namespace AlbeVex.Tests
             Assert.Equal(GameMode.HeadMain, AutoMapConfig.GetIns().GameMode);
         }
 
-        // ---- J105: the hub's steps ----
+        // ---- the hub's steps ----
 
         /// <summary>The hub from a save at that tutorial step.</summary>
         private static GameRun Hub(int step, Action save = null)
@@ -299,7 +299,7 @@ namespace AlbeVex.Tests
         private static UICreatTrigger Npc(int module) { return Hq.mapModuleList[module].Npclist[0]; }
 
         [Fact]
-        public void J105_Step1UnlocksTheLevelTerminalAndGuidesToTheFirstLevel()
+        public void Step1UnlocksTheLevelTerminalAndGuidesToTheFirstLevel()
         {
             using var run = Hub(1);
             Assert.False(Hq.mapModuleList[1].gameObject.activeSelf);
@@ -325,7 +325,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J105_BetweenUnlocksAnArrowPointsBackToTheLevelTerminal()
+        public void BetweenUnlocksAnArrowPointsBackToTheLevelTerminal()
         {
             using var run = Hub(4);
             run.Do("wait 1.5");
@@ -337,7 +337,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J105_Step3TopsUpGoldBuysTheShopsFirstGunThenPointsAtTheSwap()
+        public void Step3TopsUpGoldBuysTheShopsFirstGunThenPointsAtTheSwap()
         {
             // A second gun slot (the ADDGUN talent) lets the bought gun be carried beside the first.
             using var run = Hub(3, () => Gm.SetAttributeLevel(4, 1));
@@ -366,7 +366,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J105_Step5PaysTheWeaponsPlusLevelsToTheTopThenClosesEveryPage()
+        public void Step5PaysTheWeaponsPlusLevelsToTheTopThenClosesEveryPage()
         {
             using var run = Hub(5);
             Guided(run, Hq.GetLoadTransform(3).gameObject);
@@ -396,7 +396,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J105_Step7GivesGemsForTheFirstTalentThenStep8UpgradesFromTheLevelPage()
+        public void Step7GivesGemsForTheFirstTalentThenStep8UpgradesFromTheLevelPage()
         {
             using (var run = Hub(7))
             {
@@ -439,7 +439,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J105_Step10OffersTheTryHeroThenOpensTheDungeonGate()
+        public void Step10OffersTheTryHeroThenOpensTheDungeonGate()
         {
             using var run = Hub(10);
             GameObject tryhero = Hq.actorlist[1];
@@ -464,7 +464,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J105_Steps11And12EndAsTheLotteryAndTheTvOpen()
+        public void Steps11And12EndAsTheLotteryAndTheTvOpen()
         {
             using (var run = Hub(11))
             {
@@ -490,7 +490,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J105_Step13OpensTheHardLevelsAndEndsTheTutorial()
+        public void Step13OpensTheHardLevelsAndEndsTheTutorial()
         {
             using var run = Hub(13);
             Guided(run, Hq.GetLoadTransform(8).gameObject);
@@ -504,10 +504,10 @@ namespace AlbeVex.Tests
             Assert.Equal(1, AutoMapConfig.GetIns().GameDifficulty);
         }
 
-        // ---- J106: the spotlight; J107: the dialogues ----
+        // ---- the spotlight; the dialogues ----
 
         [Fact]
-        public void J106_TheSpotlightOpensAHoleOverAControlWithAHandAndFadesAway()
+        public void TheSpotlightOpensAHoleOverAControlWithAHandAndFadesAway()
         {
             using var run = Hub(14);
             run.Do("wait 1.5");
@@ -571,7 +571,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J107_DialogueLinesTypeOutBesideTheirPortraitsAndAClickCompletesTheLine()
+        public void DialogueLinesTypeOutBesideTheirPortraitsAndAClickCompletesTheLine()
         {
             using var run = NewGame();
             UIDialogue ui = Top.GetComponent<UIDialogue>();
@@ -602,7 +602,7 @@ namespace AlbeVex.Tests
         }
 
         [Fact]
-        public void J107_AShortDialogueShowsOnlyItsFirstLine()
+        public void AShortDialogueShowsOnlyItsFirstLine()
         {
             using var run = Hub(14);
             run.Do("wait 1.5");
