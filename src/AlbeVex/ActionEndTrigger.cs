@@ -29,7 +29,7 @@ namespace AlbeVex
             GameObject mark = AutoMapConfig.GetIns().downArrow;
             if (mark != null && m_marker == null)
             {
-                m_marker = Instantiate(mark, transform.position, Quaternion.identity) as GameObject;
+                m_marker = Instantiate(mark, transform.position, Quaternion.identity);
                 m_marker.transform.SetParent(transform, true);
             }
         }

@@ -70,7 +70,7 @@ namespace AlbeVex
         /// </summary>
         void LoadAirWall()
         {
-            GameObject newobj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.empty) as GameObject;
+            GameObject newobj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.empty);
             newobj.transform.SetParent(airwall);
             newobj.transform.position = new Vector3(mapRect.xMin - 1.5f, 0, mapRect.center.y);
             Vector3 boxcolsize = newobj.GetComponent<BoxCollider>().size;
@@ -79,7 +79,7 @@ namespace AlbeVex
             boxcolsize.x = 2.99f;
             newobj.GetComponent<BoxCollider>().size = boxcolsize;
 
-            newobj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.empty) as GameObject;
+            newobj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.empty);
             newobj.transform.SetParent(airwall);
             newobj.transform.position = new Vector3(mapRect.xMax + 1.5f, 0, mapRect.center.y);
             boxcolsize = newobj.GetComponent<BoxCollider>().size;
@@ -87,7 +87,7 @@ namespace AlbeVex
             boxcolsize.x = 2.99f;
             newobj.GetComponent<BoxCollider>().size = boxcolsize;
 
-            newobj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.empty) as GameObject;
+            newobj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.empty);
             newobj.transform.SetParent(airwall);
             newobj.transform.position = new Vector3(mapRect.center.x, 0, mapRect.yMin - 1.5f);
             boxcolsize = newobj.GetComponent<BoxCollider>().size;
@@ -95,7 +95,7 @@ namespace AlbeVex
             boxcolsize.z = 2.99f;
             newobj.GetComponent<BoxCollider>().size = boxcolsize;
 
-            newobj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.empty) as GameObject;
+            newobj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.empty);
             newobj.transform.SetParent(airwall);
             newobj.transform.position = new Vector3(mapRect.center.x, 0, mapRect.yMax + 1.5f);
             boxcolsize = newobj.GetComponent<BoxCollider>().size;
@@ -143,16 +143,16 @@ namespace AlbeVex
                     switch (girdtype)
                     {
                         case GirdType.Empty:
-                            newobj =  GameObject.Instantiate(cubeconfig.empty) as GameObject;
+                            newobj =  GameObject.Instantiate(cubeconfig.empty);
                             break;
                         case GirdType.Floor:
-                            newobj = GameObject.Instantiate(cubeconfig.planeCube[Random.Range(0, cubeconfig.planeCube.Length)]) as GameObject;
+                            newobj = GameObject.Instantiate(cubeconfig.planeCube[Random.Range(0, cubeconfig.planeCube.Length)]);
                             break;
                         case GirdType.S_wall:
-                            newobj = GameObject.Instantiate(cubeconfig.wall[0]) as GameObject;
+                            newobj = GameObject.Instantiate(cubeconfig.wall[0]);
                             break;
                         default:
-                            newobj = GameObject.Instantiate(cubeconfig.empty) as GameObject;
+                            newobj = GameObject.Instantiate(cubeconfig.empty);
                             break;
                     }
                     newobj.transform.SetParent(mapgird);
@@ -190,8 +190,8 @@ namespace AlbeVex
             Debug.Log(mapPath);
 
             mapTexture=Resources.Load(mapPath) as Texture2D;
-            Vector2 pos = new Vector2(mapTexture.width, mapTexture.height);
-            mapRect = new Rect(new Vector2(), pos);
+            Vector2 size = new Vector2(mapTexture.width, mapTexture.height);
+            mapRect = new Rect(new Vector2(), size);
         }
 
         /// <summary>
@@ -217,16 +217,16 @@ namespace AlbeVex
         /// </summary>
         float GetCubeDelay(Transform cubetrans)
         {
-            float mindist = 100;
+            float minDelay = 100;
             for (int i = 0; i < showPointList.Count; i++)
             {
                 float getdelay = showPointList[i].GetDelay(cubetrans.position, mapRect);
-                if (getdelay < mindist)
+                if (getdelay < minDelay)
                 {
-                    mindist = getdelay;
+                    minDelay = getdelay;
                 }
             }
-            return mindist;
+            return minDelay;
         }
 
         public void ShowMap()
@@ -369,11 +369,11 @@ namespace AlbeVex
         }
 
         /// <summary>
-        /// Picks distinct random children of mapgird, without replacement. If num is larger than
-        /// the child count, all children come back in random order; if num is zero or less, the
+        /// Picks distinct random children of mapgird, without replacement. If count is larger than
+        /// the child count, all children come back in random order; if count is zero or less, the
         /// list is empty.
         /// </summary>
-        public List<GameObject> GetEmptyFloor(int num)
+        public List<GameObject> GetEmptyFloor(int count)
         {
             List<GameObject> getlist = new List<GameObject>();
             List<int> allindexlist = new List<int>();
@@ -381,7 +381,7 @@ namespace AlbeVex
             {
                 allindexlist.Add(i);
             }
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 if (allindexlist.Count <= 0)
                 {
