@@ -274,7 +274,7 @@ public class ActionCreater : MonoBehaviour {
 			endTrigger.GetComponent<BoxCollider>().center = Vector3.zero;
 			endTrigger.GetComponent<BoxCollider>().size = new Vector3(3f,1f,3f);
 			endTrigger.AddComponent<ActionEndTrigger>().acreater = this;
-			endTrigger.GetComponent<ActionEndTrigger>().triggerTurnOn = 16;
+			endTrigger.GetComponent<ActionEndTrigger>().triggerTurnOn = AutoTriggerBase.ChildEmpty;
 			endTrigger.GetComponent<ActionEndTrigger>().triggerDestroy = 148;
 			
 			endTrigger.transform.SetParent(crrectTriiger);
@@ -378,13 +378,13 @@ public class ActionCreater : MonoBehaviour {
 			load.GetComponent<BoxCollider>().center = Vector3.zero;
 			load.GetComponent<BoxCollider>().size = (walllist[i].GetSize());
 			load.AddComponent<ActionWallTrigger>().triggerwall = walllist[i];
-			load.GetComponent<ActionWallTrigger>().triggerTurnOn = 1;
+			load.GetComponent<ActionWallTrigger>().triggerTurnOn = AutoTriggerBase.HeroInside;
 			load.transform.SetParent(this.triggerwall);
 			load.transform.position = walllist[i].transform.position;
 		}
 	}
 	public int GetLastMonsterNumber(){
-		int num = 0;
+		int count = 0;
 
 		for(int i = 0 ; i < monsterTriggerList.Count ; i++){
 
@@ -394,20 +394,20 @@ public class ActionCreater : MonoBehaviour {
 						// Once a trigger has loaded everything, its spawned children are counted.
 						// Before that, its pending load number is counted.
 						if(monsterTriggerList[i].GetChild(j).GetComponent<ActionMonsterTrigger>().hasLoadAll == true){
-							num += monsterTriggerList[i].GetChild(j).GetComponent<ActionMonsterTrigger>().child.childCount;
+							count += monsterTriggerList[i].GetChild(j).GetComponent<ActionMonsterTrigger>().child.childCount;
 						}
 						else{
-							num += monsterTriggerList[i].GetChild(j).GetComponent<ActionMonsterTrigger>().GetLoadNum();
+							count += monsterTriggerList[i].GetChild(j).GetComponent<ActionMonsterTrigger>().GetLoadNum();
 						}
 					}
 				}
 			}
 
 		}
-		return num;
+		return count;
 	}
 	public int GetCurrectMonsterNumber(){
-		int num = 0;
+		int count = 0;
 		for(int i = 0 ; i < monsterTriggerList.Count ; i++){
 			if(monsterTriggerList[i].gameObject.activeInHierarchy){
 				for(int j = 0 ; j < monsterTriggerList[i].childCount ; j++){
@@ -415,14 +415,14 @@ public class ActionCreater : MonoBehaviour {
 						// Each trigger with spawned children adds one less than its child count.
 						// For child counts 4, 1 and 0 the total is 3 + 0 + 0 = 3.
 						if(monsterTriggerList[i].GetChild(j).GetComponent<ActionMonsterTrigger>().child.childCount > 0){
-							num += monsterTriggerList[i].GetChild(j).GetComponent<ActionMonsterTrigger>().child.childCount;
-							num--;
+							count += monsterTriggerList[i].GetChild(j).GetComponent<ActionMonsterTrigger>().child.childCount;
+							count--;
 						}
 					}
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 	void ClearCheck()
 	{
