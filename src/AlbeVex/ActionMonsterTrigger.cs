@@ -118,8 +118,7 @@ namespace AlbeVex
         }
         public int GetLoadNum()
         {
-            int totalnum = loadlist.Count;
-            return totalnum;
+            return loadlist.Count;
         }
 
         /// <summary>
@@ -195,8 +194,8 @@ namespace AlbeVex
         /// </summary>
         IEnumerator HoldLoadMonster()
         {
-            GameObject tempobj = new GameObject();
-            tempobj.transform.SetParent(child);
+            GameObject placeholder = new GameObject();
+            placeholder.transform.SetParent(child);
 
             if (launchTrans.loadDelay > 0.00001f)
             {
@@ -243,7 +242,7 @@ namespace AlbeVex
                     yield return null;
                 }
             }
-            Destroy(tempobj);
+            Destroy(placeholder);
             // Set only after every entry has been handed to a loader, not when the monsters are
             // dead.
             hasLoadAll = true;
