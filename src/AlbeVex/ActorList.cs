@@ -36,7 +36,7 @@ namespace AlbeVex
 
                 // Clones start at the template's position and shift right by i widths. With width
                 // 120, button 2 sits 240 to the right of the template.
-                Button go = GameObject.Instantiate(iconmodule) as Button;
+                Button go = GameObject.Instantiate(iconmodule);
                 go.transform.position = iconmodule.transform.position;
                 go.transform.SetParent(content.transform);
 
@@ -48,7 +48,7 @@ namespace AlbeVex
 
                 totalW += go.GetComponent<RectTransform>().rect.width;
 
-                go.transform.localPosition += new Vector3(go.GetComponent<RectTransform>().rect.width, 0, 0) * (float)i;
+                go.transform.localPosition += new Vector3(go.GetComponent<RectTransform>().rect.width, 0, 0) * i;
 
 
                 go.GetComponent<UIButtonActor>().uilevel = uilvsc;

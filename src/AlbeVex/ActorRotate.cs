@@ -47,21 +47,21 @@ namespace AlbeVex
             if (m_isPress == false)
                 return;
 
-            Vector3 t = Input.mousePosition;
+            Vector3 pointerPos = Input.mousePosition;
             // The pointer id is the fingerId of its touch. With no touch of that id (the mouse)
             // the mouse position is used.
             for (int i = 0; i < Input.touchCount; i++)
             {
                 if (Input.touches[i].fingerId == m_touchId)
                 {
-                    Vector2 t2 = Input.touches[i].position;
-                    t = new Vector3(t2.x, t2.y, 0);
+                    Vector2 fingerPos = Input.touches[i].position;
+                    pointerPos = new Vector3(fingerPos.x, fingerPos.y, 0);
                 }
             }
 
             // Only horizontal drag counts, and the reference point moves each frame. At 60 fps, a
             // 10 px move in one frame turns the actor by about -8.3 degrees.
-            Vector3 deltapos = t - m_touchPos;
+            Vector3 deltapos = pointerPos - m_touchPos;
             deltapos.y = 0;
             deltapos.z = 0;
             m_touchPos += deltapos;
