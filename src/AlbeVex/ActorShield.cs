@@ -8,13 +8,13 @@ public class ActorShield : SkillBase
     public override bool ExplorSkill(GameObject user, Vector3 vp)
         {
         base.ExplorSkill(user, vp);
-        GameObject g = GameObject.Instantiate<GameObject>(shield); 
+        GameObject shieldObj = GameObject.Instantiate<GameObject>(shield); 
         // Shield HP is lifepercent × ValueBase × the hero's Hp attribute, e.g. 0.2 × 1 × 500 =
         // 100.
-        g.GetComponent<HeroShield>().SetActorAttribute(AttType.Hp, lifepercent * this.ValueBase * user.GetComponent<Hero>().GetActorAttribute(AttType.Hp, false));
-        g.GetComponent<HeroShield>().m_lifePercent = 1;
+        shieldObj.GetComponent<HeroShield>().SetActorAttribute(AttType.Hp, lifepercent * this.ValueBase * user.GetComponent<Hero>().GetActorAttribute(AttType.Hp, false));
+        shieldObj.GetComponent<HeroShield>().m_lifePercent = 1;
         // The shield lasts HoldTime.
-        g.GetComponent<HeroShield>().ShieldHero(user, this.HoldTime);
+        shieldObj.GetComponent<HeroShield>().ShieldHero(user, this.HoldTime);
         return true;
     }
 }
