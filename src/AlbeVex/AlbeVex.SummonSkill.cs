@@ -19,43 +19,43 @@ namespace AlbeVex
 			Hero hero = user.GetComponent<Hero> ();
 			// Random direction on the ground plane, normalized, so the fallback spot is about one
 			// unit from the hero.
-			Vector3 ep = new Vector3(UnityEngine.Random.Range(-1.0f,1.0f),0,UnityEngine.Random.Range(-1.0f,1.0f));
-			ep.Normalize ();
+			Vector3 summonPos = new Vector3(UnityEngine.Random.Range(-1.0f,1.0f),0,UnityEngine.Random.Range(-1.0f,1.0f));
+			summonPos.Normalize ();
 
 			// With summonDownEnimy, the nearest target's position is used. Otherwise it is a
 			// navmesh point within 2 units of the offset, or the raw offset if none is found.
 			if (summonDownEnimy) {
-				GameObject t = AutoGameControl.GetIns ().autoaiming.GetComponent<AssistantAiming> ().GetNerlyTarget ();
-				if (t != null) {
-					ep = t.transform.position;
+				GameObject target = AutoGameControl.GetIns ().autoaiming.GetComponent<AssistantAiming> ().GetNerlyTarget ();
+				if (target != null) {
+					summonPos = target.transform.position;
 				} else {
 					NavMeshHit hit;
-					if (NavMesh.SamplePosition (hero.transform.position + ep, out hit, 2.0f, NavMesh.AllAreas)) {
-						ep = hit.position;
+					if (NavMesh.SamplePosition (hero.transform.position + summonPos, out hit, 2.0f, NavMesh.AllAreas)) {
+						summonPos = hit.position;
 					} else
-						ep = hero.transform.position + ep;
+						summonPos = hero.transform.position + summonPos;
 				
 				}
 			}else {
 				NavMeshHit hit;
-				if (NavMesh.SamplePosition (hero.transform.position + ep, out hit, 2.0f, NavMesh.AllAreas)) {
-					ep = hit.position;
+				if (NavMesh.SamplePosition (hero.transform.position + summonPos, out hit, 2.0f, NavMesh.AllAreas)) {
+					summonPos = hit.position;
 				} else
-					ep = hero.transform.position + ep;
+					summonPos = hero.transform.position + summonPos;
 
 			}
 
 
 			// The SKILL_TIME bonus stretches the lifetime: a bonus of 0.25 turns lifeTime 8 into
 			// 10.
-			float stime = 1 + AttributeConfig.GetIns ().GetAttributeByType (AttributeType.SKILL_TIME);
+			float lifeScale = 1 + AttributeConfig.GetIns ().GetAttributeByType (AttributeType.SKILL_TIME);
 
-			// Spawns at the hero facing rotatey; ep is handed over as loadPos, not used as the
+			// Spawns at the hero facing rotatey; summonPos is handed over as loadPos, not used as the
 			// spawn point.
-			GameObject audoo=GameObject.Instantiate (audoRobot, hero.transform.position, Quaternion.Euler (0, rotatey, 0));
-			audoo.GetComponent<AutoBase> ().employer = user;
-			audoo.GetComponent<AutoBase> ().loadPos = ep;
-			audoo.GetComponent<AutoBase> ().lifetime = lifeTime*stime;
+			GameObject robot=GameObject.Instantiate (audoRobot, hero.transform.position, Quaternion.Euler (0, rotatey, 0));
+			robot.GetComponent<AutoBase> ().employer = user;
+			robot.GetComponent<AutoBase> ().loadPos = summonPos;
+			robot.GetComponent<AutoBase> ().lifetime = lifeTime*lifeScale;
 
 
 
