@@ -14,19 +14,19 @@ namespace AlbeVex
 		public TimeLayer tl;
 
 
-		private float m_delay;
+		private float m_startTime;
 
 		/// <summary>
 		/// Timing starts at construction, so the request begins when ScaleTime creates it.
 		/// </summary>
 		public TimeScalePara()
 		{
-			m_delay = Time.realtimeSinceStartup;
+			m_startTime = Time.realtimeSinceStartup;
 		}
 
 		public bool TimeEnd()
 		{
-			float delta = Time.realtimeSinceStartup - m_delay;
+			float delta = Time.realtimeSinceStartup - m_startTime;
 			if (delta >= deltetime)
 				return true;
 			return false;
@@ -38,7 +38,7 @@ namespace AlbeVex
 		/// </summary>
 		public float GetValue()
 		{
-			float delta = Time.realtimeSinceStartup - m_delay;
+			float delta = Time.realtimeSinceStartup - m_startTime;
 			if (delta < deltetime) {
 				return curve.Evaluate (delta / deltetime);
 			}
@@ -92,9 +92,9 @@ namespace AlbeVex
 					m_timescalelist.RemoveAt (i);
 					continue;
 				}
-				float vv=m_timescalelist [i].GetValue ();
-				if (scale>vv) {
-					scale = vv;
+				float curveValue=m_timescalelist [i].GetValue ();
+				if (scale>curveValue) {
+					scale = curveValue;
 				}
 				i++;
 			}
