@@ -18,18 +18,18 @@ public class AutoAIBase : MonoBehaviour
         target = null;
         // Keeps the nearest collider within radius 15 on enemy layers; target stays null when
         // nothing is in range.
-        Collider[] cs = Physics.OverlapSphere(this.transform.position, 15, GetLayerMask(this.gameObject.layer));
-        for (int i = 0; i < cs.Length; i++)
+        Collider[] colliders = Physics.OverlapSphere(this.transform.position, 15, GetLayerMask(this.gameObject.layer));
+        for (int i = 0; i < colliders.Length; i++)
         {
             if (target == null)
             {
-                target = cs[i].gameObject;
+                target = colliders[i].gameObject;
                     continue;
             }
             // Strictly greater, so on equal distances the earlier collider is kept.
             if ((target.transform.position - this.transform.position).magnitude >
-                (cs[i].gameObject.transform.position - this.transform.position).magnitude)
-                target = cs[i].gameObject;
+                (colliders[i].gameObject.transform.position - this.transform.position).magnitude)
+                target = colliders[i].gameObject;
         }
     }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace AlbeVex { 
 public class AutoAttack : AutoAIBase
 {
-    private float m_delay;
+    private float m_shootTimer;
     public float shootDelay = 0.5f;
 
     // Update is called once per frame
@@ -15,19 +15,19 @@ public class AutoAttack : AutoAIBase
         if (target == null)
         {
             this.GetComponent<GunBase>().CloseFire(this.gameObject, 0);
-                m_delay = 0;
+                m_shootTimer = 0;
             return;
         }
-        m_delay += Time.deltaTime;
-        if (m_delay > shootDelay)
+        m_shootTimer += Time.deltaTime;
+        if (m_shootTimer > shootDelay)
         {
             // Subtracting keeps leftover time, so the average rate stays one shot per shootDelay
             // despite frame jitter.
-            m_delay -= shootDelay;
-            Vector3 t = target.transform.position;
+            m_shootTimer -= shootDelay;
+            Vector3 aimPos = target.transform.position;
             // Flattening the target's height makes LookAt turn only around the vertical axis.
-            t.y = this.transform.position.y;
-            this.transform.LookAt(t);
+            aimPos.y = this.transform.position.y;
+            this.transform.LookAt(aimPos);
                 this.GetComponent<GunBase>().OpenFire(this.gameObject, 0);
         }
     }
