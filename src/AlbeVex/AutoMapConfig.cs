@@ -136,73 +136,73 @@ namespace AlbeVex
         /// </summary>
         public GameObject GetRoomObj(RoomInfor roominfor)
         {
-            GameObject tmpGameObj = null;
+            GameObject roomObj = null;
             switch(roominfor.roomtype)
             {
                 case RoomType.Little:
-                    tmpGameObj = currectRoomConfig.GetMapRoom(currectRoomConfig.smallFightRoom[roominfor.index],roominfor.lv);
+                    roomObj = currectRoomConfig.GetMapRoom(currectRoomConfig.smallFightRoom[roominfor.index],roominfor.lv);
                 break;
                 case RoomType.Mid:
-                    tmpGameObj = currectRoomConfig.GetMapRoom(currectRoomConfig.midFightRoom[roominfor.index],roominfor.lv);
+                    roomObj = currectRoomConfig.GetMapRoom(currectRoomConfig.midFightRoom[roominfor.index],roominfor.lv);
                 break;
                 case RoomType.Big:
-                    tmpGameObj = currectRoomConfig.GetMapRoom(currectRoomConfig.bigFightRoom[roominfor.index],roominfor.lv);
+                    roomObj = currectRoomConfig.GetMapRoom(currectRoomConfig.bigFightRoom[roominfor.index],roominfor.lv);
                 break;
                 case RoomType.Trap:
-                    tmpGameObj = currectRoomConfig.GetMapRoom(currectRoomConfig.trapRoom[roominfor.index],roominfor.lv);
+                    roomObj = currectRoomConfig.GetMapRoom(currectRoomConfig.trapRoom[roominfor.index],roominfor.lv);
                 break;
                 case RoomType.Chest:
-                    tmpGameObj = currectRoomConfig.GetMapRoom(currectRoomConfig.chestRoom[roominfor.index],roominfor.lv);
+                    roomObj = currectRoomConfig.GetMapRoom(currectRoomConfig.chestRoom[roominfor.index],roominfor.lv);
                 break;
                 case RoomType.Boss:
-                    tmpGameObj = currectRoomConfig.GetMapRoom(currectRoomConfig.bossRoom[roominfor.index],roominfor.lv);
+                    roomObj = currectRoomConfig.GetMapRoom(currectRoomConfig.bossRoom[roominfor.index],roominfor.lv);
                 break;
                 case RoomType.Test:
 
                 break;
                 case RoomType.Tutorial:
-                    tmpGameObj = currectRoomConfig.GetMapRoom(currectRoomConfig.tutorialRoom[roominfor.index]);
+                    roomObj = currectRoomConfig.GetMapRoom(currectRoomConfig.tutorialRoom[roominfor.index]);
                 break;
                 default:
                 break;
             }
-            return tmpGameObj;
+            return roomObj;
         }
 
         public int GetRoomLenth(RoomType type)
         {
-            int num = 0;
+            int count = 0;
             switch (type)
             {
                 case RoomType.Little:
-                    num = currectRoomConfig.smallFightRoom.Length;
+                    count = currectRoomConfig.smallFightRoom.Length;
                 break;
                 case RoomType.Mid:
-                    num = currectRoomConfig.midFightRoom.Length;
+                    count = currectRoomConfig.midFightRoom.Length;
                 break;
                 case RoomType.Big:
-                    num = currectRoomConfig.bigFightRoom.Length;
+                    count = currectRoomConfig.bigFightRoom.Length;
                 break;
                 case RoomType.Trap:
-                    num = currectRoomConfig.trapRoom.Length;
+                    count = currectRoomConfig.trapRoom.Length;
                 break;
                 case RoomType.Chest:
-                    num = currectRoomConfig.chestRoom.Length;
+                    count = currectRoomConfig.chestRoom.Length;
                 break;
                 case RoomType.Boss:
-                    num = currectRoomConfig.bossRoom.Length;
+                    count = currectRoomConfig.bossRoom.Length;
                 break;
                 case RoomType.Test:
                     // Test reports one room even though GetRoomObj returns null for it.
-                    num = 1;
+                    count = 1;
                 break;
                 case RoomType.Tutorial:
-                    num = currectRoomConfig.tutorialRoom.Length;
+                    count = currectRoomConfig.tutorialRoom.Length;
                 break;
                 default:
                 break;
             }
-            return num;
+            return count;
         }
 
         // 重置配置
@@ -320,10 +320,10 @@ namespace AlbeVex
             if(mode == GameMode.Challenge)
             {
                 // Challenge group is the stored challenge group plus one step per finished round.
-                // With a stored group of 2, roundLenth 5 and level 12, lv is 2 + 2 = 4.
-                int lv = GameManager.GetGameManager().GetChallengeModeGroup() + level/ChallengeConfig.GetIns().roundLenth;
+                // With a stored group of 2, roundLenth 5 and level 12, challengeGroup is 2 + 2 = 4.
+                int challengeGroup = GameManager.GetGameManager().GetChallengeModeGroup() + level/ChallengeConfig.GetIns().roundLenth;
                 // Sets wrap after five groups, so group 7 reuses the set for group 2.
-                m_group = lv % 5;
+                m_group = challengeGroup % 5;
                 MonsterLevel = level;
 
             }else if(mode == GameMode.Level)
@@ -366,17 +366,17 @@ namespace AlbeVex
         // 怪物初始化
         public void MonsterInit(int group)
         {
-            int tmpGroup = group;
+            int wrappedGroup = group;
             // Wraps the group into the number of whole monster groups in monsterIdList. With 20
             // ids and a group size of 5 there are 4 groups, so group 6 becomes 2. If the list
             // holds fewer ids than one group, the divisor is 0 and the loop never ends.
-            while(tmpGroup >= MonsterConfig.GetIns().monsterIdList.Length/MonsterConfig.GetIns().monsterGroupSize)
+            while(wrappedGroup >= MonsterConfig.GetIns().monsterIdList.Length/MonsterConfig.GetIns().monsterGroupSize)
             {
-                tmpGroup -= MonsterConfig.GetIns().monsterIdList.Length/MonsterConfig.GetIns().monsterGroupSize;
+                wrappedGroup -= MonsterConfig.GetIns().monsterIdList.Length/MonsterConfig.GetIns().monsterGroupSize;
             }
             // Each group takes a run of monsterGroupSize ids in a row. Group 2 with size 5 starts
             // at index 10.
-            int starpos = tmpGroup*MonsterConfig.GetIns().monsterGroupSize;
+            int starpos = wrappedGroup*MonsterConfig.GetIns().monsterGroupSize;
 
             // Clears first so a reload replaces the old set and the slot indexes below stay the
             // same.
