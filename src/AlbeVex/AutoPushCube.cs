@@ -13,18 +13,18 @@ namespace AlbeVex
         [HideInInspector]
         public Vector3 basepos;
 
-        Tweener pusht;
+        Tweener pushTween;
 
 
         public override void InitData()
         {
-            triggerTurnOn = 1;
+            triggerTurnOn = HeroInside;
             triggerTurnOff = 130;
         }
 
         public override void StartLoad()
         {
-            GameObject obj = (GameObject)GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.pushCube);
+            GameObject obj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.pushCube);
             obj.transform.SetParent(this.transform);
             obj.transform.localPosition = new Vector3();
         }
@@ -47,49 +47,49 @@ namespace AlbeVex
         /// </summary>
         Vector3 GetPushVector(Vector3 actorpos)
         {
-            Vector3 p = transform.position - actorpos;
-            p.y = 0;
-            if (Mathf.Abs(p.x) > Mathf.Abs(p.z))
+            Vector3 dir = transform.position - actorpos;
+            dir.y = 0;
+            if (Mathf.Abs(dir.x) > Mathf.Abs(dir.z))
             {
-                p.z = 0;
-                if (p.x > 0)
+                dir.z = 0;
+                if (dir.x > 0)
                 {
-                    p.x = 1;
+                    dir.x = 1;
                 }
                 else
                 {
-                    p.x = -1;
+                    dir.x = -1;
                 }
             }
             else
             {
-                p.x = 0;
-                if (p.z > 0)
+                dir.x = 0;
+                if (dir.z > 0)
                 {
-                    p.z = 1;
+                    dir.z = 1;
                 }
                 else
                 {
-                    p.z = -1;
+                    dir.z = -1;
                 }
             }
-            return p;
+            return dir;
         }
 
         public void EnterCall()
         {
             //push cube
             Vector3 heropos = AutoGameControl.GetIns().currectHero.transform.position;
-            Vector3 topos = GetPushVector(heropos);
-            if (pushtrigger.CanPushToPos(transform.position+ topos))
+            Vector3 pushStep = GetPushVector(heropos);
+            if (pushtrigger.CanPushToPos(transform.position+ pushStep))
             {
                 // Ignores new pushes while a move is still running, so the crate cannot leave the
                 // grid midway.
-                if(pusht==null || !pusht.IsPlaying())
+                if(pushTween==null || !pushTween.IsPlaying())
                 {
                     // Goal check runs only after the 0.3 s move ends, when the crate sits on its
                     // new cell.
-                    pusht = transform.DOBlendableMoveBy(topos, 0.3f).OnComplete(CubeCheck);
+                    pushTween = transform.DOBlendableMoveBy(pushStep, 0.3f).OnComplete(CubeCheck);
                 }
             }
         }
