@@ -31,7 +31,7 @@ namespace AlbeVex
             toPoseList = new List<GameObject>();
             toPoseList.Clear();
 
-            triggerTurnOn = 1;
+            triggerTurnOn = HeroInside;
             triggerTurnOff = 136;
             triggerDestroy = 528;
         }
@@ -113,7 +113,7 @@ namespace AlbeVex
                     if (c.r > 0.9f && c.g > 0.9f && c.b > 0.9f)
                     {
                         //create enc
-                        GameObject encobj = (GameObject)GameObject.Instantiate(mapcreater.config.cubeConfig.Enclos);
+                        GameObject encobj = GameObject.Instantiate(mapcreater.config.cubeConfig.Enclos);
                         encobj.transform.SetParent(girdlist[i * (int)picRect.height + j].transform);
                         encobj.transform.localPosition = new Vector3(0, 0.5f, 0);
                         wallList.Add(encobj);
@@ -121,7 +121,7 @@ namespace AlbeVex
                     else if (c.r > 0.9f)
                     {
                         //create to point
-                        GameObject pobj = (GameObject)GameObject.Instantiate(mapcreater.config.cubeConfig.pushEndEffect);
+                        GameObject pobj = GameObject.Instantiate(mapcreater.config.cubeConfig.pushEndEffect);
                         pobj.transform.SetParent(staticObj);
                         pobj.transform.position = girdlist[i * (int)picRect.height + j].transform.position + new Vector3(0, 0.5f, 0);
                         toPoseList.Add(pobj);
@@ -129,7 +129,7 @@ namespace AlbeVex
                     else if (c.g > 0.9f)
                     {
                         //creat push cube
-                        GameObject cobj = (GameObject)GameObject.Instantiate(mapcreater.config.pushCube);
+                        GameObject cobj = GameObject.Instantiate(mapcreater.config.pushCube);
                         cobj.transform.SetParent(hold);
                         cobj.transform.position = girdlist[i * (int)picRect.height + j].transform.position + new Vector3(0, 0.5f, 0);
                         cobj.GetComponent<AutoPushCube>().pushtrigger = this;

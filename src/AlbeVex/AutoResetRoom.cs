@@ -13,13 +13,13 @@ namespace AlbeVex
 
         public override void InitData()
         {
-            triggerTurnOn = 1;
+            triggerTurnOn = HeroInside;
             triggerTurnOff = 130;
         }
 
         public override void StartLoad()
         {
-            GameObject obj = (GameObject)GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.resetCube);
+            GameObject obj = GameObject.Instantiate(AutoMapConfig.GetIns().cubeConfig.resetCube);
             obj.transform.SetParent(staticObj);
             obj.transform.localPosition = new Vector3();
         }

@@ -13,7 +13,7 @@ namespace AlbeVex
 
         public override void InitData()
         {
-            triggerTurnOn = 1;
+            triggerTurnOn = HeroInside;
             triggerTurnOff = 130;
         }
 
@@ -22,13 +22,13 @@ namespace AlbeVex
         {
             if (actioninfor.type != ActionType.Road && actioninfor.type != ActionType.Start && actioninfor.type != ActionType.End)
             {
-                Rect movea;
-                movea = new Rect();
+                Rect moveArea;
+                moveArea = new Rect();
                 // planeRect is relative to the room, so the room origin is added.
-                movea.x = actioninfor.rect.xMin + actioninfor.planeRect.xMin;
-                movea.y = actioninfor.rect.yMin + actioninfor.planeRect.yMin;
-                movea.width = actioninfor.planeRect.width;
-                movea.height = actioninfor.planeRect.height;
+                moveArea.x = actioninfor.rect.xMin + actioninfor.planeRect.xMin;
+                moveArea.y = actioninfor.rect.yMin + actioninfor.planeRect.yMin;
+                moveArea.width = actioninfor.planeRect.width;
+                moveArea.height = actioninfor.planeRect.height;
             }
             Debug.Log("move int room type:" + actioninfor.type);
         }
