@@ -143,16 +143,15 @@ namespace AlbeVex
                 {
                     // After the rise tween ends, the loot flies to 1.5 above the hero and is
                     // collected once within 2 units.
-                    float candis = (transform.position - triggerObj.transform.position).magnitude;
-                    if (candis > 2)
+                    float heroDist = (transform.position - triggerObj.transform.position).magnitude;
+                    if (heroDist > 2)
                     {
-                        Vector3 p = Vector3.MoveTowards(transform.position, triggerObj.transform.position + new Vector3(0, 1.5f, 0), flyspeed * Time.deltaTime);
-                        transform.position = p;
+                        transform.position = Vector3.MoveTowards(transform.position, triggerObj.transform.position + new Vector3(0, 1.5f, 0), flyspeed * Time.deltaTime);
 
                         // Scale shrinks with distance, e.g. half the starting distance gives 0.25;
                         // it is capped at 1, though above 0.5 needs the loot farther than it
                         // started.
-                        float scale = 0.5f * candis / startlenth;
+                        float scale = 0.5f * heroDist / startlenth;
                         if (scale > 1)
                         {
                             scale = 1;
@@ -164,7 +163,7 @@ namespace AlbeVex
                     {
                         if (rewardEffect != null)
                         {
-                            GameObject obj = (GameObject)GameObject.Instantiate(rewardEffect);
+                            GameObject obj = GameObject.Instantiate(rewardEffect);
                             obj.transform.SetParent(triggerObj.transform);
                             obj.transform.position = triggerObj.transform.position + new Vector3(0, 1.5f, 0);
                             GameObject.Destroy(obj, 3);

@@ -119,8 +119,8 @@ namespace AlbeVex
                 m_flystate = FlyState.Drop;
                 // Drop time scales with distance at 5 units per second, e.g. 10 units take 2 s,
                 // plus up to 0.3 s random delay.
-                float t = (startpos - endpos).magnitude / 5;                //根据出发点和结束点来计算时间
-                transform.DOJump(endpos, 2, 1, t).OnComplete(DropComplete).SetDelay(Random.Range(0.0f,0.3f));
+                float dropTime = (startpos - endpos).magnitude / 5;                //根据出发点和结束点来计算时间
+                transform.DOJump(endpos, 2, 1, dropTime).OnComplete(DropComplete).SetDelay(Random.Range(0.0f,0.3f));
                 transform.localScale = new Vector3();
                 transform.DOScale(new Vector3(1, 1, 1), 0.3f);
 
