@@ -39,7 +39,7 @@ namespace AlbeVex
         /// </summary>
         public override void InitData()
         {
-            triggerTurnOn = 1;
+            triggerTurnOn = HeroInside;
             triggerTurnOff = 130;
         }
 
@@ -52,7 +52,7 @@ namespace AlbeVex
             if(tstep == TutorialStep.LootGun)
             {
                 m_wp = GunManager.GetIns().GetGunByID(1);
-                m_gunobj = Instantiate(m_wp.GetGunObj()) as GameObject;
+                m_gunobj = Instantiate(m_wp.GetGunObj());
                 m_gunobj.transform.SetParent(transform);
                 m_gunobj.transform.localPosition = new Vector3(0, 0);
                 // The gun rises 0.6 units over 0.5 s. The blendable tween lets this move combine
@@ -302,7 +302,7 @@ namespace AlbeVex
             for (int i = 0; i < 5; i++)
             {
                 MonsterLoadInofr monsterinfo = new MonsterLoadInofr();
-                monsterinfo.monster = Instantiate(AutoMapConfig.GetIns().GetMonster(MonsterType.Low)) as GameObject;
+                monsterinfo.monster = Instantiate(AutoMapConfig.GetIns().GetMonster(MonsterType.Low));
 
                 // The monster is parked far above the map, inactive and with its NavMeshAgent off
                 // until its loader places it. This keeps it from acting or snapping to the navmesh
@@ -375,7 +375,7 @@ namespace AlbeVex
             for (int i = 0; i < 4; i++)
             {
                 MonsterLoadInofr monsterinfo = new MonsterLoadInofr();
-                monsterinfo.monster = Instantiate(AutoMapConfig.GetIns().GetMonster(MonsterType.Low)) as GameObject;
+                monsterinfo.monster = Instantiate(AutoMapConfig.GetIns().GetMonster(MonsterType.Low));
 
                 monsterinfo.monster.transform.position = new Vector3(0, 10000, 0);
                 monsterinfo.monster.SetActive(false);
@@ -461,7 +461,7 @@ namespace AlbeVex
                 MonsterLoadInofr monsterinfo = new MonsterLoadInofr();
                 // The prefab comes from MonsterType.Poor, but mtype below is still recorded as
                 // Low.
-                monsterinfo.monster = Instantiate(AutoMapConfig.GetIns().GetMonster(MonsterType.Poor)) as GameObject;
+                monsterinfo.monster = Instantiate(AutoMapConfig.GetIns().GetMonster(MonsterType.Poor));
 
                 monsterinfo.monster.transform.position = new Vector3(0, 10000, 0);
                 monsterinfo.monster.SetActive(false);
@@ -565,7 +565,7 @@ namespace AlbeVex
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             AutoGameControl.GetIns().heroCamera.SetMainTarget(AutoGameControl.GetIns().currectHero.gameObject, 1);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(levelindex),1f);
             // A Vector3 scale of (1, 1, 1) has magnitude of about 1.73. A threshold of 1 therefore
             // counts the enter bar as shown once it has grown past roughly 0.58 on each axis. The
@@ -618,8 +618,8 @@ namespace AlbeVex
             yield return new WaitForSeconds(1f);
             AutoGameControl.GetIns().uigame.HideUITransition();
             topui = AutoGameControl.GetIns().uigame.GetTopUI();
-            RectTransform playbtn = topui.GetComponent<UIEquipShop>().GetTutorialBuyButton().GetComponent<RectTransform>();
-            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(playbtn);
+            RectTransform buybtn = topui.GetComponent<UIEquipShop>().GetTutorialBuyButton().GetComponent<RectTransform>();
+            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(buybtn);
             AutoGameControl.GetIns().uigame.tutorialui.PressHand();
             while (true)
             {
@@ -712,7 +712,7 @@ namespace AlbeVex
             AutoGameControl.GetIns().uigame.tutorialui.HideLight();
             // This arrow toward module 1 is not destroyed here. It outlives the trigger to guide
             // the player on to the next station.
-            arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(1), 2f);
             Destroy(gameObject);
             ClearTutorial((int)tstep);
@@ -724,7 +724,7 @@ namespace AlbeVex
         IEnumerator StartMoveToLevel()
         {
             yield return null;
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(1),  2f);
             Destroy(gameObject);
             ClearTutorial((int)tstep);
@@ -735,7 +735,7 @@ namespace AlbeVex
         /// </summary>
         IEnumerator StartLevelUpgrade()
         {
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(1), 2f);
             // The arrow points at module 1, but the NPC check uses the module found from the
             // tutorial step. The walk ends only at that module's NPC.
@@ -778,8 +778,8 @@ namespace AlbeVex
             yield return new WaitForSeconds(1f);
             AutoGameControl.GetIns().uigame.HideUITransition();
             topui = AutoGameControl.GetIns().uigame.GetTopUI();
-            RectTransform playbtn = topui.GetComponent<UIChooseLevel>().upgradeBtn.GetComponent<RectTransform>();
-            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(playbtn);
+            RectTransform upgradebtn = topui.GetComponent<UIChooseLevel>().upgradeBtn.GetComponent<RectTransform>();
+            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(upgradebtn);
             AutoGameControl.GetIns().uigame.tutorialui.PressHand();
             while (true)
             {
@@ -824,7 +824,7 @@ namespace AlbeVex
             }
             AutoGameControl.GetIns().heroCamera.SetMainTarget(AutoGameControl.GetIns().currectHero.gameObject, 1f);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(levelindex), 2f);
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             while (true)
@@ -921,7 +921,7 @@ namespace AlbeVex
             }
             AutoGameControl.GetIns().heroCamera.SetMainTarget(AutoGameControl.GetIns().currectHero.gameObject, 1f);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(levelindex), 2f);
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             while (true)
@@ -1008,7 +1008,7 @@ namespace AlbeVex
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             AutoGameControl.GetIns().heroCamera.SetMainTarget(AutoGameControl.GetIns().currectHero.gameObject,1f);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(levelindex), 1f);
             while (true)
             {
@@ -1077,7 +1077,7 @@ namespace AlbeVex
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             AutoGameControl.GetIns().heroCamera.SetMainTarget(AutoGameControl.GetIns().currectHero.gameObject,1f);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(levelindex), 1f);
             while (true)
             {
@@ -1144,7 +1144,7 @@ namespace AlbeVex
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             AutoGameControl.GetIns().heroCamera.SetMainTarget(AutoGameControl.GetIns().currectHero.gameObject,1f);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(levelindex), 1f);
             while (true)
             {
@@ -1184,8 +1184,8 @@ namespace AlbeVex
             yield return new WaitForSeconds(1f);
             AutoGameControl.GetIns().uigame.HideUITransition();
             topui = AutoGameControl.GetIns().uigame.GetTopUI();
-            RectTransform playbtn = topui.GetComponent<UIEquip>().GetTutorialChooseGun().GetComponent<RectTransform>();
-            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(playbtn);
+            RectTransform lightbtn = topui.GetComponent<UIEquip>().GetTutorialChooseGun().GetComponent<RectTransform>();
+            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(lightbtn);
             AutoGameControl.GetIns().uigame.tutorialui.PressHand();
             while (true)
             {
@@ -1202,11 +1202,11 @@ namespace AlbeVex
             yield return new WaitForSeconds(1f);
             AutoGameControl.GetIns().uigame.HideUITransition();
             topui = AutoGameControl.GetIns().uigame.GetTopUI();
-            playbtn = topui.GetComponent<UIGunBoard>().pluslevelbtn.GetComponent<RectTransform>();
+            lightbtn = topui.GetComponent<UIGunBoard>().pluslevelbtn.GetComponent<RectTransform>();
             // The plus-level button is turned on explicitly before it is highlighted, so the step
             // does not rely on whether the board showed it.
-            playbtn.gameObject.SetActive(true);
-            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(playbtn);
+            lightbtn.gameObject.SetActive(true);
+            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(lightbtn);
             AutoGameControl.GetIns().uigame.tutorialui.PressHand();
             while (true)
             {
@@ -1223,8 +1223,8 @@ namespace AlbeVex
             yield return new WaitForSeconds(1f);
             AutoGameControl.GetIns().uigame.HideUITransition();
             topui = AutoGameControl.GetIns().uigame.GetTopUI();
-            playbtn = topui.GetComponent<UIGunPlusLevelUp>().levelallbtn.GetComponent<RectTransform>();
-            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(playbtn);
+            lightbtn = topui.GetComponent<UIGunPlusLevelUp>().levelallbtn.GetComponent<RectTransform>();
+            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(lightbtn);
             AutoGameControl.GetIns().uigame.tutorialui.PressHand();
             // The gem top-up and the completion check both use the hero's current weapon, read
             // once here.
@@ -1285,7 +1285,7 @@ namespace AlbeVex
                     break;
                 }
             }
-            arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(1), 2f);
             Destroy(gameObject);
             ClearTutorial((int)tstep);
@@ -1316,7 +1316,7 @@ namespace AlbeVex
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             AutoGameControl.GetIns().heroCamera.SetMainTarget(AutoGameControl.GetIns().currectHero.gameObject,1f);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(levelindex), 1f);
             while (true)
             {
@@ -1362,8 +1362,8 @@ namespace AlbeVex
             yield return new WaitForSeconds(1f);
             AutoGameControl.GetIns().uigame.HideUITransition();
             topui = AutoGameControl.GetIns().uigame.GetTopUI();
-            RectTransform playbtn = topui.GetComponent<UIAttribute>().GetTutorialButton().GetComponent<RectTransform>();
-            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(playbtn);
+            RectTransform upgradebtn = topui.GetComponent<UIAttribute>().GetTutorialButton().GetComponent<RectTransform>();
+            AutoGameControl.GetIns().uigame.tutorialui.SetLightTarget(upgradebtn);
             AutoGameControl.GetIns().uigame.tutorialui.PressHand();
             // These 10 gems and the step advance happen before the player upgrades, so leaving now
             // keeps both.
@@ -1404,7 +1404,7 @@ namespace AlbeVex
                 }
                 yield return null;
             }
-            arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(1), 2f);
             Destroy(gameObject);
 
@@ -1423,14 +1423,14 @@ namespace AlbeVex
             tryhero.SetActive(false);
             AutoGameControl.GetIns().heroCamera.SetMainTarget(tryhero, 1f);
             yield return new WaitForSeconds(1f);
-            GameObject eff = Instantiate(AutoMapConfig.GetIns().transIn, tryhero.transform.position,tryhero.transform.rotation) as GameObject;
+            GameObject eff = Instantiate(AutoMapConfig.GetIns().transIn, tryhero.transform.position,tryhero.transform.rotation);
             // The effect object removes itself after 2 s, which is longer than the 0.5 s before
             // the hero is shown.
             Destroy(eff, 2f);
             yield return new WaitForSeconds(0.5f);
             tryhero.SetActive(true);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            GameObject arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, tryhero.transform, 1f);
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             while (true)
@@ -1511,7 +1511,7 @@ namespace AlbeVex
             AutoGameControl.GetIns().uigame.virualjoy.ShowVirualJoy();
             AutoGameControl.GetIns().heroCamera.SetMainTarget(AutoGameControl.GetIns().currectHero.gameObject,1f);
             AutoGameControl.GetIns().uigame.textinfor.ShowTextInfor(null, TextConfig.GetIns().GetText(368));
-            arraw = Instantiate(AutoMapConfig.GetIns().targetArrow) as GameObject;
+            arraw = Instantiate(AutoMapConfig.GetIns().targetArrow);
             arraw.GetComponent<TargetArrow>().SetArrow(AutoGameControl.GetIns().currectHero.transform, AutoGameControl.GetIns().headquarter.GetLoadTransform(levelindex), 2f);
             while (true)
             {
