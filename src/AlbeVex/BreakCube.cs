@@ -22,9 +22,7 @@ namespace AlbeVex
             }
             if (deadAnim != null)
             {
-                Vector3 pos = transform.position;
-                Quaternion rot = transform.rotation;
-                GameObject eff = GameObject.Instantiate(deadAnim, pos, rot);
+                GameObject eff = GameObject.Instantiate(deadAnim, transform.position, transform.rotation);
                 Destroy(eff, 5.1f);
             }
             // Children pulse to 1.5 and back within 0.3 s, then are destroyed, so the break
