@@ -18,7 +18,7 @@ public class CannonGun : GunBase
 			// Star level is 1-based, so level 1 reads element 0 of every per-level array; there is
 			// no clamp here, unlike GetGunDes.
 			int index = GetComponent<GunAttribute>().GunData.gunStarsLevel-1;
-				GameObject bul = GameObject.Instantiate(bullet) as GameObject;
+				GameObject bul = GameObject.Instantiate(bullet);
 				bul.GetComponent<AttackBase>().shooter = shooter;
 				bul.GetComponent<AttackBase>().shooterLayer = shooter.layer;
 				bul.GetComponent<AttackBase>().range = bulletSize[index];
@@ -51,7 +51,7 @@ public class CannonGun : GunBase
 			// The direction is taken from the muzzle's negative right axis, which is treated as
 			// forward for this rig.
 			bul.GetComponent<OrbitBase>().StartMove(null,bulpos,bulDir,bulletSpeed[index],moveTime,true);
-				GameObject eff = GameObject.Instantiate(shootEffet) as GameObject;
+				GameObject eff = GameObject.Instantiate(shootEffet);
 				eff.transform.parent = shootTrans;
 				eff.transform.localRotation = new Quaternion ();
 				eff.transform.localPosition = new Vector3 (0, 0, 0);

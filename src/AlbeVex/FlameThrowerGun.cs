@@ -19,7 +19,7 @@ public class FlameThrowerGun : GunBase
 		int index = GetComponent<GunAttribute>().GunData.gunStarsLevel-1;
 
 
-		GameObject bul = GameObject.Instantiate(bullet) as GameObject;
+		GameObject bul = GameObject.Instantiate(bullet);
 		bul.GetComponent<AttackBase>().shooter = shooter;
 		bul.GetComponent<AttackBase>().shooterLayer = shooter.layer;
 		bul.GetComponent<AttackBase>().range = bulletSize[index];
@@ -44,7 +44,7 @@ public class FlameThrowerGun : GunBase
 		flame = bul;
 
 		if (shootEffet != null) {
-			GameObject eff = GameObject.Instantiate (shootEffet) as GameObject; 
+			GameObject eff = GameObject.Instantiate (shootEffet); 
 			eff.transform.parent = shootTrans;
 			eff.transform.localRotation = new Quaternion ();
 			eff.transform.localPosition = new Vector3 (0, 0, 0);

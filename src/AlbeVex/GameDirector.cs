@@ -423,7 +423,7 @@ namespace AlbeVex
             {
                 return;
             }
-            GameObject eff = Instantiate(effect, pos + new Vector3(0f, 0.1f, 0f), Quaternion.identity) as GameObject;
+            GameObject eff = Instantiate(effect, pos + new Vector3(0f, 0.1f, 0f), Quaternion.identity);
             Destroy(eff, 2f);
         }
     }

@@ -71,7 +71,7 @@ public override bool CancelFire(GameObject shooter)
 			if (eff != null) {
 				Destroy (eff);				
 			}
-			eff = GameObject.Instantiate (aminline) as GameObject;
+			eff = GameObject.Instantiate (aminline);
 			eff.transform.SetParent (amintrans);
 			eff.transform.localPosition = new Vector3 ();
 			eff.transform.localRotation = Quaternion.identity;

@@ -97,14 +97,14 @@ public override bool CancelFire(GameObject shooter)
 			if (eff != null) {
 				Destroy (eff);				
 			}
-			eff = GameObject.Instantiate (chargeEffect) as GameObject;
+			eff = GameObject.Instantiate (chargeEffect);
 			eff.transform.SetParent (chargeTrans);
 			eff.transform.localPosition = new Vector3 ();
 			// After one second the charge effect gives way to a looping hold effect.
 			yield return new WaitForSeconds (1f);
 			eff.GetComponent<ParticleSystem> ().Stop (true);
 			Destroy (eff,1f);
-			eff = GameObject.Instantiate (holdEffect) as GameObject;
+			eff = GameObject.Instantiate (holdEffect);
 			eff.transform.SetParent (chargeTrans);
 			eff.transform.localPosition = new Vector3 ();
 			while(true){
