@@ -50,8 +50,7 @@ namespace AlbeVex
         {
             // Time is normalised to 0..1, so a curve shaped over 0..1 fits any duration; at half
             // of a 0.4 s shake the curve is sampled at 0.5.
-            Vector3 temppos = shakevp * curve.Evaluate(m_delay / shaketime) * weight;
-            return temppos;
+            return shakevp * curve.Evaluate(m_delay / shaketime) * weight;
         }
     }
 }

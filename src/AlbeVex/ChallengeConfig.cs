@@ -17,8 +17,7 @@ namespace AlbeVex
         /// </summary>
         public static ChallengeConfig GetIns()
         {
-            ChallengeConfig ins = (Resources.Load("prefeb/Level/ChallengeConfig")as GameObject).GetComponent<ChallengeConfig>();
-            return ins;
+            return (Resources.Load("prefeb/Level/ChallengeConfig")as GameObject).GetComponent<ChallengeConfig>();
         }
     }
 }

@@ -87,8 +87,7 @@ public class GunAttribute : MonoBehaviour
 
 	public Dictionary<AttType,float>	GetGunAttribute()
 		{
-		Dictionary<AttType,float> gun = new Dictionary<AttType,float>();
-		return gun;
+		return new Dictionary<AttType,float>();
 		
 		}
 
