@@ -59,41 +59,41 @@ namespace AlbeVex
 			// attack1, attackcharge, attack1.
 			if (bossStep == 0)
 			{
-				string[] temp = new string[] { "attack1", "attackcharge" };
-				return temp[attackCount % temp.Length];
+				string[] attacks = new string[] { "attack1", "attackcharge" };
+				return attacks[attackCount % attacks.Length];
 			}
 
 			if (bossStep == 1)
 			{
-				string[] temp = new string[] { "attackluanwu", "attckground" };
-				return temp[attackCount % temp.Length];
+				string[] attacks = new string[] { "attackluanwu", "attckground" };
+				return attacks[attackCount % attacks.Length];
 			}
 
 			// Any phase from 2 upward uses this three-attack cycle, so stepPercent entries beyond
 			// index 2 add no new patterns.
-			string[] temp2 = new string[] { "attack1", "xuanfeng", "chuansong" };
-			return temp2[attackCount % temp2.Length];
+			string[] laterAttacks = new string[] { "attack1", "xuanfeng", "chuansong" };
+			return laterAttacks[attackCount % laterAttacks.Length];
 		}
 
 		private void Update()
 		{
 			float p = GetComponent<Monster>().m_lifePercent;
-			int temp = bossStep;
+			int newStep = bossStep;
 			// Takes the first threshold the life percent exceeds, so stepPercent is expected in
 			// descending order; with [0.7, 0.4] and p=0.5, index 1 is chosen.
 			for (int i = 0; i < stepPercent.Length; i++)
 			{
 				if (p > stepPercent[i])
 				{
-					temp = i;
+					newStep = i;
 					break;
 				}
 			}
 			// Only a higher phase is ever applied, so healing back above a threshold never returns
 			// the boss to an earlier phase.
-			if (temp > bossStep)
+			if (newStep > bossStep)
 			{
-				bossStep = temp;
+				bossStep = newStep;
 				StartCoroutine(SetBossWudi());
 				// Resetting the counter to skillAttackCount makes the first attack of the new
 				// phase start at that offset in its cycle.
@@ -117,10 +117,10 @@ namespace AlbeVex
 		/// Called from an animation event; intParameter indexes groundShapes and must stay within
 		/// its length.
 		/// </summary>
-		private void ShowGroundShpe(AnimationEvent p1)
+		private void ShowGroundShpe(AnimationEvent animEvent)
 		{
-			int temp = p1.intParameter;
-			GameObject tile = Instantiate(groundShapes[temp], transform.position + new Vector3(0f, 0.2f, 0f), new Quaternion());
+			int shapeIndex = animEvent.intParameter;
+			GameObject tile = Instantiate(groundShapes[shapeIndex], transform.position + new Vector3(0f, 0.2f, 0f), new Quaternion());
 			tile.GetComponent<AttackBase>().shooter = gameObject;
 			tile.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
 			tile.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack, false);

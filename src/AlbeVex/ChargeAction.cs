@@ -26,21 +26,21 @@ namespace AlbeVex
 			aibase = actor.GetComponent<AIbase>();
 			if (needAiming)
 			{
-				Vector3 ta = aibase.target.transform.position - actor.transform.position;
-				ta.y = 0;
+				Vector3 toTarget = aibase.target.transform.position - actor.transform.position;
+				toTarget.y = 0;
 				// degreen rotates the aim around the vertical axis, letting a charge be set to
 				// veer off the direct line to the target.
-				ta = Quaternion.Euler(0f, degreen, 0f) * ta;
-				actor.Turn(ta);
+				toTarget = Quaternion.Euler(0f, degreen, 0f) * toTarget;
+				actor.Turn(toTarget);
 			}
-			Vector3 len = actor.transform.forward * chageLenth;
+			Vector3 offset = actor.transform.forward * chageLenth;
 			if (stopToTarget)
 			{
 				// Distance to the target is applied along the facing, so without needAiming the
 				// dash may not end at the target.
-				len = actor.transform.forward * (aibase.target.transform.position - actor.transform.position).magnitude;
+				offset = actor.transform.forward * (aibase.target.transform.position - actor.transform.position).magnitude;
 			}
-			Vector3 pos = actor.transform.position + len;
+			Vector3 pos = actor.transform.position + offset;
 			UnityEngine.AI.NavMeshHit nav;
 			// Snaps the end point to the NavMesh within 2 units so the charge does not leave
 			// walkable ground; if sampling fails the raw point is kept.
@@ -48,8 +48,8 @@ namespace AlbeVex
 			{
 				pos = nav.position;
 			}
-			len = pos - actor.transform.position;
-			m_tw = actor.transform.DOBlendableMoveBy(len, time).SetEase(Ease.OutQuad);
+			offset = pos - actor.transform.position;
+			m_tw = actor.transform.DOBlendableMoveBy(offset, time).SetEase(Ease.OutQuad);
 			m_delay = 0;
 		}
 

@@ -24,10 +24,10 @@ namespace AlbeVex
 			// and the sink every frame.
 			if (stateInfo.normalizedTime > 0.75f && !downfloor)
 			{
-				GameObject myasd = animator.GetComponent<ActorBase>().deadAnim;
-				if (myasd != null)
+				GameObject deadAnim = animator.GetComponent<ActorBase>().deadAnim;
+				if (deadAnim != null)
 				{
-					GameObject eff = Instantiate(myasd, animator.transform.position, animator.transform.rotation);
+					GameObject eff = Instantiate(deadAnim, animator.transform.position, animator.transform.rotation);
 					Destroy(eff, 2);
 				}
 				downfloor = true;

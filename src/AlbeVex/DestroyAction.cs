@@ -26,8 +26,8 @@ namespace AlbeVex
 		{
 			if (eff != null)
 			{
-				GameObject temp = Instantiate(eff, m_obj.transform.position, new Quaternion());
-				Destroy(temp, 3);
+				GameObject effect = Instantiate(eff, m_obj.transform.position, new Quaternion());
+				Destroy(effect, 3);
 			}
 			Destroy(m_obj);
 		}

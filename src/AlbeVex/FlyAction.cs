@@ -41,9 +41,9 @@ namespace AlbeVex
 
 		public float GetTargetDestance()
 		{
-			Vector3 len = actor.transform.position - aibase.target.transform.position;
-			len.y = 0;
-			return len.magnitude;
+			Vector3 offset = actor.transform.position - aibase.target.transform.position;
+			offset.y = 0;
+			return offset.magnitude;
 		}
 	}
 }
