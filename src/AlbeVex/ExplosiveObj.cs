@@ -46,11 +46,11 @@ namespace AlbeVex
             }
             transform.DetachChildren();
             // A floor circle shows the blast radius for the duration of the delay.
-            GameObject rg = GameObject.Instantiate(AutoMapConfig.GetIns().floorRange);
-            rg.transform.position = transform.position + new Vector3(0, 0.1f, 0);
-            rg.GetComponent<CirclePlane>().radio = range;
+            GameObject rangeCircle = GameObject.Instantiate(AutoMapConfig.GetIns().floorRange);
+            rangeCircle.transform.position = transform.position + new Vector3(0, 0.1f, 0);
+            rangeCircle.GetComponent<CirclePlane>().radio = range;
             yield return new WaitForSeconds(explodelay);
-            Destroy(rg);
+            Destroy(rangeCircle);
             // The target mask depends on this object's own layer; see GetLayerMask.
             Collider[] colliders = Physics.OverlapSphere(transform.position, range, GetLayerMask());
             foreach (Collider obj in colliders)
@@ -149,16 +149,16 @@ namespace AlbeVex
         public override void ResetAttribute(int index, int level, int defficult)
         {
             base.ResetAttribute(index, level, defficult);
-            Dictionary<AttType, float> tempdata = ActorAttributeConfig.GetIns().GetMonsterAttr(index, level, defficult);
+            Dictionary<AttType, float> monsterAttr = ActorAttributeConfig.GetIns().GetMonsterAttr(index, level, defficult);
             // Own life and defence are overridden to 1 and 0, so one nonzero hit is enough to
             // break it.
             lifeBase = 1;
             defense = 0;
             // Attack is Hp + Defence + 1 of the level's monster, so it exceeds the removal needed
             // to kill one. Example: Hp 50, Defence 5 gives 56.
-            float atk = tempdata[AttType.Hp] + tempdata[AttType.Defence] + 1;
-            SetActorBaseAttribute(AttType.Hp, tempdata[AttType.Hp]);
-            SetActorBaseAttribute(AttType.Defence, tempdata[AttType.Defence]);
+            float atk = monsterAttr[AttType.Hp] + monsterAttr[AttType.Defence] + 1;
+            SetActorBaseAttribute(AttType.Hp, monsterAttr[AttType.Hp]);
+            SetActorBaseAttribute(AttType.Defence, monsterAttr[AttType.Defence]);
             SetActorBaseAttribute(AttType.Attack, atk);
             // The live attributes are rebuilt from the base set so the overrides take effect
             // immediately.

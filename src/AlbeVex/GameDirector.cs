@@ -168,7 +168,7 @@ namespace AlbeVex
                 Debug.LogError("GameDirector: no room to play in scene " + SceneManager.GetActiveScene().name);
                 yield break;
             }
-            float dl = ShowRoom(0);
+            float revealTime = ShowRoom(0);
             Vector3 pos = m_action.GetActorLoadPos(0f);
             if (heroLoader != null)
             {
@@ -179,7 +179,7 @@ namespace AlbeVex
                     hl.hero.SetActive(false);
                 }
             }
-            yield return new WaitForSeconds(dl);
+            yield return new WaitForSeconds(revealTime);
             yield return PlaceHero(pos);
         }
 
@@ -313,8 +313,8 @@ namespace AlbeVex
                 m_action.RemoveActionRoom();
             }
             yield return new WaitForSeconds(0.5f);
-            float dl = ShowRoom(index);
-            yield return new WaitForSeconds(dl);
+            float revealTime = ShowRoom(index);
+            yield return new WaitForSeconds(revealTime);
             yield return PlaceHero(m_action.GetActorLoadPos(0f));
         }
 

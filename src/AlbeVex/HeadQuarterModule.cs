@@ -56,7 +56,7 @@ namespace AlbeVex
         public float PlayPlaneShow(Vector3 startpos)
         {
             float maxtime = 0.0f;
-            float emagic = 8.0f;
+            float revealSpeed = 8.0f;
             gameObject.SetActive(true);
             for (int i = 0; i < transform.childCount; i++)
             {
@@ -69,42 +69,42 @@ namespace AlbeVex
                     {
                         // The transform is captured for the closure so each tween reactivates its
                         // own object.
-                        var tempobj = transform.GetChild(i).GetChild(j);
+                        var leaf = transform.GetChild(i).GetChild(j);
                         // Hidden until the delayed tween starts, so nothing shows at zero scale
                         // before its turn.
                         transform.GetChild(i).GetChild(j).gameObject.SetActive(false);
                         Vector3 scacle = transform.GetChild(i).GetChild(j).localScale;
                         transform.GetChild(i).GetChild(j).localScale = Vector3.zero;
 
-                        Vector3 pos2 = transform.GetChild(i).GetChild(j).position - startpos;
-                        float st2 = pos2.magnitude / emagic;
+                        Vector3 offset = transform.GetChild(i).GetChild(j).position - startpos;
+                        float delay = offset.magnitude / revealSpeed;
 
                         transform.GetChild(i).GetChild(j)
                             .DOScale(scacle, 0.4f)
-                            .SetDelay(st2)
+                            .SetDelay(delay)
                             .SetEase(Ease.OutBack)
-                            .OnStart(() => { tempobj.gameObject.SetActive(true); });
-                        if (st2 > maxtime)
+                            .OnStart(() => { leaf.gameObject.SetActive(true); });
+                        if (delay > maxtime)
                         {
-                            maxtime = st2;
+                            maxtime = delay;
                         }
                     }
                 }
                 else
                 {
-                    var tempobj = transform.GetChild(i);
+                    var leaf = transform.GetChild(i);
                     transform.GetChild(i).gameObject.SetActive(false);
                     Vector3 scacle = transform.GetChild(i).localScale;
                     transform.GetChild(i).localScale = Vector3.zero;
 
-                    Vector3 pos2 = transform.GetChild(i).position - startpos;
-                    float st2 = pos2.magnitude / emagic;
+                    Vector3 offset = transform.GetChild(i).position - startpos;
+                    float delay = offset.magnitude / revealSpeed;
 
-                    transform.GetChild(i).DOScale(scacle, 0.4f).SetDelay(st2).SetEase(Ease.OutBack)
-                        .OnStart(() => { tempobj.gameObject.SetActive(true); });
-                    if (st2 > maxtime)
+                    transform.GetChild(i).DOScale(scacle, 0.4f).SetDelay(delay).SetEase(Ease.OutBack)
+                        .OnStart(() => { leaf.gameObject.SetActive(true); });
+                    if (delay > maxtime)
                     {
-                        maxtime = st2;
+                        maxtime = delay;
                     }
                 }
             }
@@ -119,14 +119,14 @@ namespace AlbeVex
                     Instantiate(AutoMapConfig.GetIns().transIn);
                 eff.transform.position = Npclist[i].transform.position + new Vector3(0, 0.05f, 0);
                 Destroy(eff, 2f);
-                var tempnpc = Npclist[i].gameObject;
-                Vector3 scacle = tempnpc.transform.localScale;
-                tempnpc.SetActive(false);
-                tempnpc.transform.localScale = Vector3.zero;
+                var npc = Npclist[i].gameObject;
+                Vector3 scacle = npc.transform.localScale;
+                npc.SetActive(false);
+                npc.transform.localScale = Vector3.zero;
 
                 // Every NPC pops in at once with no delay; the effect is placed slightly above the
                 // ground.
-                tempnpc.transform.DOScale(scacle, 0.4f).SetEase(Ease.OutBack).OnStart(() => { tempnpc.SetActive(true); });
+                npc.transform.DOScale(scacle, 0.4f).SetEase(Ease.OutBack).OnStart(() => { npc.SetActive(true); });
             }
         }
 

@@ -414,10 +414,10 @@ namespace AlbeVex
         /// </summary>
         public void SetActorShow(string currecthero)
         {
-            int herobelong = ActorConfig.GetIns().GetActorIndex(currecthero);
+            int heroIndex = ActorConfig.GetIns().GetActorIndex(currecthero);
             for (int i = 0; i < actorlist.Length; i++)
             {
-                if (herobelong == i)
+                if (heroIndex == i)
                 {
                     actorlist[i].SetActive(false);
                 }
