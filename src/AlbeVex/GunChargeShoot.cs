@@ -79,11 +79,11 @@ public override bool CancelFire(GameObject shooter)
 	public float GetChargeNumber()
 		{			
 			int index = GetComponent<GunAttribute>().GunData.gunStarsLevel-1;
-			float backnum = m_shootdelay/gunShootDelay[index];
-			if (backnum > chargeNumber[index]) {
-				backnum = chargeNumber[index];
+			float charge = m_shootdelay/gunShootDelay[index];
+			if (charge > chargeNumber[index]) {
+				charge = chargeNumber[index];
 			}
-			return backnum;
+			return charge;
 		}
 
 	public override float GetShootTime ()

@@ -82,21 +82,21 @@ namespace AlbeVex
 			// gun-list order; rows are added lazily so guns with longer component arrays just
 			// extend the list.
 			for (int i = 0; i < m_gunlist.Count; i++) {
-				GunAttribute datra = m_gunlist[i].GetGunObj().GetComponent<GunAttribute>();
-				for (int j = 0; j < datra.baselevelCompons.Length; j++) {
+				GunAttribute gunatt = m_gunlist[i].GetGunObj().GetComponent<GunAttribute>();
+				for (int j = 0; j < gunatt.baselevelCompons.Length; j++) {
 					while(j>=m_basecostlist.Count)
 						m_basecostlist.Add(new List<int>());
-					m_basecostlist [j].Add(datra.baselevelCompons [j]);
+					m_basecostlist [j].Add(gunatt.baselevelCompons [j]);
 				}
 			}
 
 			m_pluscostlist = new List<List<int>>();
 			for (int i = 0; i < m_gunlist.Count; i++) {
-				GunAttribute datra = m_gunlist[i].GetGunObj().GetComponent<GunAttribute>();
-				for (int j = 0; j < datra.pluslevelCompons.Length; j++) {
+				GunAttribute gunatt = m_gunlist[i].GetGunObj().GetComponent<GunAttribute>();
+				for (int j = 0; j < gunatt.pluslevelCompons.Length; j++) {
 					while(j>=m_pluscostlist.Count)
 						m_pluscostlist.Add(new List<int>());
-					m_pluscostlist [j].Add(datra.pluslevelCompons [j]);
+					m_pluscostlist [j].Add(gunatt.pluslevelCompons [j]);
 				}
 			}
 		}
@@ -245,20 +245,20 @@ namespace AlbeVex
 			// save, falls to the catch, which rebuilds a fresh list and overwrites the save.
 			try
 			{
-				JSONNode jsmyform = JSONNode.LoadFromBase64(str);
+				JSONNode savejson = JSONNode.LoadFromBase64(str);
 				for (int i = 0; i < m_gunid.Count; i++) {
 					GunData data = new GunData(m_gunid[i][0].AsInt);
 					// A gun with no saved entry keeps its constructor defaults, so guns added to
 					// the table after a save still get a list entry.
-					if(jsmyform[data.gunid.ToString()].Count>0)
-						data.JsonToValue(jsmyform[data.gunid.ToString()].AsObject);
+					if(savejson[data.gunid.ToString()].Count>0)
+						data.JsonToValue(savejson[data.gunid.ToString()].AsObject);
 					else
 					{
-						Debug.Log("gun"+i+" " + data.gunid+"="+jsmyform[data.gunid.ToString()].ToString());
+						Debug.Log("gun"+i+" " + data.gunid+"="+savejson[data.gunid.ToString()].ToString());
 					}
 					m_gunlist.Add(data);
 				}
-				m_equipchoseindex = jsmyform["choseindex"].AsInt;
+				m_equipchoseindex = savejson["choseindex"].AsInt;
 			}
 			catch (System.Exception)
 			{
@@ -279,12 +279,12 @@ namespace AlbeVex
 
 		public void SaveGunData()
 		{
-			JSONClass jsmyform = new JSONClass();
+			JSONClass savejson = new JSONClass();
 			for (int i = 0; i < m_gunlist.Count; i++) {
-				jsmyform[m_gunlist[i].gunid.ToString()] = m_gunlist[i].ToJson();
+				savejson[m_gunlist[i].gunid.ToString()] = m_gunlist[i].ToJson();
 			}
-			jsmyform["choseindex"]=new JSONData(m_equipchoseindex);
-			GameManager.GetGameManager().SetGunDataList(jsmyform.SaveToBase64());
+			savejson["choseindex"]=new JSONData(m_equipchoseindex);
+			GameManager.GetGameManager().SetGunDataList(savejson.SaveToBase64());
 		}
 
 		public List<GunData> GetGunList()
@@ -384,7 +384,7 @@ namespace AlbeVex
 			List<GunData> reslist = new List<GunData> (); 
 			for (int i = 0; i < m_gunlist.Count; i++) {
 				if (m_gunlist [i].IsEquip) {
-					bool addd = false;
+					bool inserted = false;
 					//每次添加都要按顺序排序
 					int j = 0;
 					// This is an insertion sort that puts higher equepState first; a new gun goes
@@ -394,7 +394,7 @@ namespace AlbeVex
 						if(m_gunlist[i].equepState>=reslist[j].equepState)
 						{
 							reslist.Insert(j,m_gunlist[i]);
-							addd=true;
+							inserted=true;
 							break;
 						}
 						else
@@ -402,7 +402,7 @@ namespace AlbeVex
 							++j;
 						}
 					}
-					if(!addd)
+					if(!inserted)
 						reslist.Add(m_gunlist[i]);
 				}
 			}
