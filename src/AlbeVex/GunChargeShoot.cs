@@ -79,11 +79,11 @@ public override bool CancelFire(GameObject shooter)
 	public float GetChargeNumber()
 		{			
 			int index = GetComponent<GunAttribute>().GunData.gunStarsLevel-1;
-			float backnum = m_shootdelay/gunShootDelay[index];
-			if (backnum > chargeNumber[index]) {
-				backnum = chargeNumber[index];
+			float charge = m_shootdelay/gunShootDelay[index];
+			if (charge > chargeNumber[index]) {
+				charge = chargeNumber[index];
 			}
-			return backnum;
+			return charge;
 		}
 
 	public override float GetShootTime ()
@@ -97,14 +97,14 @@ public override bool CancelFire(GameObject shooter)
 			if (eff != null) {
 				Destroy (eff);				
 			}
-			eff = GameObject.Instantiate (chargeEffect) as GameObject;
+			eff = GameObject.Instantiate (chargeEffect);
 			eff.transform.SetParent (chargeTrans);
 			eff.transform.localPosition = new Vector3 ();
 			// After one second the charge effect gives way to a looping hold effect.
 			yield return new WaitForSeconds (1f);
 			eff.GetComponent<ParticleSystem> ().Stop (true);
 			Destroy (eff,1f);
-			eff = GameObject.Instantiate (holdEffect) as GameObject;
+			eff = GameObject.Instantiate (holdEffect);
 			eff.transform.SetParent (chargeTrans);
 			eff.transform.localPosition = new Vector3 ();
 			while(true){
