@@ -16,7 +16,7 @@ namespace AlbeVex
 			// Damage always uses the first bulletDamages entry with the skill bonus, and the stats
 			// come from the employer, not the shooter.
 			float bonus = (1 + AttributeConfig.GetIns().GetAttributeByType(AttributeType.SKILL_DMG));
-			GameObject tempbullet = Object.Instantiate(bullet) as GameObject;
+			GameObject tempbullet = Object.Instantiate(bullet);
 			tempbullet.GetComponent<AttackBase> ().shooter = shooter;
 			tempbullet.GetComponent<AttackBase> ().shooterLayer = shooter.layer;
 			tempbullet.GetComponent<AttackBase> ().range = 0;

@@ -20,7 +20,7 @@ namespace AlbeVex
             // This converts the 1-based star level to an array index for bulletDamages and
             // LinkNumber.
             int gunStarLevel = GetComponent<GunAttribute>().GunData.gunStarsLevel - 1;
-			GameObject tempbullet = Object.Instantiate(bullet) as GameObject;
+			GameObject tempbullet = Object.Instantiate(bullet);
 			tempbullet.GetComponent<AttackBase> ().shooter = shooter;
 			tempbullet.GetComponent<AttackBase> ().shooterLayer = shooter.layer;
 			tempbullet.GetComponent<AttackBase> ().range = 0;

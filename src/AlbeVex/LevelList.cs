@@ -42,7 +42,7 @@ namespace AlbeVex
             {
                 // Clones stack downward from the template, i heights below it. With height 80,
                 // button 3 sits 240 lower.
-                Image go = GameObject.Instantiate(iconmodule) as Image;
+                Image go = GameObject.Instantiate(iconmodule);
                 go.transform.position = iconmodule.transform.position;
                 go.transform.SetParent(content.transform);
 
@@ -54,7 +54,7 @@ namespace AlbeVex
                 go.GetComponent<UIButtonSection>().select.gameObject.SetActive(false);
                 totalH += go.GetComponent<RectTransform>().rect.height;
 
-                go.transform.localPosition -= new Vector3(0, go.GetComponent<RectTransform>().rect.height, 0) * (float)i;
+                go.transform.localPosition -= new Vector3(0, go.GetComponent<RectTransform>().rect.height, 0) * i;
 
 
                 m_sectionButtonlist.Add(go.gameObject);

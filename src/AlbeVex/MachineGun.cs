@@ -23,7 +23,7 @@ namespace AlbeVex
             // a gun with gunStarsLevel 0 would index out of range.
             int starsLevel = GetComponent<GunAttribute>().GunData.gunStarsLevel - 1;
             GameObject newBullet;
-            newBullet = Instantiate(bullet) as GameObject;
+            newBullet = Instantiate(bullet);
             newBullet.GetComponent<AttackBase>().shooter = shooter;
             newBullet.GetComponent<AttackBase>().shooterLayer = shooter.layer;
             newBullet.GetComponent<AttackBase>().range = 0;
@@ -67,7 +67,7 @@ namespace AlbeVex
 
             // The effect is parented to the muzzle with zero local offset so it follows the
             // barrel, and it is destroyed after 4 seconds.
-            GameObject se = Instantiate(shootEffet) as GameObject;
+            GameObject se = Instantiate(shootEffet);
             se.transform.parent = shootTrans;
             se.transform.localRotation = new Quaternion();
             se.transform.localPosition = new Vector3(0, 0, 0);

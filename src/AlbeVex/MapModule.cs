@@ -154,7 +154,7 @@ namespace AlbeVex
                     {
                         continue;
                     }
-                    GameObject newobj = Instantiate(tile) as GameObject;
+                    GameObject newobj = Instantiate(tile);
                     newobj.transform.SetParent(mapgird, false);
                     newobj.transform.position = transform.TransformPoint(new Vector3(x + 0.5f, -0.5f, z + 0.5f));
                 }

@@ -47,7 +47,7 @@ namespace AlbeVex
 		}
 		for (int i = 0; i < attackPoint.Length; i++)
 		{
-			GameObject tempobj =GameObject.Instantiate(attack[i], attackPoint[i].position , new Quaternion()) as GameObject;
+			GameObject tempobj =GameObject.Instantiate(attack[i], attackPoint[i].position , new Quaternion());
 			tempobj.GetComponent<AttackBase>().shooter = gameObject;
 			tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
 			tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -96,7 +96,7 @@ namespace AlbeVex
                     float angle = (count - 1) * 5;
                     angle -= 10 * i;
                     startObject = Quaternion.Euler(0, angle , 0) * startObject;
-                    GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion()) as GameObject;
+                    GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
                     tempobj.GetComponent<AttackBase>().shooter = gameObject;
                     tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
                     tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -133,7 +133,7 @@ namespace AlbeVex
 		{
 			Vector3 vp = -attackPoint[index].right;
 			Vector3 searchpos = GetComponent<AIbase>().target.transform.position + new Vector3(0 , radio , 0);
-			GameObject tempobj = GameObject.Instantiate(attack[index] , searchpos, new Quaternion()) as GameObject;
+			GameObject tempobj = GameObject.Instantiate(attack[index] , searchpos, new Quaternion());
 			tempobj.GetComponent<AttackBase>().shooter = gameObject;
 			tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
 			tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -167,7 +167,7 @@ namespace AlbeVex
         {
             Vector3 vp = -attackPoint[index].right;
                 vp = Quaternion.Euler(0 , radio , 0) * vp;
-                GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion()) as GameObject;
+                GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
                 tempobj.GetComponent<AttackBase>().shooter = gameObject;
                 tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
                 tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -207,7 +207,7 @@ namespace AlbeVex
 				float angle = (count - 1) * 5;
 				angle -= 10 * i;
 				startObject = Quaternion.Euler(0, angle , 0) * -attackPoint[index].right;
-				GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion()) as GameObject;
+				GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
 					tempobj.GetComponent<AttackBase>().shooter = gameObject;
 					tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
 					tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -240,7 +240,7 @@ namespace AlbeVex
 			float radio = p1.floatParameter;
 			int index = p1.intParameter;
 			Vector3 vp = GetComponent<AIbase>().target.transform.position - attackPoint[index].position +new Vector3(0,0.8f,0);
-			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp)) as GameObject;
+			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp));
 			bulletGroup = tempobj;
 			bulletGroup.GetComponent<BulletGroup>().shooter = gameObject;
 			bulletGroup.GetComponent<BulletGroup>().shooterLayer = gameObject.layer;
@@ -270,7 +270,7 @@ namespace AlbeVex
 			// Zeroing y keeps the group level even when the attack point is tilted by the
 			// animation.
 			vp.y = 0;
-			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp)) as GameObject;
+			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp));
 			bulletGroup = tempobj;
 			bulletGroup.GetComponent<BulletGroup>().shooter = gameObject;
 			bulletGroup.GetComponent<BulletGroup>().shooterLayer = gameObject.layer;
@@ -299,7 +299,7 @@ namespace AlbeVex
             float time = p1.floatParameter;
             if (index >= 0 && index < attackPoint.Length)
             {
-                GameObject obj = Instantiate(attack[index]) as GameObject;
+                GameObject obj = Instantiate(attack[index]);
                 obj.GetComponent<AttackBase>().shooter = gameObject;
                 obj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
                 obj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -330,7 +330,7 @@ namespace AlbeVex
             int index = p1.intParameter;
             if (index >= 0 && index < attackPoint.Length)
             {
-                GameObject obj = Instantiate(attack[index]) as GameObject;
+                GameObject obj = Instantiate(attack[index]);
                 Vector3 vp = attackPoint[index].position;
                 vp.x =  Mathf.FloorToInt(vp.x)+ 0.5f;
                 vp.z = Mathf.FloorToInt(vp.z) + 0.5f;
@@ -362,7 +362,7 @@ namespace AlbeVex
 			{
 			if(attackEffect[i] != null)
 			{
-			GameObject tempobj =GameObject.Instantiate(attackEffect[i]) as GameObject;
+			GameObject tempobj =GameObject.Instantiate(attackEffect[i]);
 			tempobj.transform.parent = attackEffectPoint[i];
 			tempobj.transform.localPosition = new Vector3();
 			tempobj.transform.localEulerAngles = new Vector3();

@@ -20,7 +20,7 @@ namespace AlbeVex
             {
 
                 GameObject newBullet;
-                newBullet = Instantiate(bullet) as GameObject;
+                newBullet = Instantiate(bullet);
                 newBullet.GetComponent<AttackBase>().shooter = shooter;
                 newBullet.GetComponent<AttackBase>().shooterLayer = shooter.layer;
                 // Here range takes the per-star bulletSize value, while MachineGun and ShotGun set
@@ -62,7 +62,7 @@ namespace AlbeVex
             }
 
 
-            GameObject se = Instantiate(shootEffet) as GameObject;
+            GameObject se = Instantiate(shootEffet);
             se.transform.parent = shootTrans;
             se.transform.localRotation = new Quaternion();
             se.transform.localPosition = new Vector3(0, 0, 0);

@@ -40,7 +40,7 @@ namespace AlbeVex
             Vector3 pos = transform.position;
             if (loadeffect != null)
             {
-                GameObject eff = Instantiate(loadeffect, pos, Quaternion.identity) as GameObject;
+                GameObject eff = Instantiate(loadeffect, pos, Quaternion.identity);
                 Destroy(eff, 3f);
             }
             ActorBase actor = monster.GetComponent<ActorBase>();

@@ -277,7 +277,7 @@ namespace AlbeVex
             }
             if (iconobj != null)
             {
-                iconobj = GameObject.Instantiate(iconobj) as GameObject;
+                iconobj = GameObject.Instantiate(iconobj);
                 for (int i = 0; i < typeCounts[startlevel-1]; ++i)
                 {
                     // The copy of the slot image goes under that slot and keeps its world
@@ -344,7 +344,7 @@ namespace AlbeVex
             }
             if (iconobj != null)
             {
-                iconobj = GameObject.Instantiate(iconobj) as GameObject;
+                iconobj = GameObject.Instantiate(iconobj);
                
                 // The slot count comes from the module's typeList, so the board needs at least
                 // that many children.

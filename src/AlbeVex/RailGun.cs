@@ -19,7 +19,7 @@ namespace AlbeVex
         {
             int starsLevel = GetComponent<GunAttribute>().GunData.gunStarsLevel - 1;
             GameObject newBullet;
-            newBullet = Instantiate(bullet) as GameObject;
+            newBullet = Instantiate(bullet);
             newBullet.GetComponent<AttackBase>().shooter = shooter;
             newBullet.GetComponent<AttackBase>().shooterLayer = shooter.layer;
             // Range is the per-star bulletSize, also shown as the damage range in GetGunDes.
@@ -47,7 +47,7 @@ namespace AlbeVex
             // recoil still happens.
             if (shootEffet!=null)
             {
-                GameObject se = Instantiate(shootEffet) as GameObject;
+                GameObject se = Instantiate(shootEffet);
                 se.transform.parent = shootTrans;
                 se.transform.localRotation = new Quaternion();
                 se.transform.localPosition = new Vector3(0, 0, 0);

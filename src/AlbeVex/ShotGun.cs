@@ -31,7 +31,7 @@ namespace AlbeVex
             {
 
                 GameObject newBullet;
-                newBullet = Instantiate(bullet, birthpos, new Quaternion()) as GameObject;
+                newBullet = Instantiate(bullet, birthpos, new Quaternion());
                 newBullet.GetComponent<AttackBase>().shooter = shooter;
                 newBullet.GetComponent<AttackBase>().shooterLayer = shooter.layer;
                 newBullet.GetComponent<AttackBase>().range = 0;
@@ -73,7 +73,7 @@ namespace AlbeVex
 
             if (shootEffet != null)
             {
-                GameObject se = Instantiate(shootEffet) as GameObject;
+                GameObject se = Instantiate(shootEffet);
                 se.transform.parent = shootTrans;
                 se.transform.localRotation = new Quaternion();
                 se.transform.localPosition = new Vector3(0, 0, 0);
