@@ -630,9 +630,8 @@ namespace AlbeVex
             AutoGameControl.GetIns().heroLoader.deadPos = transform.position;
             Vector3 tv = transform.position;
             tv.y += 1.0f;
-            Quaternion tquad = transform.rotation;
 
-            var prefab = Instantiate(deadAnim, tv, tquad);
+            var prefab = Instantiate(deadAnim, tv, transform.rotation);
             Destroy(prefab, 5);
             gameObject.SetActive(false);
             if (isDead)
@@ -1049,8 +1048,7 @@ namespace AlbeVex
                 isstrafe = true;
                 actordir = -actordir;
             }
-            Quaternion temp = Quaternion.LookRotation(actordir);
-            transform.rotation = temp;
+            transform.rotation = Quaternion.LookRotation(actordir);
 
             Vector3 vdir = GetComponent<Rigidbody>().velocity;
             vdir.y = 0;

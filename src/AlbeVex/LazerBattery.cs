@@ -24,8 +24,7 @@ namespace AlbeVex
 			tempbullet.GetComponent<AttackBase>().damageRate =  bonus * bulletDamages[0] * employer.GetComponent<ActorBase> ().GetActorAttribute (AttType.AttackRate,false);
 			tempbullet.GetComponent<AttackBase>().cri =  employer.GetComponent<ActorBase> ().GetActorAttribute (AttType.Crit,false);
 			tempbullet.GetComponent<AttackBase> ().cridmg =  employer.GetComponent<ActorBase> ().GetActorAttribute (AttType.CritDmg,false);
-			int layer = LayerMask.NameToLayer ("Bullet_Hero");
-			tempbullet.layer = layer;
+			tempbullet.layer = LayerMask.NameToLayer ("Bullet_Hero");
 			tempbullet.transform.SetParent (shootTrans);
 			Vector3 lookvec = shootTrans.forward;
 			tempbullet.transform.localPosition =new Vector3();

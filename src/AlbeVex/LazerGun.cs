@@ -35,8 +35,7 @@ namespace AlbeVex
 				tempbullet.GetComponent<LinkLazer>().damageDelay =  para;
 				tempbullet.GetComponent<LinkLazer>().LinkNumber= LinkNumber[gunStarLevel];
 			}
-			int layer = LayerMask.NameToLayer ("Bullet_Hero");
-			tempbullet.layer = layer;
+			tempbullet.layer = LayerMask.NameToLayer ("Bullet_Hero");
 			tempbullet.transform.SetParent (shootTrans);
 			// The beam is aimed along the muzzle's negative right axis.
 			Vector3 lookvec = - shootTrans.right;

@@ -94,8 +94,7 @@ namespace AlbeVex
         public void RefreshLevelName()
         {
             // The shown numbering is 1-based: section 0 with level 2 reads "1-3".
-            string lv = string.Empty + (GameManager.GetGameManager().ChooseSection + 1) + "-" + (GameManager.GetGameManager().ChooseLevel + 1);
-            chooseLvtext.text = lv;
+            chooseLvtext.text = string.Empty + (GameManager.GetGameManager().ChooseSection + 1) + "-" + (GameManager.GetGameManager().ChooseLevel + 1);
         }
 
         public void ResetSection(GameObject section)

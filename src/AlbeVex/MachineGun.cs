@@ -32,8 +32,7 @@ namespace AlbeVex
             newBullet.GetComponent<AttackBase>().cri = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit, false);
             newBullet.GetComponent<AttackBase>().cridmg = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg, false);
 
-            int newbulletLayer = LayerMask.NameToLayer("Bullet_Hero");
-            newBullet.layer = newbulletLayer;
+            newBullet.layer = LayerMask.NameToLayer("Bullet_Hero");
 
             Vector3 birthpos = shootTrans.position;
             Vector3 shootdir = -shootTrans.right;

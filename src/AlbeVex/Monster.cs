@@ -56,8 +56,7 @@ namespace AlbeVex
 			tempobj.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
 			// NameToLayer returns -1 when the layer name is not defined in the project, so the
 			// name must match the project's layer list exactly.
-			LayerMask layer = LayerMask.NameToLayer("Bullet_Monstor");
-			tempobj.layer = layer;
+			tempobj.layer = LayerMask.NameToLayer("Bullet_Monstor");
 			float time = shootTime[i];
             if(tempobj.GetComponent<OrbitBase>() != null)
             {
@@ -103,8 +102,7 @@ namespace AlbeVex
                     tempobj.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate) * attackPower[index];
                     tempobj.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
                     tempobj.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
-                    LayerMask layer = LayerMask.NameToLayer("Bullet_Monstor");
-                    tempobj.layer = layer;
+                    tempobj.layer = LayerMask.NameToLayer("Bullet_Monstor");
                     if (tempobj.GetComponent<OrbitBase>() != null)
                     {
                         float time = shootTime[index];
@@ -214,8 +212,7 @@ namespace AlbeVex
 					tempobj.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate) * attackPower[index];
 					tempobj.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
 					tempobj.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
-					LayerMask layer = LayerMask.NameToLayer("Bullet_Monstor");
-					tempobj.layer = layer;
+					tempobj.layer = LayerMask.NameToLayer("Bullet_Monstor");
 					if (tempobj.GetComponent<OrbitBase>() != null)
 					{
 						float time = shootTime[index];
@@ -306,8 +303,7 @@ namespace AlbeVex
                 obj.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate) * attackPower[index];
                 obj.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
                 obj.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
-                LayerMask layer = LayerMask.NameToLayer("Slash_Monster");
-                obj.layer = layer;
+                obj.layer = LayerMask.NameToLayer("Slash_Monster");
                 obj.transform.parent = attackPoint[index];
                 obj.transform.localPosition = new Vector3();
                 obj.transform.localEulerAngles = new Vector3();

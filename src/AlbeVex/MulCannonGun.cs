@@ -32,8 +32,7 @@ namespace AlbeVex
                 newBullet.GetComponent<AttackBase>().cri = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit, false);
                 newBullet.GetComponent<AttackBase>().cridmg = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg, false);
 
-                int newbulletLayer = LayerMask.NameToLayer("Bullet_Hero");
-                newBullet.layer = newbulletLayer;
+                newBullet.layer = LayerMask.NameToLayer("Bullet_Hero");
 
                 // Each bullet starts at its own barrel and flies along that barrel's -right.
                 Vector3 birthpos = shoottranslist[i].position;

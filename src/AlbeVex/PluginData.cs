@@ -32,8 +32,7 @@ namespace AlbeVex
             {
                 // pluginnames and pluginObjs are indexed directly by the colour's enum value, so
                 // both arrays need an entry for every colour that can be stored.
-                string infor = TextConfig.GetIns().GetText(PluginManager.GetIns().pluginnames[(int)this.Color]);
-                return infor;
+                return TextConfig.GetIns().GetText(PluginManager.GetIns().pluginnames[(int)this.Color]);
             }
         }
 
@@ -62,8 +61,7 @@ namespace AlbeVex
         {
             get
             {
-                GameObject obj = PluginManager.GetIns().pluginObjs[(int)this.Color];
-                return obj;
+                return PluginManager.GetIns().pluginObjs[(int)this.Color];
             }
         }
 

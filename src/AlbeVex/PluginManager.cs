@@ -403,8 +403,7 @@ namespace AlbeVex
             pd.pcolor = rancolor;
             for (int i = 0; i < GetCountByStartLevel(starlevel); ++i)
             {
-                int pid = GetRandomPluginTypeId(rancolor);
-                pd.typeList.Add(pid);
+                pd.typeList.Add(GetRandomPluginTypeId(rancolor));
             }
             return pd;
         }
@@ -429,8 +428,7 @@ namespace AlbeVex
             }
             if (randompList.Count > 0)
             {
-                int pnumber = m_ptypeDataList[randompList[UnityEngine.Random.Range(0, randompList.Count)]].typeid;
-                return pnumber;
+                return m_ptypeDataList[randompList[UnityEngine.Random.Range(0, randompList.Count)]].typeid;
             }
             // 0 means no type matches this colour.
             return 0;

@@ -39,8 +39,7 @@ namespace AlbeVex
                 newBullet.GetComponent<AttackBase>().damageRate = bulletDamages[starsLevel] * shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate, false);
                 newBullet.GetComponent<AttackBase>().cri = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit, false);
                 newBullet.GetComponent<AttackBase>().cridmg = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg, false);
-                int newbulletLayer = LayerMask.NameToLayer("Bullet_Hero");
-                newBullet.layer = newbulletLayer;
+                newBullet.layer = LayerMask.NameToLayer("Bullet_Hero");
 
                 Vector3 shootdir = -shootTrans.right;
 
