@@ -220,23 +220,23 @@ namespace AlbeVex
             m_weaponList.Clear();
 
 
-            List<GunData> plist = GunManager.GetIns().GetEquipGunList();
-            for (int i = 0; i < plist.Count; i++)
+            List<GunData> equipGuns = GunManager.GetIns().GetEquipGunList();
+            for (int i = 0; i < equipGuns.Count; i++)
             {
 
-                GunData gundata = plist[i];
-                PlayerWeapon canshu = new PlayerWeapon();
-                canshu.gundata = gundata;
-                canshu.gun = canshu.gundata.GetGunObj();
-                canshu.skillList = new List<SkillBase>();
-                canshu.skillList.Clear();
+                GunData gundata = equipGuns[i];
+                PlayerWeapon weapon = new PlayerWeapon();
+                weapon.gundata = gundata;
+                weapon.gun = weapon.gundata.GetGunObj();
+                weapon.skillList = new List<SkillBase>();
+                weapon.skillList.Clear();
 
-                for (int j = 0; j < canshu.gundata.gunSkillList.Count; j++)
+                for (int j = 0; j < weapon.gundata.gunSkillList.Count; j++)
                 {
-                    SkillBase skillbase = Instantiate<GameObject>(SkillConfig.GetIns().skillList[canshu.gundata.gunSkillList[j]]).GetComponent<SkillBase>();
-                    canshu.skillList.Add(skillbase);
+                    SkillBase skillbase = Instantiate<GameObject>(SkillConfig.GetIns().skillList[weapon.gundata.gunSkillList[j]]).GetComponent<SkillBase>();
+                    weapon.skillList.Add(skillbase);
                 }
-                m_weaponList.Add(canshu);
+                m_weaponList.Add(weapon);
             }
             ResetWeapon();
         }
@@ -297,12 +297,12 @@ namespace AlbeVex
 
             GameObject goweapon = wpinfor.gun;
             //attachment
-            GameObject mainTqwep = Instantiate(goweapon);
-            mainTqwep.GetComponent<GunAttribute>().GunData = wpinfor.gundata;
+            GameObject mainWeapon = Instantiate(goweapon);
+            mainWeapon.GetComponent<GunAttribute>().GunData = wpinfor.gundata;
             WeaponAnchor anchor = goweapon.GetComponent<GunAttribute>().firstAnchor;
-            AddWeapon(anchor, mainTqwep, false);
+            AddWeapon(anchor, mainWeapon, false);
 
-            gunType = (int)mainTqwep.GetComponent<GunAttribute>().gunHoldType;
+            gunType = (int)mainWeapon.GetComponent<GunAttribute>().gunHoldType;
             if (canDoubleGun && goweapon.GetComponent<GunAttribute>().gunSize== GunSize.Small)
             {
                 anchor = goweapon.GetComponent<GunAttribute>().secondAnchor;
@@ -315,8 +315,8 @@ namespace AlbeVex
 
         public void ResetGunType()
         {
-            GameObject mainTqwep = GetCurrectWeapon().GetGunObj();
-            gunType = (int)mainTqwep.GetComponent<GunAttribute>().gunHoldType;
+            GameObject mainWeapon = GetCurrectWeapon().GetGunObj();
+            gunType = (int)mainWeapon.GetComponent<GunAttribute>().gunHoldType;
         }
 
         /// <summary>
@@ -557,8 +557,8 @@ namespace AlbeVex
 
         public override void BeAttack(DamageData damagenum)
         {
-            float thit = AttributeConfig.GetIns().GetAttributeByType(AttributeType.DODGE);
-            damagenum.CalDamage(GetActorAttribute(AttType.Defence, false), thit);
+            float dodge = AttributeConfig.GetIns().GetAttributeByType(AttributeType.DODGE);
+            damagenum.CalDamage(GetActorAttribute(AttType.Defence, false), dodge);
             // While the invincibility counter is positive, only damage is blocked. Zero or
             // negative (healing) values still go through.
             if (m_actorwudi > 0 && damagenum.calDamageValue > 0)
@@ -628,11 +628,11 @@ namespace AlbeVex
             SetWeaponShow(false);
             GetComponent<Rigidbody>().velocity = Vector3.zero;
             AutoGameControl.GetIns().heroLoader.deadPos = transform.position;
-            Vector3 tv = transform.position;
-            tv.y += 1.0f;
+            Vector3 effectPos = transform.position;
+            effectPos.y += 1.0f;
 
-            var prefab = Instantiate(deadAnim, tv, transform.rotation);
-            Destroy(prefab, 5);
+            var effect = Instantiate(deadAnim, effectPos, transform.rotation);
+            Destroy(effect, 5);
             gameObject.SetActive(false);
             if (isDead)
             {
@@ -687,10 +687,10 @@ namespace AlbeVex
         {
             ResetAttribute(0, GameManager.GetGameManager().GetPlayerLevel(), 0);
             uigameplay.heroBar.RefreshLifeBar();
-            GameObject prefab = Instantiate<GameObject>(AutoMapConfig.GetIns().levelupEffect);
-            prefab.transform.SetParent(transform);
-            prefab.transform.localPosition = Vector3.zero;
-            Destroy(prefab, 2);
+            GameObject effect = Instantiate<GameObject>(AutoMapConfig.GetIns().levelupEffect);
+            effect.transform.SetParent(transform);
+            effect.transform.localPosition = Vector3.zero;
+            Destroy(effect, 2);
             TrackingManager.GetIns().PlayerLevelUp(GameManager.GetGameManager().GetPlayerLevel());
         }
 
@@ -866,8 +866,8 @@ namespace AlbeVex
             {
                 ratio = tshootlist.Count * 0.8f;
             }
-            float ratio1 = GetActorAttribute(AttType.AttackSpeed, false);
-            return Time.deltaTime * ratio * ratio1;
+            float attackSpeedRatio = GetActorAttribute(AttType.AttackSpeed, false);
+            return Time.deltaTime * ratio * attackSpeedRatio;
         }
 
         List<GunShootBase> GetEquepWeapon()
@@ -1041,9 +1041,9 @@ namespace AlbeVex
             {
                 return;
             }
-            float thit = Vector3.Angle(m_lookdir, actordir);
+            float angle = Vector3.Angle(m_lookdir, actordir);
             bool isstrafe = false;
-            if (thit > 95)
+            if (angle > 95)
             {
                 isstrafe = true;
                 actordir = -actordir;
@@ -1052,16 +1052,16 @@ namespace AlbeVex
 
             Vector3 vdir = GetComponent<Rigidbody>().velocity;
             vdir.y = 0;
-            float m = vdir.magnitude;
+            float speed = vdir.magnitude;
             if (isstrafe)
             {
                 // Speed is divided by 3 to bring it to the animator's scale. Example: 6 m/s
                 // becomes 2.
-                m_animator.SetFloat("moveSpeed", -m / 3);
+                m_animator.SetFloat("moveSpeed", -speed / 3);
             }
             else
             {
-                m_animator.SetFloat("moveSpeed", m / 3);
+                m_animator.SetFloat("moveSpeed", speed / 3);
             }
         }
 
@@ -1147,11 +1147,11 @@ namespace AlbeVex
         {
             if (shootState == ShootState.Hold)
             {
-                float tvalue = m_animator.GetFloat("takeAim");
-                tvalue -= Time.deltaTime * 4;
-                if (tvalue < 0) tvalue = 0;
-                m_animator.SetFloat("takeAim", tvalue);
-                m_animator.SetFloat("lookAim", tvalue);
+                float takeAim = m_animator.GetFloat("takeAim");
+                takeAim -= Time.deltaTime * 4;
+                if (takeAim < 0) takeAim = 0;
+                m_animator.SetFloat("takeAim", takeAim);
+                m_animator.SetFloat("lookAim", takeAim);
 
                 if (ShootEnter)
                 {
@@ -1274,13 +1274,13 @@ namespace AlbeVex
                 }
                 else
                 {
-                    float tvalue = m_animator.GetFloat("takeAim");
-                    float tvaluetimenow = m_waittime - m_waitdelay - Time.deltaTime;
+                    float takeAim = m_animator.GetFloat("takeAim");
+                    float timeLeft = m_waittime - m_waitdelay - Time.deltaTime;
                     // Eases takeAim toward 1 so it arrives as the aiming time runs out. Example:
                     // takeAim 0.4, 0.3 s left, 0.02 s frame gives 0.6 * 0.02 / 0.28 ≈ 0.043. With
                     // one frame or less left, takeAim goes straight to 1.
-                    float tvalue_oneframe = tvaluetimenow > 0 ? (1 - tvalue) * Time.deltaTime / tvaluetimenow : 1 - tvalue;
-                    m_animator.SetFloat("takeAim", tvalue + tvalue_oneframe);
+                    float step = timeLeft > 0 ? (1 - takeAim) * Time.deltaTime / timeLeft : 1 - takeAim;
+                    m_animator.SetFloat("takeAim", takeAim + step);
                 }
                 m_animator.SetFloat("lookAim", 1.0f);
             }
@@ -1288,11 +1288,11 @@ namespace AlbeVex
             {
                 // Lowers aim ten times faster than Hold does (about 0.1 s from full to zero), so
                 // the reload pose takes over almost at once.
-                float tvalue = m_animator.GetFloat("takeAim");
-                tvalue -= Time.deltaTime * 10;
-                if (tvalue < 0) tvalue = 0;
-                m_animator.SetFloat("takeAim", tvalue);
-                m_animator.SetFloat("lookAim", tvalue);
+                float takeAim = m_animator.GetFloat("takeAim");
+                takeAim -= Time.deltaTime * 10;
+                if (takeAim < 0) takeAim = 0;
+                m_animator.SetFloat("takeAim", takeAim);
+                m_animator.SetFloat("lookAim", takeAim);
             }
         }
 
@@ -1429,15 +1429,15 @@ namespace AlbeVex
             attlist.Clear();
             foreach (var attInfor in m_attribute)
             {
-                AttDes temp = DataConfig.GetIns().GetAttributeDes(attInfor.Key, attInfor.Value);
-                if (temp != null)
+                AttDes des = DataConfig.GetIns().GetAttributeDes(attInfor.Key, attInfor.Value);
+                if (des != null)
                 {
-                    if (temp.att == AttType.Hp)
+                    if (des.att == AttType.Hp)
                     {
                         float currentlife = m_lifePercent * GetActorAttribute(AttType.Hp, false);
-                        temp.valuestr = "" + (int)currentlife + "/" + (int)temp.value;
+                        des.valuestr = "" + (int)currentlife + "/" + (int)des.value;
                     }
-                    attlist.Add(temp);
+                    attlist.Add(des);
                 }
             }
             return attlist;
