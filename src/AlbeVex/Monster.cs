@@ -89,12 +89,12 @@ namespace AlbeVex
                 {
                     // Aims at the target raised by 0.8 units, presumably toward body height rather
                     // than the feet.
-                    Vector3 startObject = GetComponent<AIbase>().target.transform.position - attackPoint[index].position + new Vector3(0, 0.8f, 0);
+                    Vector3 shootDir = GetComponent<AIbase>().target.transform.position - attackPoint[index].position + new Vector3(0, 0.8f, 0);
                     // Fans projectiles 10 degrees apart centred on the aim line: for count 3 the
                     // angles are 10, 0 and -10.
                     float angle = (count - 1) * 5;
                     angle -= 10 * i;
-                    startObject = Quaternion.Euler(0, angle , 0) * startObject;
+                    shootDir = Quaternion.Euler(0, angle , 0) * shootDir;
                     GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
                     tempobj.GetComponent<AttackBase>().shooter = gameObject;
                     tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
@@ -106,7 +106,7 @@ namespace AlbeVex
                     if (tempobj.GetComponent<OrbitBase>() != null)
                     {
                         float time = shootTime[index];
-                        tempobj.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, attackPoint[index].position, startObject, shootSpeed[index], time, true);
+                        tempobj.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, attackPoint[index].position, shootDir, shootSpeed[index], time, true);
                     }
                 }
                 
@@ -125,12 +125,12 @@ namespace AlbeVex
         {
             return;
         }
-		float radio = p1.floatParameter;
+		float height = p1.floatParameter;
 		int index = p1.intParameter;
 		if(index >= 0 && index < attackPoint.Length)
 		{
 			Vector3 vp = -attackPoint[index].right;
-			Vector3 searchpos = GetComponent<AIbase>().target.transform.position + new Vector3(0 , radio , 0);
+			Vector3 searchpos = GetComponent<AIbase>().target.transform.position + new Vector3(0 , height , 0);
 			GameObject tempobj = GameObject.Instantiate(attack[index] , searchpos, new Quaternion());
 			tempobj.GetComponent<AttackBase>().shooter = gameObject;
 			tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
@@ -159,12 +159,12 @@ namespace AlbeVex
         {
             return;
         }
-        float radio = p1.floatParameter;
+        float angle = p1.floatParameter;
         int index = p1.intParameter;
         if (index >= 0 && index < attackPoint.Length)
         {
             Vector3 vp = -attackPoint[index].right;
-                vp = Quaternion.Euler(0 , radio , 0) * vp;
+                vp = Quaternion.Euler(0 , angle , 0) * vp;
                 GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
                 tempobj.GetComponent<AttackBase>().shooter = gameObject;
                 tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
@@ -201,10 +201,10 @@ namespace AlbeVex
 			{
 				for(int i = 0; i < count ; i++)
 				{
-				Vector3 startObject = new Vector3();
+				Vector3 shootDir = new Vector3();
 				float angle = (count - 1) * 5;
 				angle -= 10 * i;
-				startObject = Quaternion.Euler(0, angle , 0) * -attackPoint[index].right;
+				shootDir = Quaternion.Euler(0, angle , 0) * -attackPoint[index].right;
 				GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
 					tempobj.GetComponent<AttackBase>().shooter = gameObject;
 					tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
@@ -216,7 +216,7 @@ namespace AlbeVex
 					if (tempobj.GetComponent<OrbitBase>() != null)
 					{
 						float time = shootTime[index];
-						tempobj.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, attackPoint[index].position, startObject, shootSpeed[index], time , true);
+						tempobj.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, attackPoint[index].position, shootDir, shootSpeed[index], time , true);
 					}
 				}
 				
@@ -463,7 +463,7 @@ namespace AlbeVex
             }
 			// Velocity is read before the agent and collider are removed, then applied as a 500x
 			// impulse so the body keeps moving in the same direction it was going.
-			var tempvp = GetComponent<Rigidbody>().velocity;
+			var velocity = GetComponent<Rigidbody>().velocity;
             if(GetComponent<UnityEngine.AI.NavMeshAgent>() !=null)
             {
                 GetComponent<UnityEngine.AI.NavMeshAgent>().isStopped = true;
@@ -487,7 +487,7 @@ namespace AlbeVex
 			    GetComponent<Animator>().Play("dead2");
             }
 
-			GetComponent<Rigidbody>().AddForce(tempvp * 500 , ForceMode.Impulse);
+			GetComponent<Rigidbody>().AddForce(velocity * 500 , ForceMode.Impulse);
 		}
 
 			/// <summary>
