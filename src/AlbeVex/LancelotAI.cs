@@ -155,20 +155,20 @@ namespace AlbeVex
         /// </summary>
         private void Update()
         {
-            int n = bossStep;
+            int step = bossStep;
             float lifepercent = GetComponent<Monster>().m_lifePercent;
 
             for (int i = 0; i < stepPercent.Length; i++)
             {
                 if (lifepercent > stepPercent[i])
                 {
-                    n = i;
+                    step = i;
                     break;
                 }
             }
-            if (n > bossStep)
+            if (step > bossStep)
             {
-                bossStep = n;
+                bossStep = step;
                 StartCoroutine(SetBossWudi());
                 // With skillAttackCount 1, phase 1 opens with "holdshield" and the last phase
                 // opens with "dropfile", which summons.

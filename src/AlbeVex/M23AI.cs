@@ -90,20 +90,20 @@ namespace AlbeVex
         }
         private void Update()
         {
-            int n = bossStep;
+            int step = bossStep;
             float lifepercent = GetComponent<Monster>().m_lifePercent;
 
             for (int i = 0; i < stepPercent.Length; i++)
             {
                 if (lifepercent > stepPercent[i])
                 {
-                    n = i;
+                    step = i;
                     break;
                 }
             }
-            if (n > bossStep)
+            if (step > bossStep)
             {
-                bossStep = n;
+                bossStep = step;
                 StartCoroutine(SetBossWudi());
                 attackCount = skillAttackCount;
                 // Ground shapes start once, on first reaching phase 2 or above. They then keep
@@ -137,30 +137,30 @@ namespace AlbeVex
                 {
                     index = 0;
                 }
-                GameObject bu = Instantiate(groundShapes[index], transform.position + new Vector3(0, 0.2f, 0), new Quaternion());
-                bu.GetComponent<AttackBase>().shooter = gameObject;
-                bu.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
+                GameObject shape = Instantiate(groundShapes[index], transform.position + new Vector3(0, 0.2f, 0), new Quaternion());
+                shape.GetComponent<AttackBase>().shooter = gameObject;
+                shape.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
                 // Damage and crit values are read from the boss at spawn time.
-                bu.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
-                bu.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate);
-                bu.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
-                bu.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
+                shape.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
+                shape.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate);
+                shape.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
+                shape.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
                 // A random horizontal unit direction for the shape to travel in.
-                Vector3 vp = new Vector3();
-                vp.x = Random.Range(-1f, 1f);
-                vp.z = Random.Range(-1f, 1f);
-                vp.y = 0;
-                vp.Normalize();
-                if (bu.GetComponent<OrbitBase>() != null)
+                Vector3 dir = new Vector3();
+                dir.x = Random.Range(-1f, 1f);
+                dir.z = Random.Range(-1f, 1f);
+                dir.y = 0;
+                dir.Normalize();
+                if (shape.GetComponent<OrbitBase>() != null)
                 {
                     // Shapes with OrbitBase travel at groundspeed for groundlifetime and need a
                     // non-null target. Others stay where they spawn and are destroyed after
                     // groundlifetime.
-                    bu.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, transform.position + new Vector3(0, 0.2f, 0), vp, groundspeed, groundlifetime);
+                    shape.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, transform.position + new Vector3(0, 0.2f, 0), dir, groundspeed, groundlifetime);
                 }
                 else
                 {
-                    Destroy(bu, groundlifetime);
+                    Destroy(shape, groundlifetime);
                 }
                 index++;
                 yield return new WaitForSeconds(shapedelay);

@@ -110,20 +110,20 @@ namespace AlbeVex
        
         private void Update()
         {
-            int n = bossStep;
+            int step = bossStep;
             float lifepercent = GetComponent<Monster>().m_lifePercent;
 
             for (int i = 0; i < stepPercent.Length; i++)
             {
                 if (lifepercent > stepPercent[i])
                 {
-                    n = i;
+                    step = i;
                     break;
                 }
             }
-            if (n > bossStep)
+            if (step > bossStep)
             {
-                bossStep = n;
+                bossStep = step;
                 StartCoroutine("SetBossWudi");
                 // Jumping the count to skillAttackCount makes the next Follow decision a skill of
                 // the new phase.
@@ -177,20 +177,20 @@ namespace AlbeVex
         {
             while (true)
             {
-                GameObject bu = Instantiate(groundDamageObj, transform.position+new Vector3(0,0.2f,0), new Quaternion());
-                bu.GetComponent<AttackBase>().shooter = gameObject;
-                bu.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
-                bu.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
-                bu.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate);
-                bu.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
-                bu.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
-                if (bu.GetComponent<OrbitBase>() != null)
+                GameObject hazard = Instantiate(groundDamageObj, transform.position+new Vector3(0,0.2f,0), new Quaternion());
+                hazard.GetComponent<AttackBase>().shooter = gameObject;
+                hazard.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
+                hazard.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
+                hazard.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate);
+                hazard.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
+                hazard.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
+                if (hazard.GetComponent<OrbitBase>() != null)
                 {
-                    bu.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, transform.position + new Vector3(0, 0.2f, 0), new Vector3(), 0, groundlifetime);
+                    hazard.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, transform.position + new Vector3(0, 0.2f, 0), new Vector3(), 0, groundlifetime);
                 }
                 else
                 {
-                    Destroy(bu, groundlifetime);
+                    Destroy(hazard, groundlifetime);
                 }
                 yield return new WaitForSeconds(groundDelay);
             }
