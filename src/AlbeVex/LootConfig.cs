@@ -174,14 +174,14 @@ namespace AlbeVex
         /// <summary>
         /// Lottery rows match on column 1 and use column 6 as weight; rewards have a fixed count.
         /// </summary>
-        public LootData GetLotteryReward(int num,int col)
+        public LootData GetLotteryReward(int lotteryLevel,int lotteryTime)
         {
             List<int> idlist = new List<int>();
             idlist.Clear();
             int randtotalnum = 0;
             for (int i = 0; i < m_lotteryjs.Count; i++)
             {
-                if(num == m_lotteryjs[i][1].AsInt)
+                if(lotteryLevel == m_lotteryjs[i][1].AsInt)
                 {
                     randtotalnum += m_lotteryjs[i][6].AsInt;
                     idlist.Add(i);

@@ -67,8 +67,8 @@ namespace AlbeVex
 
         public Dictionary<AttType, float> GetAttribute()
         {
-            Dictionary<AttType, float> jso = new Dictionary<AttType, float>();
-            jso.Clear();
+            Dictionary<AttType, float> attributes = new Dictionary<AttType, float>();
+            attributes.Clear();
 
             // Bonuses from repeated stat types are added together. Example: two slots of a type
             // worth 5 at this level give 10 for that stat.
@@ -77,16 +77,16 @@ namespace AlbeVex
                 // GetPluginType returns null for an unknown id, and the next line would then
                 // throw.
                 var typedata = PluginManager.GetIns().GetPluginType(typeList[i]);
-                if (jso.ContainsKey(typedata.ptype))
+                if (attributes.ContainsKey(typedata.ptype))
                 {
-                    jso[typedata.ptype] += typedata.GetValue(startLevel);
+                    attributes[typedata.ptype] += typedata.GetValue(startLevel);
                 }
                 else
                 {
-                    jso.Add(typedata.ptype, typedata.GetValue(startLevel));
+                    attributes.Add(typedata.ptype, typedata.GetValue(startLevel));
                 }
             }
-            return jso;
+            return attributes;
         }
 
 

@@ -29,28 +29,28 @@ namespace AlbeVex
         }
         override public void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
-            float t = animator.GetFloat("takeAim");
-            float r = animator.GetFloat("reloadAim");
+            float aimWeight = animator.GetFloat("takeAim");
+            float reloadRate = animator.GetFloat("reloadAim");
             // Hand IK weight is capped at 1 - reloadAim, so the hands let go of the grips as the
             // reload runs. For example, takeAim 1 with reloadAim 0.75 gives 0.25.
-            if (t > (1 - r))
+            if (aimWeight > (1 - reloadRate))
             {
-                t = 1 - r;
+                aimWeight = 1 - reloadRate;
             }
             // The IK arrays are indexed by gunType and need an entry for the current gun.
             if (m_actor.leftGunIK != null)
             {
                 animator.SetIKPosition(AvatarIKGoal.LeftHand, m_actor.leftGunIK[m_actor.gunType].transform.position);
                 animator.SetIKRotation(AvatarIKGoal.LeftHand, m_actor.leftGunIK[m_actor.gunType].transform.rotation);
-                animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, t);
-                animator.SetIKRotationWeight(AvatarIKGoal.LeftHand, t);
+                animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, aimWeight);
+                animator.SetIKRotationWeight(AvatarIKGoal.LeftHand, aimWeight);
             }
             if (m_actor.rightGunIK != null)
             {
                 animator.SetIKPosition(AvatarIKGoal.RightHand, m_actor.rightGunIK[m_actor.gunType].transform.position);
                 animator.SetIKRotation(AvatarIKGoal.RightHand, m_actor.rightGunIK[m_actor.gunType].transform.rotation);
-                animator.SetIKPositionWeight(AvatarIKGoal.RightHand, t);
-                animator.SetIKRotationWeight(AvatarIKGoal.RightHand, t);
+                animator.SetIKPositionWeight(AvatarIKGoal.RightHand, aimWeight);
+                animator.SetIKRotationWeight(AvatarIKGoal.RightHand, aimWeight);
             }
         }
     }

@@ -28,14 +28,14 @@ namespace AlbeVex
             {
                 return;
             }
-            float tempbefo = m_lifePercent;
+            float lastPercent = m_lifePercent;
             // Life is kept as a fraction of max Hp: at 0.5 of 200 Hp a 40-point hit gives (100 -
             // 40) / 200 = 0.3.
-            float tempafter = (m_lifePercent * GetActorAttribute(AttType.Hp) - damagenum.calDamageValue);
-            m_lifePercent = tempafter / GetActorAttribute(AttType.Hp);
-            float tempper = m_lifePercent;
+            float remainingHp = (m_lifePercent * GetActorAttribute(AttType.Hp) - damagenum.calDamageValue);
+            m_lifePercent = remainingHp / GetActorAttribute(AttType.Hp);
+            float newPercent = m_lifePercent;
             AutoGameControl.GetIns().uigame.ShowDamageText(gameObject , damagenum);
-            AutoGameControl.GetIns().uigame.ShowMonsterLifeBar(gameObject, tempbefo, tempper);
+            AutoGameControl.GetIns().uigame.ShowMonsterLifeBar(gameObject, lastPercent, newPercent);
             if (m_lifePercent <= 0)
             {
                 if (!isDead)

@@ -14,7 +14,7 @@ namespace AlbeVex
         public Image redBar;
         ActorBase targetactor;
         float totolValue;
-        DG.Tweening.Tweener mt;
+        DG.Tweening.Tweener redTween;
         public float showtime = 1.5f;
         float delay = 0f;
         public float addh = 30f;
@@ -38,15 +38,15 @@ namespace AlbeVex
         {
             greenBar.fillAmount = tovalue;
             // The red bar follows over showtime, which also sets the idle wait.
-            if (mt != null)
+            if (redTween != null)
             {
                 // An earlier tween is killed so two tweens never drive redBar at once.
-                mt.Kill();
-                mt = redBar.DOFillAmount(tovalue, showtime);
+                redTween.Kill();
+                redTween = redBar.DOFillAmount(tovalue, showtime);
             }
             else
             {
-                mt = redBar.DOFillAmount(tovalue, showtime);
+                redTween = redBar.DOFillAmount(tovalue, showtime);
             }
             delay = 0f;
             UpdatePostion();
@@ -79,7 +79,7 @@ namespace AlbeVex
             if (targetactor != null && !targetactor.isDead)
             {
                 UpdatePostion();
-                if (mt != null && !mt.IsPlaying())
+                if (redTween != null && !redTween.IsPlaying())
                 {
                     delay += Time.deltaTime;
                     // The bar lingers showtime seconds after its last change, 1.5 s by default,
@@ -93,7 +93,7 @@ namespace AlbeVex
             else
             {
                 UpdatePostion();
-                if (mt != null && mt.IsPlaying())
+                if (redTween != null && redTween.IsPlaying())
                 {
                     
                 }

@@ -32,11 +32,11 @@ namespace AlbeVex
             while (attindex < attconfig.attricons.Length)
             {
                 count ++;
-                int nlevel = attconfig.unlockLevel[attindex];
+                int rowLevel = attconfig.unlockLevel[attindex];
                 TalentList tl = Instantiate(talents, contant, false);
                 tl.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
-                tl.unlocklv.text = "Lv." + nlevel;
-                if(playerlv < nlevel)
+                tl.unlocklv.text = "Lv." + rowLevel;
+                if(playerlv < rowLevel)
                 {
                     tl.lockpic.gameObject.SetActive(true);
                     tl.unlockpic.gameObject.SetActive(false);
@@ -55,12 +55,12 @@ namespace AlbeVex
                         int talevel = attconfig.unlockLevel[attindex];
                         // A talent with a new level ends this row; its remaining slots are hidden
                         // and the next row starts from it.
-                        if (talevel == nlevel)
+                        if (talevel == rowLevel)
                         {
                             tl.talents[i].gameObject.SetActive(true);
                             tl.talents[i].SetTalent(attconfig.GetAttributeByIndex(attindex));
                             tl.talents[i].uiatt = this;
-                            if (playerlv < nlevel)
+                            if (playerlv < rowLevel)
                             {
                                 tl.talents[i].GetComponent<Image>().color = new Color(1,1,1,0.5f);
                             }

@@ -40,27 +40,27 @@ namespace AlbeVex
 
         public void HideUI(HideUIDir hidedir)
         {
-            Vector3 b = new Vector3();
+            Vector3 offset = new Vector3();
             switch (hidedir)
             {
                 case HideUIDir.Up:
                     // One full height or width off toward the given direction.
-                    b = new Vector3(0, GetComponent<RectTransform>().rect.height, 0);
+                    offset = new Vector3(0, GetComponent<RectTransform>().rect.height, 0);
                     break;
                 case HideUIDir.Down:
-                    b = new Vector3(0, -GetComponent<RectTransform>().rect.height, 0);
+                    offset = new Vector3(0, -GetComponent<RectTransform>().rect.height, 0);
                     break;
                 case HideUIDir.Left:
-                    b = new Vector3(-GetComponent<RectTransform>().rect.width, 0, 0);
+                    offset = new Vector3(-GetComponent<RectTransform>().rect.width, 0, 0);
                     break;
                 case HideUIDir.Right:
-                    b = new Vector3(GetComponent<RectTransform>().rect.width, 0, 0);
+                    offset = new Vector3(GetComponent<RectTransform>().rect.width, 0, 0);
                     break;
                 default:
                     break;
             }
             gameObject.SetActive(true);
-            GetComponent<RectTransform>().anchoredPosition = baseApos + new Vector2(b.x, b.y);
+            GetComponent<RectTransform>().anchoredPosition = baseApos + new Vector2(offset.x, offset.y);
             // The world position is read after moving, which puts the hidden spot in the same
             // space as basepos.
             hidepos = transform.position;
