@@ -20,7 +20,7 @@ namespace AlbeVex
             // This converts the 1-based star level to an array index for bulletDamages and
             // LinkNumber.
             int gunStarLevel = GetComponent<GunAttribute>().GunData.gunStarsLevel - 1;
-			GameObject tempbullet = Object.Instantiate(bullet) as GameObject;
+			GameObject tempbullet = Object.Instantiate(bullet);
 			tempbullet.GetComponent<AttackBase> ().shooter = shooter;
 			tempbullet.GetComponent<AttackBase> ().shooterLayer = shooter.layer;
 			tempbullet.GetComponent<AttackBase> ().range = 0;
@@ -35,8 +35,7 @@ namespace AlbeVex
 				tempbullet.GetComponent<LinkLazer>().damageDelay =  para;
 				tempbullet.GetComponent<LinkLazer>().LinkNumber= LinkNumber[gunStarLevel];
 			}
-			int layer = LayerMask.NameToLayer ("Bullet_Hero");
-			tempbullet.layer = layer;
+			tempbullet.layer = LayerMask.NameToLayer ("Bullet_Hero");
 			tempbullet.transform.SetParent (shootTrans);
 			// The beam is aimed along the muzzle's negative right axis.
 			Vector3 lookvec = - shootTrans.right;

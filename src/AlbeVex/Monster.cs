@@ -47,7 +47,7 @@ namespace AlbeVex
 		}
 		for (int i = 0; i < attackPoint.Length; i++)
 		{
-			GameObject tempobj =GameObject.Instantiate(attack[i], attackPoint[i].position , new Quaternion()) as GameObject;
+			GameObject tempobj =GameObject.Instantiate(attack[i], attackPoint[i].position , new Quaternion());
 			tempobj.GetComponent<AttackBase>().shooter = gameObject;
 			tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
 			tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -56,8 +56,7 @@ namespace AlbeVex
 			tempobj.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
 			// NameToLayer returns -1 when the layer name is not defined in the project, so the
 			// name must match the project's layer list exactly.
-			LayerMask layer = LayerMask.NameToLayer("Bullet_Monstor");
-			tempobj.layer = layer;
+			tempobj.layer = LayerMask.NameToLayer("Bullet_Monstor");
 			float time = shootTime[i];
             if(tempobj.GetComponent<OrbitBase>() != null)
             {
@@ -90,25 +89,24 @@ namespace AlbeVex
                 {
                     // Aims at the target raised by 0.8 units, presumably toward body height rather
                     // than the feet.
-                    Vector3 startObject = GetComponent<AIbase>().target.transform.position - attackPoint[index].position + new Vector3(0, 0.8f, 0);
+                    Vector3 shootDir = GetComponent<AIbase>().target.transform.position - attackPoint[index].position + new Vector3(0, 0.8f, 0);
                     // Fans projectiles 10 degrees apart centred on the aim line: for count 3 the
                     // angles are 10, 0 and -10.
                     float angle = (count - 1) * 5;
                     angle -= 10 * i;
-                    startObject = Quaternion.Euler(0, angle , 0) * startObject;
-                    GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion()) as GameObject;
+                    shootDir = Quaternion.Euler(0, angle , 0) * shootDir;
+                    GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
                     tempobj.GetComponent<AttackBase>().shooter = gameObject;
                     tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
                     tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
                     tempobj.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate) * attackPower[index];
                     tempobj.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
                     tempobj.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
-                    LayerMask layer = LayerMask.NameToLayer("Bullet_Monstor");
-                    tempobj.layer = layer;
+                    tempobj.layer = LayerMask.NameToLayer("Bullet_Monstor");
                     if (tempobj.GetComponent<OrbitBase>() != null)
                     {
                         float time = shootTime[index];
-                        tempobj.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, attackPoint[index].position, startObject, shootSpeed[index], time, true);
+                        tempobj.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, attackPoint[index].position, shootDir, shootSpeed[index], time, true);
                     }
                 }
                 
@@ -127,13 +125,13 @@ namespace AlbeVex
         {
             return;
         }
-		float radio = p1.floatParameter;
+		float height = p1.floatParameter;
 		int index = p1.intParameter;
 		if(index >= 0 && index < attackPoint.Length)
 		{
 			Vector3 vp = -attackPoint[index].right;
-			Vector3 searchpos = GetComponent<AIbase>().target.transform.position + new Vector3(0 , radio , 0);
-			GameObject tempobj = GameObject.Instantiate(attack[index] , searchpos, new Quaternion()) as GameObject;
+			Vector3 searchpos = GetComponent<AIbase>().target.transform.position + new Vector3(0 , height , 0);
+			GameObject tempobj = GameObject.Instantiate(attack[index] , searchpos, new Quaternion());
 			tempobj.GetComponent<AttackBase>().shooter = gameObject;
 			tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
 			tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -161,13 +159,13 @@ namespace AlbeVex
         {
             return;
         }
-        float radio = p1.floatParameter;
+        float angle = p1.floatParameter;
         int index = p1.intParameter;
         if (index >= 0 && index < attackPoint.Length)
         {
             Vector3 vp = -attackPoint[index].right;
-                vp = Quaternion.Euler(0 , radio , 0) * vp;
-                GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion()) as GameObject;
+                vp = Quaternion.Euler(0 , angle , 0) * vp;
+                GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
                 tempobj.GetComponent<AttackBase>().shooter = gameObject;
                 tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
                 tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
@@ -203,23 +201,22 @@ namespace AlbeVex
 			{
 				for(int i = 0; i < count ; i++)
 				{
-				Vector3 startObject = new Vector3();
+				Vector3 shootDir = new Vector3();
 				float angle = (count - 1) * 5;
 				angle -= 10 * i;
-				startObject = Quaternion.Euler(0, angle , 0) * -attackPoint[index].right;
-				GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion()) as GameObject;
+				shootDir = Quaternion.Euler(0, angle , 0) * -attackPoint[index].right;
+				GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, new Quaternion());
 					tempobj.GetComponent<AttackBase>().shooter = gameObject;
 					tempobj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
 					tempobj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
 					tempobj.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate) * attackPower[index];
 					tempobj.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
 					tempobj.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
-					LayerMask layer = LayerMask.NameToLayer("Bullet_Monstor");
-					tempobj.layer = layer;
+					tempobj.layer = LayerMask.NameToLayer("Bullet_Monstor");
 					if (tempobj.GetComponent<OrbitBase>() != null)
 					{
 						float time = shootTime[index];
-						tempobj.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, attackPoint[index].position, startObject, shootSpeed[index], time , true);
+						tempobj.GetComponent<OrbitBase>().StartMove(GetComponent<AIbase>().target.transform, attackPoint[index].position, shootDir, shootSpeed[index], time , true);
 					}
 				}
 				
@@ -240,7 +237,7 @@ namespace AlbeVex
 			float radio = p1.floatParameter;
 			int index = p1.intParameter;
 			Vector3 vp = GetComponent<AIbase>().target.transform.position - attackPoint[index].position +new Vector3(0,0.8f,0);
-			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp)) as GameObject;
+			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp));
 			bulletGroup = tempobj;
 			bulletGroup.GetComponent<BulletGroup>().shooter = gameObject;
 			bulletGroup.GetComponent<BulletGroup>().shooterLayer = gameObject.layer;
@@ -270,7 +267,7 @@ namespace AlbeVex
 			// Zeroing y keeps the group level even when the attack point is tilted by the
 			// animation.
 			vp.y = 0;
-			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp)) as GameObject;
+			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp));
 			bulletGroup = tempobj;
 			bulletGroup.GetComponent<BulletGroup>().shooter = gameObject;
 			bulletGroup.GetComponent<BulletGroup>().shooterLayer = gameObject.layer;
@@ -299,15 +296,14 @@ namespace AlbeVex
             float time = p1.floatParameter;
             if (index >= 0 && index < attackPoint.Length)
             {
-                GameObject obj = Instantiate(attack[index]) as GameObject;
+                GameObject obj = Instantiate(attack[index]);
                 obj.GetComponent<AttackBase>().shooter = gameObject;
                 obj.GetComponent<AttackBase>().shooterLayer = gameObject.layer;
                 obj.GetComponent<AttackBase>().shooterDamage = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Attack);
                 obj.GetComponent<AttackBase>().damageRate = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate) * attackPower[index];
                 obj.GetComponent<AttackBase>().cri = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit);
                 obj.GetComponent<AttackBase>().cridmg = gameObject.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg);
-                LayerMask layer = LayerMask.NameToLayer("Slash_Monster");
-                obj.layer = layer;
+                obj.layer = LayerMask.NameToLayer("Slash_Monster");
                 obj.transform.parent = attackPoint[index];
                 obj.transform.localPosition = new Vector3();
                 obj.transform.localEulerAngles = new Vector3();
@@ -330,7 +326,7 @@ namespace AlbeVex
             int index = p1.intParameter;
             if (index >= 0 && index < attackPoint.Length)
             {
-                GameObject obj = Instantiate(attack[index]) as GameObject;
+                GameObject obj = Instantiate(attack[index]);
                 Vector3 vp = attackPoint[index].position;
                 vp.x =  Mathf.FloorToInt(vp.x)+ 0.5f;
                 vp.z = Mathf.FloorToInt(vp.z) + 0.5f;
@@ -362,7 +358,7 @@ namespace AlbeVex
 			{
 			if(attackEffect[i] != null)
 			{
-			GameObject tempobj =GameObject.Instantiate(attackEffect[i]) as GameObject;
+			GameObject tempobj =GameObject.Instantiate(attackEffect[i]);
 			tempobj.transform.parent = attackEffectPoint[i];
 			tempobj.transform.localPosition = new Vector3();
 			tempobj.transform.localEulerAngles = new Vector3();
@@ -467,7 +463,7 @@ namespace AlbeVex
             }
 			// Velocity is read before the agent and collider are removed, then applied as a 500x
 			// impulse so the body keeps moving in the same direction it was going.
-			var tempvp = GetComponent<Rigidbody>().velocity;
+			var velocity = GetComponent<Rigidbody>().velocity;
             if(GetComponent<UnityEngine.AI.NavMeshAgent>() !=null)
             {
                 GetComponent<UnityEngine.AI.NavMeshAgent>().isStopped = true;
@@ -491,7 +487,7 @@ namespace AlbeVex
 			    GetComponent<Animator>().Play("dead2");
             }
 
-			GetComponent<Rigidbody>().AddForce(tempvp * 500 , ForceMode.Impulse);
+			GetComponent<Rigidbody>().AddForce(velocity * 500 , ForceMode.Impulse);
 		}
 
 			/// <summary>

@@ -20,7 +20,7 @@ namespace AlbeVex
             {
 
                 GameObject newBullet;
-                newBullet = Instantiate(bullet) as GameObject;
+                newBullet = Instantiate(bullet);
                 newBullet.GetComponent<AttackBase>().shooter = shooter;
                 newBullet.GetComponent<AttackBase>().shooterLayer = shooter.layer;
                 // Here range takes the per-star bulletSize value, while MachineGun and ShotGun set
@@ -32,8 +32,7 @@ namespace AlbeVex
                 newBullet.GetComponent<AttackBase>().cri = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit, false);
                 newBullet.GetComponent<AttackBase>().cridmg = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg, false);
 
-                int newbulletLayer = LayerMask.NameToLayer("Bullet_Hero");
-                newBullet.layer = newbulletLayer;
+                newBullet.layer = LayerMask.NameToLayer("Bullet_Hero");
 
                 // Each bullet starts at its own barrel and flies along that barrel's -right.
                 Vector3 birthpos = shoottranslist[i].position;
@@ -62,7 +61,7 @@ namespace AlbeVex
             }
 
 
-            GameObject se = Instantiate(shootEffet) as GameObject;
+            GameObject se = Instantiate(shootEffet);
             se.transform.parent = shootTrans;
             se.transform.localRotation = new Quaternion();
             se.transform.localPosition = new Vector3(0, 0, 0);

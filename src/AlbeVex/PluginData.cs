@@ -32,8 +32,7 @@ namespace AlbeVex
             {
                 // pluginnames and pluginObjs are indexed directly by the colour's enum value, so
                 // both arrays need an entry for every colour that can be stored.
-                string infor = TextConfig.GetIns().GetText(PluginManager.GetIns().pluginnames[(int)this.Color]);
-                return infor;
+                return TextConfig.GetIns().GetText(PluginManager.GetIns().pluginnames[(int)this.Color]);
             }
         }
 
@@ -62,15 +61,14 @@ namespace AlbeVex
         {
             get
             {
-                GameObject obj = PluginManager.GetIns().pluginObjs[(int)this.Color];
-                return obj;
+                return PluginManager.GetIns().pluginObjs[(int)this.Color];
             }
         }
 
         public Dictionary<AttType, float> GetAttribute()
         {
-            Dictionary<AttType, float> jso = new Dictionary<AttType, float>();
-            jso.Clear();
+            Dictionary<AttType, float> attributes = new Dictionary<AttType, float>();
+            attributes.Clear();
 
             // Bonuses from repeated stat types are added together. Example: two slots of a type
             // worth 5 at this level give 10 for that stat.
@@ -79,16 +77,16 @@ namespace AlbeVex
                 // GetPluginType returns null for an unknown id, and the next line would then
                 // throw.
                 var typedata = PluginManager.GetIns().GetPluginType(typeList[i]);
-                if (jso.ContainsKey(typedata.ptype))
+                if (attributes.ContainsKey(typedata.ptype))
                 {
-                    jso[typedata.ptype] += typedata.GetValue(startLevel);
+                    attributes[typedata.ptype] += typedata.GetValue(startLevel);
                 }
                 else
                 {
-                    jso.Add(typedata.ptype, typedata.GetValue(startLevel));
+                    attributes.Add(typedata.ptype, typedata.GetValue(startLevel));
                 }
             }
-            return jso;
+            return attributes;
         }
 
 

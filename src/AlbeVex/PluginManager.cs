@@ -277,7 +277,7 @@ namespace AlbeVex
             }
             if (iconobj != null)
             {
-                iconobj = GameObject.Instantiate(iconobj) as GameObject;
+                iconobj = GameObject.Instantiate(iconobj);
                 for (int i = 0; i < typeCounts[startlevel-1]; ++i)
                 {
                     // The copy of the slot image goes under that slot and keeps its world
@@ -344,7 +344,7 @@ namespace AlbeVex
             }
             if (iconobj != null)
             {
-                iconobj = GameObject.Instantiate(iconobj) as GameObject;
+                iconobj = GameObject.Instantiate(iconobj);
                
                 // The slot count comes from the module's typeList, so the board needs at least
                 // that many children.
@@ -403,8 +403,7 @@ namespace AlbeVex
             pd.pcolor = rancolor;
             for (int i = 0; i < GetCountByStartLevel(starlevel); ++i)
             {
-                int pid = GetRandomPluginTypeId(rancolor);
-                pd.typeList.Add(pid);
+                pd.typeList.Add(GetRandomPluginTypeId(rancolor));
             }
             return pd;
         }
@@ -429,8 +428,7 @@ namespace AlbeVex
             }
             if (randompList.Count > 0)
             {
-                int pnumber = m_ptypeDataList[randompList[UnityEngine.Random.Range(0, randompList.Count)]].typeid;
-                return pnumber;
+                return m_ptypeDataList[randompList[UnityEngine.Random.Range(0, randompList.Count)]].typeid;
             }
             // 0 means no type matches this colour.
             return 0;

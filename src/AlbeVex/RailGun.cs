@@ -19,7 +19,7 @@ namespace AlbeVex
         {
             int starsLevel = GetComponent<GunAttribute>().GunData.gunStarsLevel - 1;
             GameObject newBullet;
-            newBullet = Instantiate(bullet) as GameObject;
+            newBullet = Instantiate(bullet);
             newBullet.GetComponent<AttackBase>().shooter = shooter;
             newBullet.GetComponent<AttackBase>().shooterLayer = shooter.layer;
             // Range is the per-star bulletSize, also shown as the damage range in GetGunDes.
@@ -32,8 +32,7 @@ namespace AlbeVex
             newBullet.GetComponent<AttackBase>().cri = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit, false);
             newBullet.GetComponent<AttackBase>().cridmg = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg, false);
 
-            int newbulletLayer = LayerMask.NameToLayer("Bullet_Hero");
-            newBullet.layer = newbulletLayer;
+            newBullet.layer = LayerMask.NameToLayer("Bullet_Hero");
 
             Vector3 birthpos = shootTrans.position;
             Vector3 shootdir = -shootTrans.right;
@@ -47,7 +46,7 @@ namespace AlbeVex
             // recoil still happens.
             if (shootEffet!=null)
             {
-                GameObject se = Instantiate(shootEffet) as GameObject;
+                GameObject se = Instantiate(shootEffet);
                 se.transform.parent = shootTrans;
                 se.transform.localRotation = new Quaternion();
                 se.transform.localPosition = new Vector3(0, 0, 0);

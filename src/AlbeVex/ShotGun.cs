@@ -31,7 +31,7 @@ namespace AlbeVex
             {
 
                 GameObject newBullet;
-                newBullet = Instantiate(bullet, birthpos, new Quaternion()) as GameObject;
+                newBullet = Instantiate(bullet, birthpos, new Quaternion());
                 newBullet.GetComponent<AttackBase>().shooter = shooter;
                 newBullet.GetComponent<AttackBase>().shooterLayer = shooter.layer;
                 newBullet.GetComponent<AttackBase>().range = 0;
@@ -39,8 +39,7 @@ namespace AlbeVex
                 newBullet.GetComponent<AttackBase>().damageRate = bulletDamages[starsLevel] * shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.AttackRate, false);
                 newBullet.GetComponent<AttackBase>().cri = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.Crit, false);
                 newBullet.GetComponent<AttackBase>().cridmg = shooter.GetComponent<ActorBase>().GetActorAttribute(AttType.CritDmg, false);
-                int newbulletLayer = LayerMask.NameToLayer("Bullet_Hero");
-                newBullet.layer = newbulletLayer;
+                newBullet.layer = LayerMask.NameToLayer("Bullet_Hero");
 
                 Vector3 shootdir = -shootTrans.right;
 
@@ -73,7 +72,7 @@ namespace AlbeVex
 
             if (shootEffet != null)
             {
-                GameObject se = Instantiate(shootEffet) as GameObject;
+                GameObject se = Instantiate(shootEffet);
                 se.transform.parent = shootTrans;
                 se.transform.localRotation = new Quaternion();
                 se.transform.localPosition = new Vector3(0, 0, 0);
