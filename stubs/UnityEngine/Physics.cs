@@ -325,9 +325,9 @@ namespace UnityEngine
             if (!a.shape.BoundsOverlap(b.shape, skin)) return;
             float depth = PhysicsShape.Depth(a.shape, b.shape, out Vector3 n);
             if (trigger ? depth <= 0f : depth <= -skin) return;
-            bool idA = a.col.GetInstanceID() < b.col.GetInstanceID();
-            Collider first = idA ? a.col : b.col;
-            Collider second = idA ? b.col : a.col;
+            bool aFirst = a.col.GetInstanceID() < b.col.GetInstanceID();
+            Collider first = aFirst ? a.col : b.col;
+            Collider second = aFirst ? b.col : a.col;
             long key = ((long)first.GetInstanceID() << 32) ^ (uint)second.GetInstanceID();
             Vector3 zero = new Vector3(0f, 0f, 0f), relVel = (a.rb != null ? a.rb.velocity : zero) - (b.rb != null ? b.rb.velocity : zero);
             if (!s_Pairs.TryGetValue(key, out Pair p))
@@ -336,7 +336,7 @@ namespace UnityEngine
                 s_Pairs[key] = p;
             }
             p.touching = true;
-            p.relVel = idA ? relVel : relVel * -1f;
+            p.relVel = aFirst ? relVel : relVel * -1f;
             if (trigger || depth <= 0f) return;
             // Push the dynamic side(s) out along n (which points from b to a) and stop motion into the contact.
             float share = aDyn && bDyn ? 0.5f : 1f;
