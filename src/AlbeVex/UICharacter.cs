@@ -128,7 +128,7 @@ namespace AlbeVex
 
             for (int j = 0; j < num; j++)
             {
-                UIChracterItem go = (UIChracterItem) Instantiate(m_chracteritem, content.transform, false);
+                UIChracterItem go = Instantiate(m_chracteritem, content.transform, false);
                 go.transform.parent = content.transform;
                 go.SetInfo(m_AttDes[j].namestr, m_AttDes[j].valuestr);
                 characterItemList.Add(go);

@@ -72,7 +72,7 @@ namespace AlbeVex
             for (int i = 0; i < gdata.Count; i++)
             {
 
-                UIChooseGunItem go = (UIChooseGunItem)Instantiate(gunitem, content.transform, false);
+                UIChooseGunItem go = Instantiate(gunitem, content.transform, false);
                 go.transform.parent = content.transform;
                 go.gameObject.SetActive(true);
                 go.SetInfor(gdata[i],gameObject);

@@ -60,10 +60,10 @@ namespace AlbeVex {
                 DialogueInfor dia = null;
                 // A side other than Left or Right leaves dia null and the next lines fail.
                 if ( m_dialogue.side[step] == DialogueSide.Left ) {
-                    dia = ( DialogueInfor )GameObject.Instantiate( leftboard,leftboard.transform.parent,true );
+                    dia = GameObject.Instantiate( leftboard,leftboard.transform.parent,true );
                 }
                 else if ( m_dialogue.side[step] == DialogueSide.Right ) {
-                    dia = ( DialogueInfor )GameObject.Instantiate( rightboard,rightboard.transform.parent,true );
+                    dia = GameObject.Instantiate( rightboard,rightboard.transform.parent,true );
                 }
 
                 // Typing time grows with text length: 40 characters at showspeed 8 takes 5

@@ -78,7 +78,7 @@ namespace AlbeVex
             {
                 // Entries with loot type 0 or id 0 are skipped, so m_list can hold fewer items
                 // than sbd.rewardlist.
-                if ((int)sbd.rewardlist[i].loottype != 0 && sbd.rewardlist[i].id != 0)
+                if (sbd.rewardlist[i].loottype != LootRewardType.Null && sbd.rewardlist[i].id != 0)
                 {
                     UIBoxItem go = Instantiate<UIBoxItem>(m_BoxItme, content.transform, false);
                     go.gameObject.SetActive(true);
@@ -147,7 +147,7 @@ namespace AlbeVex
 
             for (int i = 0; i < sbd.rewardlist.Count; i++)
             {
-                if ((int)sbd.rewardlist[i].loottype != 0 && sbd.rewardlist[i].id != 0)
+                if (sbd.rewardlist[i].loottype != LootRewardType.Null && sbd.rewardlist[i].id != 0)
                 {
                     UIBoxItem ubi = Instantiate<UIBoxItem>(m_collectionItem, collectionContent.transform, false);
 

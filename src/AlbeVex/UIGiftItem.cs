@@ -131,7 +131,7 @@ namespace AlbeVex
             m_shop.ResetShop();
             for (int i = 0; i < m_iapdata.lootlist.Count; i++)
             {
-                if ((int)m_iapdata.lootlist[i].loottype != 0 && m_iapdata.lootlist[i].id != 0)
+                if (m_iapdata.lootlist[i].loottype != LootRewardType.Null && m_iapdata.lootlist[i].id != 0)
                 {
                     UICollectionItem go = Instantiate<UICollectionItem>(m_uicollectionItem, content.transform, false);
                     go.gameObject.SetActive(true);
@@ -197,7 +197,7 @@ namespace AlbeVex
 
             for (int i = 0; i < m_iapdata.lootlist.Count; i++)
             {
-                if ((int)m_iapdata.lootlist[i].loottype != 0 && m_iapdata.lootlist[i].id != 0)
+                if (m_iapdata.lootlist[i].loottype != LootRewardType.Null && m_iapdata.lootlist[i].id != 0)
                 {
                     UICollectionItem go = Instantiate(m_uicollectionItem, content.transform, false);
                     go.gameObject.SetActive(true);

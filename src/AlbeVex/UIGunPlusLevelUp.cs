@@ -35,7 +35,7 @@ namespace AlbeVex
             m_gd = gd;
             oneprice.text = GunManager.GetIns().GetWeaponData(m_gd.gunBaseLevel).plusLevelPrice.ToString();
             // bi is the share of plus levels still left. With max 10 and plus 4, bi is 0.6.
-            float bi = (float)(m_gd.MaxPlusLevel - m_gd.gunPlusLevel) / (float)m_gd.MaxPlusLevel;
+            float bi = (float)(m_gd.MaxPlusLevel - m_gd.gunPlusLevel) / m_gd.MaxPlusLevel;
             // The upgrade-to-max price scales with the levels left. With a top price of 500 and bi
             // 0.6, it costs 300 gems.
             int topprei = Mathf.RoundToInt(GunManager.GetIns().GetWeaponData(m_gd.gunBaseLevel).plusTopPrice * bi);
@@ -116,7 +116,7 @@ namespace AlbeVex
                     // Parts with a zero requirement get no row.
                     if (kp.Value > 0)
                     {
-                        UIComponItem ui = Instantiate(componmodule, componmodule.transform.parent, false) as UIComponItem;
+                        UIComponItem ui = Instantiate(componmodule, componmodule.transform.parent, false);
                         ui.gameObject.SetActive(true);
                         ui.SetComponInfor(ComponManager.GetIns().GetComponByID(kp.Key), ComponManager.GetIns().GetComponByID(kp.Key).count, null);//部件数量超限处理
                         ui.SetUseCount(kp.Value);

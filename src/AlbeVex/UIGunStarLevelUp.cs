@@ -86,7 +86,7 @@ namespace AlbeVex
                 }
             }
             // The bar fills with owned parts over the parts needed, for example 30/60 fills half.
-            partpic.fillAmount = (float)m_gundata.gunPartCount / (float)m_gundata.PartCountMax;
+            partpic.fillAmount = (float)m_gundata.gunPartCount / m_gundata.PartCountMax;
             partcount.text = string.Empty + m_gundata.gunPartCount + "/" + m_gundata.PartCountMax;
             if (m_gundata.gunPartCount>= m_gundata.PartCountMax)//满足
             {
