@@ -74,22 +74,22 @@ namespace AlbeVex
             }
             
             var gunattibute = gdata.GetGunObj().GetComponent<GunAttribute>();
-            var temp0 = new GunDes();
-            temp0.name = TextConfig.GetIns().GetText(376);
-            temp0.valuef = gdata.GunAttack;
-            temp0.valuestr = temp0.valuef.ToString("f2");
-            gundeslist[0].SetGunDes(temp0, temp0);
+            var attackdes = new GunDes();
+            attackdes.name = TextConfig.GetIns().GetText(376);
+            attackdes.valuef = gdata.GunAttack;
+            attackdes.valuestr = attackdes.valuef.ToString("f2");
+            gundeslist[0].SetGunDes(attackdes, attackdes);
             // Current-level values are paired with max-level values per row; row 0 is always
             // attack, so stat i sits in row i + 1.
-            var list = gunattibute.GetGunAttibuteList(gdata.MaxStars);
-            var templist = gunattibute.GetGunAttibuteList(gdata.gunStarsLevel);
+            var maxlist = gunattibute.GetGunAttibuteList(gdata.MaxStars);
+            var curlist = gunattibute.GetGunAttibuteList(gdata.gunStarsLevel);
             for (int i = 1; i < gundeslist.Length; i++)
             {
                 // Rows past the attribute count are hidden; e.g. 3 attributes with 5 rows hide
                 // rows 4.
-                if (i < list.Count + 1)
+                if (i < maxlist.Count + 1)
                 {
-                    gundeslist[i].SetGunDes(templist[i - 1], list[i - 1]);
+                    gundeslist[i].SetGunDes(curlist[i - 1], maxlist[i - 1]);
                 }
                 else
                 {

@@ -119,28 +119,28 @@ namespace AlbeVex
             m_cgd = gundata;
             chooseUpGunItem.SetInfor(gundata, gameObject);
             SetGunAttribute(gundata,gundeslistup);
-            GameObject gon = gundata.GetGunObj();
+            GameObject gunobj = gundata.GetGunObj();
             equipgunname.text = TextConfig.GetIns().GetText(gundata.GunNameID);
         }
 
-        public void SetGunAttribute(GunData gdd,UIGunDes[] gundeslist)
+        public void SetGunAttribute(GunData gundata,UIGunDes[] gundeslist)
         {
             
-            var gunattibute = gdd.GetGunObj().GetComponent<GunAttribute>();
-            var temp0 = new GunDes();
-            temp0.name = TextConfig.GetIns().GetText(376);
-            temp0.valuef = gdd.GunAttack;
-                temp0.valuestr = temp0.valuef.ToString("f2");
-            gundeslist[0].SetGunDes(temp0, temp0);
-            var list = gunattibute.GetGunAttibuteList(gdd.MaxStars);
-            var templist = gunattibute.GetGunAttibuteList(gdd.gunStarsLevel);
+            var gunattibute = gundata.GetGunObj().GetComponent<GunAttribute>();
+            var attackdes = new GunDes();
+            attackdes.name = TextConfig.GetIns().GetText(376);
+            attackdes.valuef = gundata.GunAttack;
+                attackdes.valuestr = attackdes.valuef.ToString("f2");
+            gundeslist[0].SetGunDes(attackdes, attackdes);
+            var maxlist = gunattibute.GetGunAttibuteList(gundata.MaxStars);
+            var curlist = gunattibute.GetGunAttibuteList(gundata.gunStarsLevel);
             for (int i = 1; i < gundeslist.Length; i++)
             {
-                if (i < list.Count + 1)
+                if (i < maxlist.Count + 1)
                 {
                     // A row hidden for a gun with fewer stats shows again for this one.
                     gundeslist[i].gameObject.SetActive(true);
-                    gundeslist[i].SetGunDes(templist[i - 1], list[i - 1]);
+                    gundeslist[i].SetGunDes(curlist[i - 1], maxlist[i - 1]);
                 }
                 else
                 {

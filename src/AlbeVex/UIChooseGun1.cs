@@ -111,18 +111,18 @@ namespace AlbeVex
 	}
 
 
-	public void SetGunAttribute(GunData gdd, UIGunDes[] gundeslist)
+	public void SetGunAttribute(GunData gundata, UIGunDes[] gundeslist)
 	{
-	    GunAttribute gattr = gdd.GetGunObj().GetComponent<GunAttribute>();
+	    GunAttribute gattr = gundata.GetGunObj().GetComponent<GunAttribute>();
 	    //gun damage
-	    GunDes gd = new GunDes();
-	    gd.name =TextConfig.GetIns().GetText(376);
-	    gd.valuef = gdd.GunAttack;
-	    gd.valuestr = gd.valuef.ToString("f2");
-	    gundeslist[0].SetGunDes(gd, gd);
+	    GunDes attackdes = new GunDes();
+	    attackdes.name =TextConfig.GetIns().GetText(376);
+	    attackdes.valuef = gundata.GunAttack;
+	    attackdes.valuestr = attackdes.valuef.ToString("f2");
+	    gundeslist[0].SetGunDes(attackdes, attackdes);
 	    
-	    List<GunDes> maxlist = gattr.GetGunAttibuteList(gdd.MaxStars);
-	    List<GunDes> curlist = gattr.GetGunAttibuteList(gdd.gunStarsLevel);
+	    List<GunDes> maxlist = gattr.GetGunAttibuteList(gundata.MaxStars);
+	    List<GunDes> curlist = gattr.GetGunAttibuteList(gundata.gunStarsLevel);
 	    // Slot 0 holds damage; slot i shows attribute i-1, and slots beyond the attribute count
 	    // are hidden, until a gun with more attributes shows them again.
 	    for(int i=1; i<gundeslist.Length; i++)
