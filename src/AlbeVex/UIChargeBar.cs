@@ -29,11 +29,11 @@ namespace AlbeVex
         {
             m_target = target;
             // A fractional charge rounds up to a whole pip, e.g. 2.3 gives 3 pips.
-            int num = Mathf.CeilToInt(chargenum);
+            int pipcount = Mathf.CeilToInt(chargenum);
 
             // Centres the row: with 3 pips and size 20, x runs -20, 0, 20.
-            float x = -size * (num - 1) / 2;
-            for (int i = 0; i < num; i++)
+            float x = -size * (pipcount - 1) / 2;
+            for (int i = 0; i < pipcount; i++)
             {
                 var go = Instantiate(boardpic, transform, false);
                 go.gameObject.SetActive(true);
@@ -42,7 +42,7 @@ namespace AlbeVex
             }
         }
 
-        public void SetChargeNumber(float num)
+        public void SetChargeNumber(float charge)
         {
             for (int i = 0; i < m_chargelist.Count; i++)
             {
@@ -50,7 +50,7 @@ namespace AlbeVex
 
                 // Each pip shows its share of the charge clamped to 0..1; e.g. 2.5 gives pips at
                 // 1, 1, 0.5.
-                float n = num - i;
+                float n = charge - i;
                 if (n > 1)
                 {
                     n = 1;
@@ -71,10 +71,10 @@ namespace AlbeVex
         public void UpdatePosition()
         {
             Vector3 pos = AutoGameControl.GetIns().heroCamera.mycamera.WorldToScreenPoint(m_target.transform.position);
-            Vector2 vector2d = new Vector2();
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.parent as RectTransform, pos, AutoGameControl.GetIns().uigame.uicamera, out vector2d);
+            Vector2 uipos = new Vector2();
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(transform.parent as RectTransform, pos, AutoGameControl.GetIns().uigame.uicamera, out uipos);
             // Sits 100 UI units above the target's screen point.
-            GetComponent<RectTransform>().anchoredPosition = vector2d + new Vector2(0, 100);
+            GetComponent<RectTransform>().anchoredPosition = uipos + new Vector2(0, 100);
         }
     }
 }

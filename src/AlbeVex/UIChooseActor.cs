@@ -93,12 +93,12 @@ namespace AlbeVex
         public void ChooseActor()
         {
             GameManager.GetGameManager().SetCurrectHero(m_actor.GetComponent<Hero>().actorID);
-            Vector3 herotrans;
+            Vector3 heropos;
             // The new hero spawns where the old one stood; the position must be read before
             // destroying it.
-            herotrans = AutoGameControl.GetIns().currectHero.transform.position;
+            heropos = AutoGameControl.GetIns().currectHero.transform.position;
             Destroy(AutoGameControl.GetIns().currectHero.gameObject);
-            AutoGameControl.GetIns().heroLoader.ReloadHero(herotrans);
+            AutoGameControl.GetIns().heroLoader.ReloadHero(heropos);
             // ReloadHero is expected to replace currectHero; the agent is enabled on the new
             // instance.
             AutoGameControl.GetIns().currectHero.GetComponent<NavMeshAgent>().enabled = true;
@@ -113,10 +113,10 @@ namespace AlbeVex
         {
             // Same flow as ChooseActor but records a trial hero instead of the current one.
             GameManager.GetGameManager().SetTryHero(m_actor.GetComponent<Hero>().actorID);
-            Vector3 herotrans;
-            herotrans = AutoGameControl.GetIns().currectHero.transform.position;
+            Vector3 heropos;
+            heropos = AutoGameControl.GetIns().currectHero.transform.position;
             Destroy(AutoGameControl.GetIns().currectHero.gameObject);
-            AutoGameControl.GetIns().heroLoader.ReloadHero(herotrans);
+            AutoGameControl.GetIns().heroLoader.ReloadHero(heropos);
             AutoGameControl.GetIns().currectHero.GetComponent<NavMeshAgent>().enabled = true;
             AutoGameControl.GetIns().headquarter.SetActorShow(AutoGameControl.GetIns().currectHero.actorID);
             AutoGameControl.GetIns().uigame.enterBar.RemoveEnterObject();

@@ -70,12 +70,12 @@ namespace AlbeVex
             reloadbar.gameObject.SetActive(true);
             reloadbar.fillAmount=0f;
             reloadbar.DOFillAmount(1f,time);
-            float dl = 0;
+            float elapsed = 0;
             // Re-projects the hero position every frame for the reload time so the bar tracks a
             // moving hero.
-            while(dl<time){
+            while(elapsed<time){
                 reloadbar.transform.position = AutoGameControl.GetIns().heroCamera.mycamera.WorldToScreenPoint(AutoGameControl.GetIns().currectHero.transform.position);
-                dl+=Time.deltaTime;
+                elapsed+=Time.deltaTime;
                 yield return null;
             }
         }

@@ -35,12 +35,12 @@ namespace AlbeVex{
                 Destroy(componlist[i].gameObject);
             }
             componlist.Clear();
-            List<ComponData> plglist = ShortItemList(ComponManager.GetIns().GetComponDataList());
-            for(int i=0;i<plglist.Count;i++){
+            List<ComponData> sortedlist = ShortItemList(ComponManager.GetIns().GetComponDataList());
+            for(int i=0;i<sortedlist.Count;i++){
                 // Clones go under the template's parent so the layout group arranges them.
                 UIComponItem item = GameObject.Instantiate(componitemmodu,componitemmodu.transform.parent,true);
                 item.gameObject.SetActive(true);
-                item.SetComponInfor(plglist[i],plglist[i].count,this.gameObject);
+                item.SetComponInfor(sortedlist[i],sortedlist[i].count,this.gameObject);
                 componlist.Add(item);
             }
             // Layout inputs are computed first so preferredHeight is current before the container

@@ -54,11 +54,11 @@ namespace AlbeVex {
             }
             Vector3 tarscreenpos = AutoGameControl.GetIns().heroCamera.mycamera.WorldToScreenPoint( m_lastTargetpos );
 
-            Vector2 testscreenpos = new Vector2();
+            Vector2 localpos = new Vector2();
 
-            RectTransformUtility.ScreenPointToLocalPointInRectangle( transform.parent as RectTransform,tarscreenpos,AutoGameControl.GetIns().uigame.uicamera,out testscreenpos );
+            RectTransformUtility.ScreenPointToLocalPointInRectangle( transform.parent as RectTransform,tarscreenpos,AutoGameControl.GetIns().uigame.uicamera,out localpos );
 
-            GetComponent<RectTransform>().anchoredPosition = testscreenpos + m_addpos;
+            GetComponent<RectTransform>().anchoredPosition = localpos + m_addpos;
 
             m_delay = 0;
             m_moveDes = moveDes;
@@ -105,14 +105,14 @@ namespace AlbeVex {
 
         public void UpdatePostion() {
             m_delay += Time.deltaTime;
-            float tmepdelay = m_delay;
+            float curvetime = m_delay;
             // Normalised time for the curve: 0 at start, 1 at showtime.
-            tmepdelay = tmepdelay / showtime;
+            curvetime = curvetime / showtime;
 
-            if ( tmepdelay < 0 ) {
-                tmepdelay = 0f;
+            if ( curvetime < 0 ) {
+                curvetime = 0f;
             }
-            float addheight = curve.Evaluate( tmepdelay ) * m_moveDes;
+            float addheight = curve.Evaluate( curvetime ) * m_moveDes;
 
             // If the target is destroyed, the label keeps following its last known position.
             if ( m_target != null ) {
@@ -120,10 +120,10 @@ namespace AlbeVex {
             }
             Vector3 tarscreenpos = AutoGameControl.GetIns().heroCamera.mycamera.WorldToScreenPoint( m_lastTargetpos );
 
-            Vector2 testscreenpos = new Vector2();
+            Vector2 localpos = new Vector2();
 
-            RectTransformUtility.ScreenPointToLocalPointInRectangle( transform.parent as RectTransform,tarscreenpos,AutoGameControl.GetIns().uigame.uicamera,out testscreenpos );
-            GetComponent<RectTransform>().anchoredPosition = testscreenpos + m_addpos + new Vector2( 0,addheight );
+            RectTransformUtility.ScreenPointToLocalPointInRectangle( transform.parent as RectTransform,tarscreenpos,AutoGameControl.GetIns().uigame.uicamera,out localpos );
+            GetComponent<RectTransform>().anchoredPosition = localpos + m_addpos + new Vector2( 0,addheight );
 
         }
 
