@@ -79,32 +79,32 @@ namespace AlbeVex {
                 vedioitem.gameObject.SetActive( false );
             }
             else {
-                string year = GameManager.GetGameManager().GetIapDiscountList();
-                JSONArray array = new JSONArray();
+                string savedlist = GameManager.GetGameManager().GetIapDiscountList();
+                JSONArray pids = new JSONArray();
 
                 // With no stored list a fresh draw is made and saved here too.
-                if ( year == string.Empty ) {
-                    List<IapData> tmplist = DataConfig.GetIns().GetDiscountList();
+                if ( savedlist == string.Empty ) {
+                    List<IapData> pool = DataConfig.GetIns().GetDiscountList();
 
                     for ( int count = 0; count < iapitem.Length; count++ ) {
                         // Each pick is removed from the pool so no offer repeats; the pool needs
                         // at least as many entries as iapitem.
-                        int index = Random.Range( 0,tmplist.Count );
-                        array.Add( tmplist[index].pid );
-                        tmplist.RemoveAt( index );
+                        int index = Random.Range( 0,pool.Count );
+                        pids.Add( pool[index].pid );
+                        pool.RemoveAt( index );
                     }
 
-                    GameManager.GetGameManager().SetIapDiscountList( array.SaveToBase64() );
+                    GameManager.GetGameManager().SetIapDiscountList( pids.SaveToBase64() );
                 }
                 else {
-                    array = JSONArray.LoadFromBase64( year ) as JSONArray;
+                    pids = JSONArray.LoadFromBase64( savedlist ) as JSONArray;
                 }
                 for ( int count = 0; count < iapitem.Length; count++ ) {
-                    if ( count < array.Count ) {
+                    if ( count < pids.Count ) {
                         iapitem[count].gameObject.SetActive( true );
                         // JSON string values print with quotes, which are stripped to get the bare
                         // id.
-                        iapitem[count].SetIapData( DataConfig.GetIns().GetIapDataByID( array[count].ToString().Replace( "\"",string.Empty ) ),this );
+                        iapitem[count].SetIapData( DataConfig.GetIns().GetIapDataByID( pids[count].ToString().Replace( "\"",string.Empty ) ),this );
                     }
                     else {
                         iapitem[count].gameObject.SetActive( false );
@@ -118,17 +118,17 @@ namespace AlbeVex {
             // Only the date part is compared, so any new local day triggers a redraw.
             if ( System.DateTime.Now.Date != dt.Date ) {
                 GameManager.GetGameManager().ResetTimeByType( TimeType.GunShop );
-                JSONArray array = new JSONArray();
+                JSONArray pids = new JSONArray();
 
-                List<IapData> tmplist = DataConfig.GetIns().GetDiscountList();
+                List<IapData> pool = DataConfig.GetIns().GetDiscountList();
 
                 for ( int count = 0; count < iapitem.Length; count++ ) {
-                    int index = Random.Range( 0,tmplist.Count );
-                    array.Add( tmplist[index].pid );
-                    tmplist.RemoveAt( index );
+                    int index = Random.Range( 0,pool.Count );
+                    pids.Add( pool[index].pid );
+                    pool.RemoveAt( index );
                 }
 
-                GameManager.GetGameManager().SetIapDiscountList( array.SaveToBase64() );
+                GameManager.GetGameManager().SetIapDiscountList( pids.SaveToBase64() );
             }
         }
 

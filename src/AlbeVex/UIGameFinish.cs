@@ -174,27 +174,27 @@ namespace AlbeVex
         /// </summary>
         public int GetStarCoundNumber()
         {
-            int starflag = 1;
+            int starcount = 1;
             LevelData ld = LevelConfig.GetIns().GetLevelData(AutoMapConfig.GetIns().GameSection, AutoMapConfig.GetIns().GameLevel, AutoMapConfig.GetIns().GameDifficulty);
             if (HasTargetValue(ld.targetlist[1], ld.targetvalue[1]))
             {
-                starflag += 1;
+                starcount += 1;
             }
             if (HasTargetValue(ld.targetlist[2], ld.targetvalue[2]))
             {
-                starflag += 1;
+                starcount += 1;
             }
-            return starflag;
+            return starcount;
         }
 
         /// <summary>
         /// ClearTime passes when play time is strictly under the goal; HeroLife when life percent
         /// is strictly above it. Unknown target types never pass.
         /// </summary>
-        bool HasTargetValue(LevelTarget ty, float targetvalue)
+        bool HasTargetValue(LevelTarget targettype, float targetvalue)
         {
             float checkvalue = 0;
-            switch (ty)
+            switch (targettype)
             {
                 case LevelTarget.ClearLevel:
                     return true;

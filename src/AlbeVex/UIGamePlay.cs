@@ -245,8 +245,7 @@ namespace AlbeVex
 
         public GameObject ShowClearUI()
         {
-            GameObject cl = Instantiate<GameObject>(clearui, this.transform, false);
-            return cl;
+            return Instantiate<GameObject>(clearui, this.transform, false);
         }
 
         /// <summary>
@@ -276,16 +275,16 @@ namespace AlbeVex
                 tovalue = 0;
             }
             //clear
-            List<int> noneb = new List<int>();
-            noneb.Clear();
+            List<int> staleids = new List<int>();
+            staleids.Clear();
             foreach (int id in showingLifeBar.Keys)
             {
                 if (showingLifeBar[id] == null)
                 {
-                    noneb.Add(id);
+                    staleids.Add(id);
                 }
             }
-            foreach (int id in noneb)
+            foreach (int id in staleids)
             {
                 showingLifeBar.Remove(id);
             }
@@ -321,20 +320,20 @@ namespace AlbeVex
         /// <summary>
         /// 显示继续游戏界面
         /// </summary>
-        public void ShowContinue(float dy)
+        public void ShowContinue(float delay)
         {
-            StartCoroutine("DelayShowContinue", dy);
+            StartCoroutine("DelayShowContinue", delay);
         }
 
 
-        IEnumerator DelayShowContinue(float dy)
+        IEnumerator DelayShowContinue(float delay)
         {
             ShowUITransition(false);
-            // Waits a quarter of dy on scaled time, then the rest on real time, so the delay still
+            // Waits a quarter of delay on scaled time, then the rest on real time, so the delay still
             // ends once the game slows or stops.
-            yield return new WaitForSeconds(dy / 4f);
-            yield return new WaitForSecondsRealtime(2 * dy / 4f);
-            yield return new WaitForSecondsRealtime(dy / 4f);
+            yield return new WaitForSeconds(delay / 4f);
+            yield return new WaitForSecondsRealtime(2 * delay / 4f);
+            yield return new WaitForSecondsRealtime(delay / 4f);
             // With revives left the continue prompt shows; otherwise the game over screen.
             if (AutoMapConfig.GetIns().ReviveTime > 0)
             {

@@ -30,7 +30,7 @@ namespace AlbeVex
         private GameObject m_callpage;
 
         private List<UIBoxItem> m_list = new List<UIBoxItem>();
-        private List<UIBoxItem> m_list1 = new List<UIBoxItem>();
+        private List<UIBoxItem> m_collectlist = new List<UIBoxItem>();
 
         void Awake()
         {
@@ -137,11 +137,11 @@ namespace AlbeVex
         
         IEnumerator GetCollect(SectionBoxData sbd)
         {
-            for (int i = 0; i < m_list1.Count; i++)
+            for (int i = 0; i < m_collectlist.Count; i++)
             {
-                Destroy(m_list1[i].gameObject);
+                Destroy(m_collectlist[i].gameObject);
             }
-            m_list1.Clear();
+            m_collectlist.Clear();
             m_BoxItme.gameObject.SetActive(false);
             yield return 0;
 
@@ -153,21 +153,21 @@ namespace AlbeVex
 
                     // m_list holds only the rewards shown, in order, so this reward's item is the
                     // one at the count of items made so far; skipped entries do not shift it.
-                    ubi.transform.position = m_list[m_list1.Count].transform.position + Vector3.up * m_Height;
+                    ubi.transform.position = m_list[m_collectlist.Count].transform.position + Vector3.up * m_Height;
 
                     Tweener tweener = ubi.transform.DOBlendableMoveBy(Vector3.up * m_MoveUpDistance, m_MoveUpSpeed);
 
-                    GameObject eff = Instantiate(tx_huoquEffect, m_list[m_list1.Count].transform);
+                    GameObject eff = Instantiate(tx_huoquEffect, m_list[m_collectlist.Count].transform);
                     // Child 0 of the box item is taken as the effect anchor, so the item prefab
                     // needs at least one child.
-                    eff.transform.position = m_list[m_list1.Count].transform.GetChild(0).position;
+                    eff.transform.position = m_list[m_collectlist.Count].transform.GetChild(0).position;
                     Destroy(eff, 1.0f);
 
                     ubi.gameObject.SetActive(true);
 
                     ubi.SetItemData(sbd.rewardlist[i]);
 
-                    m_list1.Add(ubi);
+                    m_collectlist.Add(ubi);
 
                     GameSound.GetIns().PlaySound(awakesound);
                     Destroy(ubi.gameObject, 0.7f);
