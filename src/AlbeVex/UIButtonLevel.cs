@@ -35,10 +35,10 @@ namespace AlbeVex
             {
                 btn.interactable = open;
             }
-            int flag = GameManager.GetGameManager().GetLevelStars(GameManager.GetGameManager().ChooseSection, level, 0);
+            int starbits = GameManager.GetGameManager().GetLevelStars(GameManager.GetGameManager().ChooseSection, level, 0);
             for (int i = 0; i < stars.Length; i++)
             {
-                stars[i].gameObject.SetActive(open && (flag & (1 << i)) != 0);
+                stars[i].gameObject.SetActive(open && (starbits & (1 << i)) != 0);
             }
         }
 

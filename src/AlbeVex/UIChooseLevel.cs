@@ -191,12 +191,12 @@ namespace AlbeVex
             return total;
         }
 
-        static int CountStars(int flag)
+        static int CountStars(int starbits)
         {
             int n = 0;
             for (int i = 0; i < 3; i++)
             {
-                if ((flag & (1 << i)) != 0)
+                if ((starbits & (1 << i)) != 0)
                 {
                     n++;
                 }
@@ -240,7 +240,7 @@ namespace AlbeVex
             startgameBtn.interactable = IsOpen(m_section, m_level);
 
             LevelData ld = LevelConfig.GetIns().GetLevelData(m_section, m_level, difficulty);
-            int flag = GameManager.GetGameManager().GetLevelStars(m_section, m_level, difficulty);
+            int starbits = GameManager.GetGameManager().GetLevelStars(m_section, m_level, difficulty);
             for (int i = 0; i < targetText.Length; i++)
             {
                 bool hastarget = ld != null && i < ld.targetlist.Count && (int)ld.targetlist[i] > 0;
@@ -248,7 +248,7 @@ namespace AlbeVex
             }
             for (int i = 0; i < stars.Length; i++)
             {
-                stars[i].gameObject.SetActive((flag & (1 << i)) != 0);
+                stars[i].gameObject.SetActive((starbits & (1 << i)) != 0);
             }
             ResetBoxButton();
         }
