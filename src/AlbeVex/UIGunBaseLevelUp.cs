@@ -55,21 +55,21 @@ namespace AlbeVex
             m_componlist.Clear();
 
             Dictionary<int, int> dic = GunManager.GetIns().GetBaseLevelUpComponList(m_gd.gunid, m_gd.gunBaseLevel);
-            foreach (var dickey in dic)
+            foreach (var kp in dic)
             {
                 // Parts with a zero count are not listed, though CanLevelUp still checks them.
-                if (dickey.Value > 0)
+                if (kp.Value > 0)
                 {
                     UIComponItem uci = Instantiate<UIComponItem>(componmodule, componmodule.transform.parent, false);
                     uci.gameObject.SetActive(true);
-                    uci.SetComponInfor(ComponManager.GetIns().GetComponByID(dickey.Key), ComponManager.GetIns().GetComponByID(dickey.Key).count, null);
-                    uci.SetUseCount(dickey.Value);
+                    uci.SetComponInfor(ComponManager.GetIns().GetComponByID(kp.Key), ComponManager.GetIns().GetComponByID(kp.Key).count, null);
+                    uci.SetUseCount(kp.Value);
                     m_componlist.Add(uci);
                 }
             }
             // 0 means ready, 1 means at max level, 2 means too few parts, 3 means too little gold.
-            int cl = CanLevelUp();
-            if (cl == 0)
+            int levelupstate = CanLevelUp();
+            if (levelupstate == 0)
             {
                 levelnotinfor.gameObject.SetActive(false);
                 levelbtn.gameObject.SetActive(true);
@@ -83,16 +83,16 @@ namespace AlbeVex
                 getmorebtn.gameObject.SetActive(false);
                 openshopbtn.gameObject.SetActive(false);
 
-                if (cl == 1)
+                if (levelupstate == 1)
                 {
                     levelnotinfor.text = "已满级#需要适配";
                 }
-                else if (cl == 2)
+                else if (levelupstate == 2)
                 {
                     levelnotinfor.text = "材料不足#需要适配";
                     getmorebtn.gameObject.SetActive(true);
                 }
-                else if (cl == 3)
+                else if (levelupstate == 3)
                 {
                     levelnotinfor.text = "金币不足#需要适配";
                     openshopbtn.gameObject.SetActive(true);
@@ -110,9 +110,9 @@ namespace AlbeVex
             if (m_gd.CanBaseLevelUp)
             {
                 Dictionary<int, int> dic = GunManager.GetIns().GetBaseLevelUpComponList(m_gd.gunid, m_gd.gunBaseLevel);
-                foreach (var dickey in dic)
+                foreach (var kp in dic)
                 {
-                    if (dickey.Value > ComponManager.GetIns().GetComponByID(dickey.Key).count)
+                    if (kp.Value > ComponManager.GetIns().GetComponByID(kp.Key).count)
                     {
                         return 2;
                     }
@@ -144,9 +144,9 @@ namespace AlbeVex
                 // The part list is fetched before the level changes, because it depends on the
                 // current base level.
                 Dictionary<int, int> dic = GunManager.GetIns().GetBaseLevelUpComponList(m_gd.gunid, m_gd.gunBaseLevel);
-                foreach (var dickey in dic)
+                foreach (var kp in dic)
                 {
-                    ComponManager.GetIns().UseCompon(dickey.Key, dickey.Value);
+                    ComponManager.GetIns().UseCompon(kp.Key, kp.Value);
                 }
                 ComponManager.GetIns().SaveComponInfor();
                 // The old level is kept because SetGunData below reads the already raised level.

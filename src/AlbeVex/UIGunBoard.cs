@@ -192,14 +192,14 @@ namespace AlbeVex
 
             gunname.text = TextConfig.GetIns().GetText(gd.GunNameID);
             gundes.text = TextConfig.GetIns().GetText(gd.GunDesID);
-            GunDes g;
+            GunDes attackdes;
 
             // Row 0 always shows attack against itself, so it renders as a full bar with "+0.00".
-            g = new GunDes();
-            g.name = TextConfig.GetIns().GetText(376);
-            g.valuef = gd.GunAttack;
-            g.valuestr = g.valuef.ToString("f2");
-            gundeslist[0].SetGunDes(g, g);
+            attackdes = new GunDes();
+            attackdes.name = TextConfig.GetIns().GetText(376);
+            attackdes.valuef = gd.GunAttack;
+            attackdes.valuestr = attackdes.valuef.ToString("f2");
+            gundeslist[0].SetGunDes(attackdes, attackdes);
 
             // Rows 1 and up pair each stat at the current star level with the same stat at max
             // stars. Each row i reads list entry i-1 because row 0 is attack. This assumes
@@ -279,8 +279,8 @@ namespace AlbeVex
             m_gun = Instantiate(gd.GetGunObj(), gunanchor, false);
             m_gun.transform.localPosition = Vector3.zero;
             m_gun.transform.localRotation = new Quaternion();
-            RotateXYZ xyz = m_gun.AddComponent<RotateXYZ>();
-            xyz.ZSpeed = 90;
+            RotateXYZ rotator = m_gun.AddComponent<RotateXYZ>();
+            rotator.ZSpeed = 90;
 
             // The layer is set on every descendant, so the whole model is drawn by whatever
             // renders the UI_hero layer. Setting it only on the root would leave child meshes on
@@ -303,12 +303,12 @@ namespace AlbeVex
             }
         }
 
-        private void SetEffLayer(GameObject eff, int ly)
+        private void SetEffLayer(GameObject eff, int layer)
         {
-            eff.layer = ly;
+            eff.layer = layer;
             for (int i = 0; i < eff.transform.childCount; i++)
             {
-                SetEffLayer(eff.transform.GetChild(i).gameObject, ly);
+                SetEffLayer(eff.transform.GetChild(i).gameObject, layer);
             }
         }
 

@@ -46,14 +46,14 @@ namespace AlbeVex
         {
             m_gunpage = gunpage;
             m_gundata = gdata;
-            GunAttribute gd = gdata.GetGunObj().GetComponent<GunAttribute>();
-            icon.sprite = gd.icon;
+            GunAttribute gunattr = gdata.GetGunObj().GetComponent<GunAttribute>();
+            icon.sprite = gunattr.icon;
             for(int i = 0; i < gunconericons.Length; i++)
             {
-                if(i < gd.gunconericons.Length)
+                if(i < gunattr.gunconericons.Length)
                 {
                     gunconericons[i].gameObject.SetActive(true);
-                    gunconericons[i].sprite = gd.gunconericons[i];
+                    gunconericons[i].sprite = gunattr.gunconericons[i];
                 }
                 else
                 {

@@ -28,8 +28,7 @@ namespace AlbeVex
         public void SetGunInfor(GunData wp, bool equep)
         {
             equeppic.gameObject.SetActive(equep);
-            GameObject what = wp.GetGunObj();
-            icon.sprite = what.GetComponent<GunAttribute>().icon;
+            icon.sprite = wp.GetGunObj().GetComponent<GunAttribute>().icon;
             gunname.text = TextConfig.GetIns().GetText(wp.GunNameID);
             gunleve.text = "+" + wp.gunPlusLevel;
             baselevel.text = "Lv." + wp.gunBaseLevel;

@@ -42,8 +42,8 @@ namespace AlbeVex
             topprice.text = topprei.ToString();
             // The codes are 0 for ok, 1 for max level, 2 for too few parts and 3 for too little
             // currency.
-            int clevel = CanLevelUp();
-            if (clevel==0)//ok
+            int levelupstate = CanLevelUp();
+            if (levelupstate==0)//ok
             {
                 levelnotinfor.gameObject.SetActive(false);
                 levelbtn.interactable = true;
@@ -59,7 +59,7 @@ namespace AlbeVex
                 // The upgrade-to-max button stays usable when parts are short, because that path
                 // takes gems and no parts.
                 levelallbtn.interactable = true;
-                if(clevel==1)//已经是最高等级了
+                if(levelupstate==1)//已经是最高等级了
                 {
                     levelnotinfor.text = TextConfig.GetIns().GetText(779);
                     // At max level both upgrade buttons are hidden instead of disabled.
@@ -67,18 +67,18 @@ namespace AlbeVex
                     levelallbtn.gameObject.SetActive(false);
                     getcomponbtn.gameObject.SetActive(false);
                 }
-                else if (clevel==2)//材料不足
+                else if (levelupstate==2)//材料不足
                 {
                     levelnotinfor.text = TextConfig.GetIns().GetText(781);
                     print("材料不足");
                 }
-                else if (clevel == 3)//货币不足
+                else if (levelupstate == 3)//货币不足
                 {
                     levelnotinfor.text = TextConfig.GetIns().GetText(780);//"货币不足";
                     print("金币不足");
                 }
             }
-            if (clevel==1)
+            if (levelupstate==1)
             {
                 plusboard.gameObject.SetActive(false);
             }
@@ -88,17 +88,17 @@ namespace AlbeVex
             }
             gunname.text = TextConfig.GetIns().GetText(gd.GunNameID);
             icon.sprite = gd.GetGunObj().GetComponent<GunAttribute>().icon;
-            GunDes gd1;
-            gd1 = new GunDes();
-            gd1.name= TextConfig.GetIns().GetText(376);// "伤害";
-            gd1.valuef = m_gd.GunAttack;
-            gd1.valuestr = gd1.valuef.ToString("f2");
-            oldtext.text = gd1.name + ":" + gd1.valuestr;
+            GunDes attackdes;
+            attackdes = new GunDes();
+            attackdes.name= TextConfig.GetIns().GetText(376);// "伤害";
+            attackdes.valuef = m_gd.GunAttack;
+            attackdes.valuestr = attackdes.valuef.ToString("f2");
+            oldtext.text = attackdes.name + ":" + attackdes.valuestr;
             // The preview shows attack at the next plus level. At max level the whole plus board
             // is hidden.
-            gd1.valuef = GunManager.GetIns().GetGunAttack(m_gd.gunBaseLevel, m_gd.gunPlusLevel+1);
-            gd1.valuestr = gd1.valuef.ToString("f2");
-            newtext.text = gd1.name + ":" + gd1.valuestr;
+            attackdes.valuef = GunManager.GetIns().GetGunAttack(m_gd.gunBaseLevel, m_gd.gunPlusLevel+1);
+            attackdes.valuestr = attackdes.valuef.ToString("f2");
+            newtext.text = attackdes.name + ":" + attackdes.valuestr;
             oldlevel.text = "+"+m_gd.gunPlusLevel;
             newlevel.text ="+"+ (m_gd.gunPlusLevel+1) ;
             for (int i = 0; i < m_componlist.Count; i++)
@@ -108,7 +108,7 @@ namespace AlbeVex
                 Destroy(m_componlist[i].gameObject);
             }
             m_componlist.Clear();
-            if (clevel!=1)
+            if (levelupstate!=1)
             {
                 Dictionary<int, int> dic = GunManager.GetIns().GetPlusLevelUpComponList(m_gd.gunid, m_gd.gunBaseLevel, m_gd.gunPlusLevel);
                 foreach (var kp in dic)
@@ -172,13 +172,13 @@ namespace AlbeVex
                 }
                 ComponManager.GetIns().SaveComponInfor();
                 // Keep the level from before the upgrade, because the effect animates from it.
-                int endresalt = m_gd.gunPlusLevel;
+                int startlevel = m_gd.gunPlusLevel;
                 GunManager.GetIns().AddGunPlusLevel(m_gd.gunid, 1);
                 GunManager.GetIns().SaveGunData();
                 // Refresh after saving so the page shows the new level and the next requirements.
                 SetGunData(m_gd);
                 AutoGameControl.GetIns().uigame.RefreshGold();
-                PlayEffect(endresalt, 1);
+                PlayEffect(startlevel, 1);
             }
             else
             {
@@ -216,13 +216,13 @@ namespace AlbeVex
         /// <summary>
         /// 播放升级效果
         /// </summary>
-        /// <param name="slevel"></param>
+        /// <param name="startlevel"></param>
         /// <param name="count"></param>
-        private void PlayEffect(int slevel,int count)
+        private void PlayEffect(int startlevel,int count)
         {
             // The effect view goes on the top layer, above this page.
             GameObject uipage = AutoGameControl.GetIns().uigame.AddTopUI(uigunview);//显示VIEW
-            uipage.GetComponent<UILevelUpShow>().SetPlusLevelUp(m_gd, slevel, count);
+            uipage.GetComponent<UILevelUpShow>().SetPlusLevelUp(m_gd, startlevel, count);
         }
         public void OnGetComponBtnClick()
         {

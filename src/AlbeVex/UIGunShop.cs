@@ -156,25 +156,25 @@ namespace AlbeVex
                     long left = freetime - scd;//剩余秒数
                     // For example, 125 seconds left gives 2 minutes and 5 seconds, shown as
                     // "02:05".
-                    long noworkmin = Mathf.FloorToInt(left / 60f);
-                    if (noworkmin >= 10)
+                    long timepart = Mathf.FloorToInt(left / 60f);
+                    if (timepart >= 10)
                     {
                         // Minutes of 10 or more are not padded. Anything less gets a leading zero.
-                        refreshtime.text = string.Empty + noworkmin + ":";
+                        refreshtime.text = string.Empty + timepart + ":";
                     }
                     else
                     {
-                        refreshtime.text = "0" + noworkmin + ":";
+                        refreshtime.text = "0" + timepart + ":";
                     }
                     // The variable is reused here to hold the seconds part.
-                    noworkmin = left % 60L;
-                    if (noworkmin >= 10)
+                    timepart = left % 60L;
+                    if (timepart >= 10)
                     {
-                        refreshtime.text = refreshtime.text + noworkmin;
+                        refreshtime.text = refreshtime.text + timepart;
                     }
                     else
                     {
-                        refreshtime.text = refreshtime.text + "0" + noworkmin;
+                        refreshtime.text = refreshtime.text + "0" + timepart;
                     }
                     refreshprice.text= string.Empty + m_freshprice;
                     refreshgem.gameObject.SetActive(true);

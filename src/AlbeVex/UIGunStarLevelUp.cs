@@ -30,9 +30,9 @@ namespace AlbeVex
             // The star-up price is baseprice times the current star level. At 3 stars it is 3000
             // gold.
             pricetext.text =string.Empty + baseprice * m_gundata.gunStarsLevel;
-            GunAttribute go = m_gundata.GetGunObj().GetComponent<GunAttribute>();
+            GunAttribute gunattr = m_gundata.GetGunObj().GetComponent<GunAttribute>();
             gunname.text = TextConfig.GetIns().GetText(gd.GunNameID); 
-            icon.sprite = go.icon;
+            icon.sprite = gunattr.icon;
             if (m_tw!=null)
             {
                 // Kill any tween started for an earlier gun before showing this one.
@@ -69,10 +69,10 @@ namespace AlbeVex
                     starsnew[i].gameObject.SetActive(false);
                 }
             }
-            List<GunDes> listold = go.GetGunAttibuteList(m_gundata.gunStarsLevel);
+            List<GunDes> listold = gunattr.GetGunAttibuteList(m_gundata.gunStarsLevel);
             // The next star's attribute list is read by the same index, so it must be at least as
             // long as the current list.
-            List<GunDes> listnew = go.GetGunAttibuteList(m_gundata.gunStarsLevel + 1);
+            List<GunDes> listnew = gunattr.GetGunAttibuteList(m_gundata.gunStarsLevel + 1);
             for (int i = 0; i < guninfor.Length; i++)
             {
                 if (i < listold.Count)
