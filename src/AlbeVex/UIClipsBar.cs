@@ -37,8 +37,7 @@ namespace AlbeVex
             m_rtime=reloadtime;
             num.text= string.Empty+m_currectNum;
             // Ratio of rounds left, e.g. 3 of 10 gives 0.3.
-            float fillpre = (float)m_currectNum/m_maxNum;
-            filledImg.fillAmount = fillpre;
+            filledImg.fillAmount = (float)m_currectNum/m_maxNum;
         }
         public void ReloadEnd(){
             // Guard so a late callback does nothing once a reload has already finished.
