@@ -37,8 +37,7 @@ namespace AlbeVex
             m_rtime=reloadtime;
             num.text= string.Empty+m_currectNum;
             // Ratio of rounds left, e.g. 3 of 10 gives 0.3.
-            float fillpre = (float)m_currectNum/(float)m_maxNum;
-            filledImg.fillAmount = fillpre;
+            filledImg.fillAmount = (float)m_currectNum/m_maxNum;
         }
         public void ReloadEnd(){
             // Guard so a late callback does nothing once a reload has already finished.
@@ -70,12 +69,12 @@ namespace AlbeVex
             reloadbar.gameObject.SetActive(true);
             reloadbar.fillAmount=0f;
             reloadbar.DOFillAmount(1f,time);
-            float dl = 0;
+            float elapsed = 0;
             // Re-projects the hero position every frame for the reload time so the bar tracks a
             // moving hero.
-            while(dl<time){
+            while(elapsed<time){
                 reloadbar.transform.position = AutoGameControl.GetIns().heroCamera.mycamera.WorldToScreenPoint(AutoGameControl.GetIns().currectHero.transform.position);
-                dl+=Time.deltaTime;
+                elapsed+=Time.deltaTime;
                 yield return null;
             }
         }
