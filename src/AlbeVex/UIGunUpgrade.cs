@@ -64,7 +64,7 @@ namespace AlbeVex
             // order.
             for (int i = 0; i < m_equepList.Count; i++)
             {
-                UIGunModule ui = Instantiate(gunmodule, content.transform, false) as UIGunModule;
+                UIGunModule ui = Instantiate(gunmodule, content.transform, false);
                 ui.gunui = gameObject;
                 // Each cell's index is its position in the combined list, and it is sent back
                 // through ChooseWeapon.
@@ -75,7 +75,7 @@ namespace AlbeVex
             }
             for (int i = 0; i < m_weaponlist.Count; i++)
             {
-                UIGunModule ui = Instantiate(gunmodule, content.transform, false) as UIGunModule;
+                UIGunModule ui = Instantiate(gunmodule, content.transform, false);
                 ui.gunui = gameObject;
                 ui.index = m_moduleList.Count;
                 ui.SetGunInfor(m_weaponlist[i],false);

@@ -57,7 +57,7 @@ namespace AlbeVex
         {
             level.text = string.Empty + GameManager.GetGameManager().GetPlayerLevel();
             expvalue.text = string.Empty + GameManager.GetGameManager().GetPlayerExp() + "/" + ActorAttributeConfig.GetIns().GetPlayerExp();
-            float per = (float)GameManager.GetGameManager().GetPlayerExp() / (float)ActorAttributeConfig.GetIns().GetPlayerExp();
+            float per = (float)GameManager.GetGameManager().GetPlayerExp() / ActorAttributeConfig.GetIns().GetPlayerExp();
             expBar.fillAmount = per;
         }
 

@@ -96,7 +96,7 @@ namespace AlbeVex
             yield return new WaitForSeconds(1.0f);
             // lightstar is null when the star level is below 1 or beyond the star images.
             lightstar.GetComponent<Image>().DOColor(Color.white, 0.5f);
-            GameObject eff = (GameObject)Instantiate(effectstar, transform);
+            GameObject eff = Instantiate(effectstar, transform);
             eff.transform.position = lightstar.transform.position;
             Destroy(eff, 2f);
         }
@@ -132,7 +132,7 @@ namespace AlbeVex
                 // Destroys only the Text component; the label object remains.
                 Destroy(tx, 0.7f);
                 //show effect
-                GameObject eff = (GameObject)Instantiate(levelupeffect, gunanchor, false);
+                GameObject eff = Instantiate(levelupeffect, gunanchor, false);
                 eff.transform.localPosition = new Vector3();
                 eff.transform.localRotation = new Quaternion();
                 SetEffLayer(eff, LayerMask.NameToLayer("UI_hero"));
@@ -153,7 +153,7 @@ namespace AlbeVex
             tx.GetComponent<RectTransform>().DOAnchorPos(cpos, 0.5f);
             yield return new WaitForSeconds(0.5f);
             //show effect
-            GameObject eff = (GameObject)Instantiate(levelupeffect, gunanchor, false);
+            GameObject eff = Instantiate(levelupeffect, gunanchor, false);
             eff.transform.localPosition = new Vector3();
             eff.transform.localRotation = new Quaternion();
             SetEffLayer(eff, LayerMask.NameToLayer("UI_hero"));
@@ -164,7 +164,7 @@ namespace AlbeVex
         IEnumerator ShowUnlockEffect()
         {
             yield return new WaitForSeconds(0.5f);
-            GameObject eff = (GameObject)Instantiate(levelupeffect, gunanchor, false);
+            GameObject eff = Instantiate(levelupeffect, gunanchor, false);
             eff.transform.localPosition = new Vector3();
             eff.transform.localRotation = new Quaternion();
             SetEffLayer(eff, LayerMask.NameToLayer("UI_hero"));

@@ -56,7 +56,7 @@ namespace AlbeVex
 
             // tipic is an overlay that empties as energy rises: 30 of 100 gives a fill of 0.7. A
             // menergy of 0 divides by zero.
-            tipic.fillAmount = 1 - ((float)cnergy / (float)menergy);
+            tipic.fillAmount = 1 - ((float)cnergy / menergy);
         }
 
 
@@ -103,7 +103,7 @@ namespace AlbeVex
                 // and m_showEnergy keeps its old value.
                 m_energyT.Kill(false);
             }
-            m_energyT = tipic.DOFillAmount(1 - (float)m_currectEnergy / (float)m_maxEnergy, 0.5f).OnComplete(OnAddEnd);
+            m_energyT = tipic.DOFillAmount(1 - (float)m_currectEnergy / m_maxEnergy, 0.5f).OnComplete(OnAddEnd);
         }
 
         public void OnAddEnd()

@@ -50,7 +50,7 @@ namespace AlbeVex
                     this.piclist[i].DOKill(false);
                     // Snaps to the angle for this tap count first, so an interrupted spin does not
                     // leave the piece off by a fraction.
-                    this.piclist[i].GetComponent<RectTransform>().localEulerAngles = new Vector3(0f, 0f, (float)((180 * this.lightindex) % 360));
+                    this.piclist[i].GetComponent<RectTransform>().localEulerAngles = new Vector3(0f, 0f, (180 * this.lightindex) % 360);
                     this.piclist[i].GetComponent<RectTransform>().DOLocalRotate(new Vector3(0f, 0f, 180f), 0.3f, RotateMode.LocalAxisAdd);
                     if (num == i)
                     {

@@ -31,7 +31,7 @@ namespace AlbeVex
         {
             m_gundata = gd;
             // Float division gives a fill ratio, for example 3 of 10 parts fills 0.3.
-            partpic.fillAmount = (float)gd.gunPartCount / (float)gd.PartCountMax;
+            partpic.fillAmount = (float)gd.gunPartCount / gd.PartCountMax;
             partcount.text = string.Empty + gd.gunPartCount + "/" + gd.PartCountMax;
 
             for (int i = 0; i < stars.Length; i++)
