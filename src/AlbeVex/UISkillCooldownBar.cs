@@ -100,8 +100,8 @@ namespace AlbeVex
                         item.gameObject.SetActive(true);
                         // Each pip is one icon width plus 5 units further right; the first sits on
                         // the template's own position.
-                        float num2 = (this.numImage.GetComponent<RectTransform>().sizeDelta.x + 5f) * (j - 1);
-                        item.GetComponent<RectTransform>().anchoredPosition = this.numImage.GetComponent<RectTransform>().anchoredPosition + new Vector2(num2, 0f);
+                        float pipOffset = (this.numImage.GetComponent<RectTransform>().sizeDelta.x + 5f) * (j - 1);
+                        item.GetComponent<RectTransform>().anchoredPosition = this.numImage.GetComponent<RectTransform>().anchoredPosition + new Vector2(pipOffset, 0f);
                         this.m_maxNumImageList.Add(item);
                     }
                 }
@@ -328,14 +328,14 @@ namespace AlbeVex
             {
                 forward = nerlyTarget.transform.position - this.uigameplay.hero.transform.position;
             }
-            float axis = GameInputManager.GetAxis("SkillX");
+            float x = GameInputManager.GetAxis("SkillX");
             float y = GameInputManager.GetAxis("SkillY");
-            Vector2 vector4 = new Vector2(axis, y);
-            if (vector4.magnitude > 0f)
+            Vector2 stickDir = new Vector2(x, y);
+            if (stickDir.magnitude > 0f)
             {
-                vector4.Normalize();
-                forward.x = vector4.x;
-                forward.z = vector4.y;
+                stickDir.Normalize();
+                forward.x = stickDir.x;
+                forward.z = stickDir.y;
                 forward.y = 0f;
                 float yDegree = AutoGameControl.GetIns().heroCamera.yDegree;
                 // Rotates stick input by the camera yaw so stick up means away from the camera.

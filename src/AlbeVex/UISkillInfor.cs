@@ -17,10 +17,10 @@ namespace AlbeVex
                 this.skillname.gameObject.SetActive(true);
                 this.skillicon.gameObject.SetActive(true);
                 this.skilldes.gameObject.SetActive(true);
-                SkillBase component = SkillConfig.GetIns().skillList[skillid].GetComponent<SkillBase>();
-                this.skillname.text = TextConfig.GetIns().GetText(component.skillName);
-                this.skilldes.text = TextConfig.GetIns().GetText(component.skillDes);
-                this.skillicon.sprite = component.icon;
+                SkillBase skill = SkillConfig.GetIns().skillList[skillid].GetComponent<SkillBase>();
+                this.skillname.text = TextConfig.GetIns().GetText(skill.skillName);
+                this.skilldes.text = TextConfig.GetIns().GetText(skill.skillDes);
+                this.skillicon.sprite = skill.icon;
             }
             else
             {

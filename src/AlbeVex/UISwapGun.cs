@@ -33,10 +33,10 @@ namespace AlbeVex
         public void ResetIcon()
         {
             List<GunData> gunlist = AutoGameControl.GetIns().currectHero.GetEquipGunlist();
-            int num = AutoGameControl.GetIns().currectHero.GetEquipGunIndex();
+            int gunIndex = AutoGameControl.GetIns().currectHero.GetEquipGunIndex();
             Hero currectHero = AutoGameControl.GetIns().currectHero;
-            GameObject obj2 = gunlist[num].GetGunObj();
-            this.gunpic.sprite = obj2.GetComponent<GunAttribute>().icon;
+            GameObject gunObj = gunlist[gunIndex].GetGunObj();
+            this.gunpic.sprite = gunObj.GetComponent<GunAttribute>().icon;
             this.ResetPicList();
         }
 
@@ -44,7 +44,7 @@ namespace AlbeVex
         {
             if (this.piclist.Length > 0)
             {
-                int num = this.lightindex % this.piclist.Length;
+                int highlightIndex = this.lightindex % this.piclist.Length;
                 for (int i = 0; i < this.piclist.Length; i++)
                 {
                     this.piclist[i].DOKill(false);
@@ -52,7 +52,7 @@ namespace AlbeVex
                     // leave the piece off by a fraction.
                     this.piclist[i].GetComponent<RectTransform>().localEulerAngles = new Vector3(0f, 0f, (180 * this.lightindex) % 360);
                     this.piclist[i].GetComponent<RectTransform>().DOLocalRotate(new Vector3(0f, 0f, 180f), 0.3f, RotateMode.LocalAxisAdd);
-                    if (num == i)
+                    if (highlightIndex == i)
                     {
                         this.piclist[i].DOColor(new Color(1f, 1f, 1f, 0.5f), 0.3f);
                     }
@@ -66,7 +66,7 @@ namespace AlbeVex
 
         public void ChangeGunTest()
         {
-            Hero component = AutoGameControl.GetIns().currectHero;
+            Hero hero = AutoGameControl.GetIns().currectHero;
             // Wraps back to the first gun after the last one.
             if (this.index < (GunManager.GetIns().GetGunList().Count - 1))
             {
@@ -77,7 +77,7 @@ namespace AlbeVex
                 this.index = 0;
             }
             GunData wd = GunManager.GetIns().GetGunList()[this.index];
-            component.GetComponent<Hero>().TestChangeWeapon(wd);
+            hero.GetComponent<Hero>().TestChangeWeapon(wd);
             this.ResetIcon();
         }
     }
