@@ -14,12 +14,12 @@ namespace AlbeVex
         public UIPluginItem plugitemmodule;
         public GameObject plugininforui;
         public GameObject pluginlevelupui;
-		private LayoutGroup ly;
+		private LayoutGroup layout;
 		List<UIPluginItem> pluginlist;
 		void Awake()
 		{
 			pluginlist = new List<UIPluginItem>();
-			ly = plugitemmodule.transform.parent.GetComponent<LayoutGroup>();
+			layout = plugitemmodule.transform.parent.GetComponent<LayoutGroup>();
 			plugitemmodule.gameObject.SetActive(false);
 		}
 		/// <summary>
@@ -59,11 +59,11 @@ namespace AlbeVex
 				p.SetPluginInfor(plglist[i], gameObject);
 				pluginlist.Add(p);
 			}
-			ly.CalculateLayoutInputHorizontal();
-			ly.CalculateLayoutInputVertical();
+			layout.CalculateLayoutInputHorizontal();
+			layout.CalculateLayoutInputVertical();
 			// The container height is set to the layout's preferred height so a scroll view can
 			// span every card.
-			ly.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ly.preferredHeight);
+			layout.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, layout.preferredHeight);
 		}
 
 
@@ -72,16 +72,16 @@ namespace AlbeVex
 		/// empty.
 		/// </summary>
 		private List<PluginData> ShortPluginList(List<PluginData> inlist) {
-			List<PluginData> templist_1 = new List<PluginData>();
-			List<PluginData> templist_2 = new List<PluginData>();
-			templist_1.Clear();
-			templist_2.Clear();
+			List<PluginData> equipList = new List<PluginData>();
+			List<PluginData> sortedList = new List<PluginData>();
+			equipList.Clear();
+			sortedList.Clear();
 			while (inlist.Count>0) {
 				for (int i = 0; i < inlist.Count;)
 				{
 					if (inlist[i].IsEquip)
 					{
-						templist_1.Add(inlist[i]);
+						equipList.Add(inlist[i]);
 						inlist.RemoveAt(i);
 					}
 					else
@@ -92,27 +92,27 @@ namespace AlbeVex
 
 				// Goes up through startLevel from 0 and inserts each equipped add-on at the front,
 				// so the highest level comes first.
-				for (int i = 0; templist_1.Count > 0; i++) {
-					for (int j = 0; j < templist_1.Count;) 
+				for (int i = 0; equipList.Count > 0; i++) {
+					for (int j = 0; j < equipList.Count;) 
 					{						
-						if (templist_1[j].startLevel==i) {
-							if (templist_2.Count>0 && templist_1[j].startLevel == templist_2[0].startLevel)
+						if (equipList[j].startLevel==i) {
+							if (sortedList.Count>0 && equipList[j].startLevel == sortedList[0].startLevel)
 							{
-								if(templist_1[j].pcolor <= templist_2[0].pcolor)
+								if(equipList[j].pcolor <= sortedList[0].pcolor)
 								{
-									templist_2.Insert(0, templist_1[j]);
-									templist_1.RemoveAt (j);
+									sortedList.Insert(0, equipList[j]);
+									equipList.RemoveAt (j);
 								}
 								else
 								{
-									templist_2.Insert(1, templist_1[j]);
-									templist_1.RemoveAt(j);
+									sortedList.Insert(1, equipList[j]);
+									equipList.RemoveAt(j);
 								}
 							}
 							else
 							{
-								templist_2.Insert(0, templist_1[j]);
-								templist_1.RemoveAt(j);
+								sortedList.Insert(0, equipList[j]);
+								equipList.RemoveAt(j);
 							}
 						}
 						else
@@ -124,11 +124,11 @@ namespace AlbeVex
 
 				// Unequipped add-ons are always inserted at the same index after the equipped
 				// block, so each later one lands ahead of earlier ones.
-				int templist2_count = templist_2.Count;
+				int equipCount = sortedList.Count;
 				for (int i = 0; inlist.Count>0;i++) {
 					for (int j=0;j< inlist.Count; ) { 
 						if (inlist[j].startLevel==i) {
-							templist_2.Insert(templist2_count,inlist[j]);
+							sortedList.Insert(equipCount,inlist[j]);
 							inlist.RemoveAt (j);
 						} else {
 							j++;
@@ -139,24 +139,24 @@ namespace AlbeVex
 
 			// A bubble pass that only swaps neighbours with equal startLevel, putting the lower
 			// pcolor first within each level.
-			for (int i = 0; i < templist_2.Count - 1; i++)
+			for (int i = 0; i < sortedList.Count - 1; i++)
 			{
 
-				for (int j = 0; j < templist_2.Count - i - 1; j++)
+				for (int j = 0; j < sortedList.Count - i - 1; j++)
 				{
-					if (templist_2[j].startLevel == templist_2[j+1].startLevel)
+					if (sortedList[j].startLevel == sortedList[j+1].startLevel)
 					{
-						if(templist_2[j].pcolor>templist_2[j + 1].pcolor)
+						if(sortedList[j].pcolor>sortedList[j + 1].pcolor)
 						{
-							PluginData temp = templist_2[j];
-							templist_2[j] = templist_2[j + 1];
-							templist_2[j + 1] = temp;
+							PluginData temp = sortedList[j];
+							sortedList[j] = sortedList[j + 1];
+							sortedList[j + 1] = temp;
 						}
 					}
 				}
 
 			}
-			return templist_2;
+			return sortedList;
 		}
 		void ClearAllPlugin()
 		{

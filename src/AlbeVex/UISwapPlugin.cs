@@ -13,7 +13,7 @@ namespace AlbeVex
     {
         public UIPluginItem plugitemmodule;
         public Image indexpic;
-        PluginData m_dp;
+        PluginData m_choosepd;
 
         public UIPluginItem currectplugin;
         public RectTransform currectdesboard;
@@ -25,7 +25,7 @@ namespace AlbeVex
         public Image plugdespic;
         public Text pluginname;
 
-        UnityEngine.UI.LayoutGroup ly;
+        UnityEngine.UI.LayoutGroup layout;
         List<UIPluginItem> pluginlist;
         [HideInInspector]
         public int weaponPluginIndex;
@@ -39,7 +39,7 @@ namespace AlbeVex
             currectplugdespic.gameObject.SetActive(false);
             plugdespic.gameObject.SetActive(false);
             pluginlist = new List<UIPluginItem>();
-            ly = plugitemmodule.transform.parent.GetComponent<UnityEngine.UI.LayoutGroup>();
+            layout = plugitemmodule.transform.parent.GetComponent<UnityEngine.UI.LayoutGroup>();
             plugitemmodule.gameObject.SetActive(false);
         }
         GameObject m_callpage;
@@ -110,10 +110,10 @@ namespace AlbeVex
             }
             // Forces the layout to measure the new items now, so the container can be resized to
             // fit them in this same frame.
-            ly.CalculateLayoutInputHorizontal();
-            ly.CalculateLayoutInputVertical();
+            layout.CalculateLayoutInputHorizontal();
+            layout.CalculateLayoutInputVertical();
 
-            ly.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ly.preferredHeight);
+            layout.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, layout.preferredHeight);
             // Waits one more frame so the layout has placed the items before indexpic is moved
             // under the first one.
             yield return null;
@@ -158,7 +158,7 @@ namespace AlbeVex
 
         public void ItemClick(UIPluginItem pitem)
         {
-            m_dp = pitem.m_pd;
+            m_choosepd = pitem.m_pd;
             indexpic.gameObject.SetActive(true);
             // Moves the marker under the clicked item and centres it there, so it travels with
             // that item.
@@ -171,25 +171,25 @@ namespace AlbeVex
                     Destroy(desboard.GetChild(i).gameObject);
                 }
             }
-            for (int i = 0; i < m_dp.typeList.Count; i++)
+            for (int i = 0; i < m_choosepd.typeList.Count; i++)
             {
                 Image img = Instantiate<Image>(plugdespic, plugdespic.transform.parent);
                 img.gameObject.SetActive(true);
-                img.sprite = PluginManager.GetIns().pluginIcons[m_dp.typeList[i] - 1];
+                img.sprite = PluginManager.GetIns().pluginIcons[m_choosepd.typeList[i] - 1];
                 Text des = img.transform.GetChild(0).GetComponent<Text>();
-                des.text = PluginManager.GetIns().GetPluginType(m_dp.typeList[i]).GetTypeDes(m_dp.startLevel);
+                des.text = PluginManager.GetIns().GetPluginType(m_choosepd.typeList[i]).GetTypeDes(m_choosepd.startLevel);
             }
-            pluginname.text = m_dp.PluginName;
-            chooseplugin.SetPluginInfor(m_dp, gameObject);
+            pluginname.text = m_choosepd.PluginName;
+            chooseplugin.SetPluginInfor(m_choosepd, gameObject);
         }
         public void ChoosePluginClick()
         {
             // With no candidate listed none is picked, and there is nothing to swap in.
-            if (m_dp == null)
+            if (m_choosepd == null)
             {
                 return;
             }
-            m_callpage.SendMessage("OnChoosePlugin", m_dp);
+            m_callpage.SendMessage("OnChoosePlugin", m_choosepd);
             CloseUI();
         }
 
@@ -212,13 +212,13 @@ namespace AlbeVex
         {
             List<PluginData> plglist = new List<PluginData>();
             plglist.Clear();
-            int sl = 0;
+            int level = 0;
             while (inlist.Count > 0)
             {
                 int i = 0;
                 while (i < inlist.Count)
                 {
-                    if (inlist[i].startLevel == sl)
+                    if (inlist[i].startLevel == level)
                     {
                         plglist.Insert(0, inlist[i]);
                         inlist.RemoveAt(i);
@@ -228,7 +228,7 @@ namespace AlbeVex
                         i++;
                     }
                 }
-                sl++;
+                level++;
             }
             // Bubble sort that swaps only neighbours with equal startLevel, so the level order
             // stays and each level is ordered by ascending pcolor.
