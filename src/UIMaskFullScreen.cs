@@ -60,7 +60,7 @@ public class UIMaskFullScreen : MaskableGraphic, ICanvasRaycastFilter
         // Each quad adds four vertices, so its triangles index from 0, 4, 8 and 12; adding or
         // removing a vertex shifts every later index.
         vbo.Clear();
-        UIVertex @base = UIVertex.simpleVert;
+        UIVertex vert = UIVertex.simpleVert;
 
         // In Round_dark the outer screen edges get alpha 0 while the hole's edges keep full color,
         // so the darkness fades out toward the screen border.
@@ -71,23 +71,23 @@ public class UIMaskFullScreen : MaskableGraphic, ICanvasRaycastFilter
         }
 
         //左
-        @base.position = new Vector2(basedrect.x, basedrect.y);
-        @base.color = c;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(basedrect.x, basedrect.y);
+        vert.color = c;
+        vbo.AddVert(vert);
 
-        @base.position = new Vector2(basedrect.x, basedrect.w);
-        @base.color = c;
-        vbo.AddVert(@base);
-
-
-        @base.position = new Vector2(focus.x, basedrect.w);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(basedrect.x, basedrect.w);
+        vert.color = c;
+        vbo.AddVert(vert);
 
 
-        @base.position = new Vector2(focus.x, basedrect.y);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.x, basedrect.w);
+        vert.color = color;
+        vbo.AddVert(vert);
+
+
+        vert.position = new Vector2(focus.x, basedrect.y);
+        vert.color = color;
+        vbo.AddVert(vert);
 
         // The left quad spans full height, from the rect's left edge to the hole's left edge.
         vbo.AddTriangle(0, 1, 2);
@@ -95,21 +95,21 @@ public class UIMaskFullScreen : MaskableGraphic, ICanvasRaycastFilter
 
 
         //中上
-        @base.position = new Vector2(focus.x, focus.w);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.x, focus.w);
+        vert.color = color;
+        vbo.AddVert(vert);
 
-        @base.position = new Vector2(focus.x, basedrect.w);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.x, basedrect.w);
+        vert.color = color;
+        vbo.AddVert(vert);
 
-        @base.position = new Vector2(focus.z, basedrect.w);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.z, basedrect.w);
+        vert.color = color;
+        vbo.AddVert(vert);
 
-        @base.position = new Vector2(focus.z, focus.w);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.z, focus.w);
+        vert.color = color;
+        vbo.AddVert(vert);
 
         // The top and bottom quads span only the hole's width, so the four quads tile the rect and
         // leave the hole uncovered.
@@ -119,42 +119,42 @@ public class UIMaskFullScreen : MaskableGraphic, ICanvasRaycastFilter
 
 
         //右
-        @base.position = new Vector2(focus.z, basedrect.y);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.z, basedrect.y);
+        vert.color = color;
+        vbo.AddVert(vert);
 
-        @base.position = new Vector2(focus.z, basedrect.w);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.z, basedrect.w);
+        vert.color = color;
+        vbo.AddVert(vert);
 
-        @base.position = new Vector2(basedrect.z, basedrect.w);
-        @base.color = c;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(basedrect.z, basedrect.w);
+        vert.color = c;
+        vbo.AddVert(vert);
 
-        @base.position = new Vector2(basedrect.z, basedrect.y);
-        @base.color = c;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(basedrect.z, basedrect.y);
+        vert.color = c;
+        vbo.AddVert(vert);
         vbo.AddTriangle(8, 9, 10);
         vbo.AddTriangle(10, 11, 8);
 
         //中下
-        @base.position = new Vector2(focus.x, basedrect.y);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.x, basedrect.y);
+        vert.color = color;
+        vbo.AddVert(vert);
 
-        @base.position = new Vector2(focus.x, focus.y);
-        @base.color = color;
-        vbo.AddVert(@base);
-
-
-        @base.position = new Vector2(focus.z, focus.y);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.x, focus.y);
+        vert.color = color;
+        vbo.AddVert(vert);
 
 
-        @base.position = new Vector2(focus.z, basedrect.y);
-        @base.color = color;
-        vbo.AddVert(@base);
+        vert.position = new Vector2(focus.z, focus.y);
+        vert.color = color;
+        vbo.AddVert(vert);
+
+
+        vert.position = new Vector2(focus.z, basedrect.y);
+        vert.color = color;
+        vbo.AddVert(vert);
         vbo.AddTriangle(12, 13, 14);
         vbo.AddTriangle(14, 15, 12);
     }
