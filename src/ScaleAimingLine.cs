@@ -20,8 +20,8 @@ public class ScaleAimingLine : MonoBehaviour {
 
 	void Update ()
 	{
-		Vector3 t = new Vector3 (0, 0, maxLen);
-		float len = (t - transform.position).magnitude;
+		Vector3 endPoint = new Vector3 (0, 0, maxLen);
+		float len = (endPoint - transform.position).magnitude;
 		m_delay -= Time.deltaTime;
 		if (m_delay < 0)
 			m_delay = 0;
@@ -30,6 +30,6 @@ public class ScaleAimingLine : MonoBehaviour {
 		float width = len * Mathf.Tan(maxdegreen * (m_delay / scaledelay) * 0.01745329251994329576923690768489f);
 		Line.GetComponent<LineRenderer>().startWidth = 0.06f;
 		Line.GetComponent<LineRenderer>().endWidth = 0.06f + width;
-		Line.GetComponent<LineRenderer>().SetPosition(1, t);
+		Line.GetComponent<LineRenderer>().SetPosition(1, endPoint);
 	}
 }

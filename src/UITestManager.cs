@@ -71,24 +71,24 @@ public class UITestManager : MonoBehaviour
 
     public void AddPlayerLevel()
     {
-        int lvpr = GameManager.GetGameManager().GetPlayerLevel();
+        int playerLevel = GameManager.GetGameManager().GetPlayerLevel();
         // Caps the stored level at 99. LevelUp runs even when the level stays the same.
-        if (lvpr < 99)
+        if (playerLevel < 99)
         {
-            lvpr++;
+            playerLevel++;
         }
-        GameManager.GetGameManager().SetPlayerLevel(lvpr);
+        GameManager.GetGameManager().SetPlayerLevel(playerLevel);
         AutoGameControl.GetIns().currectHero.LevelUp();
         AutoGameControl.GetIns().uigame.heroBar.RefreshExpLevel();
     }
     public void DecPlayerLevel()
     {
-        int lvpr = GameManager.GetGameManager().GetPlayerLevel();
-        if (lvpr > 0)
+        int playerLevel = GameManager.GetGameManager().GetPlayerLevel();
+        if (playerLevel > 0)
         {
-            lvpr--;
+            playerLevel--;
         }
-        GameManager.GetGameManager().SetPlayerLevel(lvpr);
+        GameManager.GetGameManager().SetPlayerLevel(playerLevel);
         AutoGameControl.GetIns().currectHero.LevelUp();
         AutoGameControl.GetIns().uigame.heroBar.RefreshExpLevel();
     }

@@ -296,9 +296,9 @@ namespace AlbeVex
         {
             if (m_showUIList.Count > 0)
             {
-                GameObject ruio = m_showUIList[m_showUIList.Count - 1] as GameObject;
+                GameObject lastUI = m_showUIList[m_showUIList.Count - 1] as GameObject;
                 m_showUIList.RemoveAt(m_showUIList.Count - 1);
-                return ruio;
+                return lastUI;
             }
             return null;
         }

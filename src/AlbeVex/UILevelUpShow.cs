@@ -101,9 +101,9 @@ namespace AlbeVex
             Destroy(eff, 2f);
         }
 
-        IEnumerator ShowGun(GunData gd, float showdl)
+        IEnumerator ShowGun(GunData gd, float delay)
         {
-            yield return new WaitForSeconds(showdl);
+            yield return new WaitForSeconds(delay);
             GameObject gun = Instantiate(gd.GetGunObj(), gunanchor, false);
             gun.transform.localPosition = new Vector3();
             gun.transform.localRotation = new Quaternion();
@@ -175,12 +175,12 @@ namespace AlbeVex
         /// <summary>
         /// Layer is not inherited, so it is set on every child recursively.
         /// </summary>
-        void SetEffLayer(GameObject eff, int ly)
+        void SetEffLayer(GameObject eff, int layer)
         {
-            eff.layer = ly;
+            eff.layer = layer;
             for (int i = 0; i < eff.transform.childCount; i++)
             {
-                SetEffLayer(eff.transform.GetChild(i).gameObject, ly);
+                SetEffLayer(eff.transform.GetChild(i).gameObject, layer);
             }
         }
 

@@ -14,7 +14,7 @@ namespace AlbeVex
 		public Text des;
 		public Text price;
 		public UICollectionItem m_uicollectionItem;
-		List<UICollectionItem> m_list1=new List<UICollectionItem>();
+		List<UICollectionItem> m_itemList=new List<UICollectionItem>();
 		public GameObject content;
 		public AudioClip awakesound;
 		IapData m_iapdata; 
@@ -40,9 +40,9 @@ namespace AlbeVex
 		void Update ()
 		{
 			
-			for (int i = 0; i < m_list1.Count; i++) {
-				if(m_list1[i]!=null){
-					m_list1[i].transform.Translate (Vector3.up *Time .deltaTime *2);
+			for (int i = 0; i < m_itemList.Count; i++) {
+				if(m_itemList[i]!=null){
+					m_itemList[i].transform.Translate (Vector3.up *Time .deltaTime *2);
 				}
 			}
 		}
@@ -64,13 +64,13 @@ namespace AlbeVex
 
 		IEnumerator GetCollect ()
 		{  
-			m_list1.Clear (); 
+			m_itemList.Clear (); 
 			for(int i=0;i<m_iapdata.lootlist.Count;i++){
 				if(m_iapdata.lootlist[i].loottype!=LootRewardType.Null&&m_iapdata.lootlist[i].id!=0){
 					UICollectionItem go = Instantiate (m_uicollectionItem, content.transform, false) ; 
 					go.transform.parent = content.transform;  
 					go.SetItemData (m_iapdata.lootlist[i]);
-					m_list1.Add(go);
+					m_itemList.Add(go);
 					GameSound.GetIns().PlaySound(awakesound);
 					Destroy (go.gameObject,0.5f);
 					yield return new WaitForSeconds (0.5f);

@@ -86,11 +86,11 @@ namespace AlbeVex
                         break;
                     case LootRewardType.Compon:
 
-                        UIComponItem t = Instantiate<UIComponItem>(componitem, anchor, false);
-                        t.gameObject.SetActive(true);
+                        UIComponItem componItem = Instantiate<UIComponItem>(componitem, anchor, false);
+                        componItem.gameObject.SetActive(true);
                         ComponData cd = ComponManager.GetIns().GetComponByID(rewardlist[i].Sid);
-                        t.SetComponInfor(cd, rewardlist[i].count, gameObject);
-                        m_uiobjlist.Add(t.gameObject);
+                        componItem.SetComponInfor(cd, rewardlist[i].count, gameObject);
+                        m_uiobjlist.Add(componItem.gameObject);
                         m_objlist.Add(Instantiate<GameObject>(cd.Obj));
                         break;
                     case LootRewardType.Gun:
@@ -222,12 +222,12 @@ namespace AlbeVex
         /// <summary>
         /// Sets the layer recursively on the object and every descendant.
         /// </summary>
-        void SetEffLayer(GameObject eff, int ly)
+        void SetEffLayer(GameObject eff, int layer)
         {
-            eff.layer = ly;
+            eff.layer = layer;
             for (int i = 0; i < eff.transform.childCount; i++)
             {
-                SetEffLayer(eff.transform.GetChild(i).gameObject, ly);
+                SetEffLayer(eff.transform.GetChild(i).gameObject, layer);
             }
         }
         public Button GetTutorialEquepButton()

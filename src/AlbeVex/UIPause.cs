@@ -65,11 +65,11 @@ namespace AlbeVex
         {
             var cam = AutoGameControl.GetIns().heroCamera.mycamera;
             Vector3 lefttop = cam.ScreenToViewportPoint(leftdown.position);
-            Vector3 pos = cam.ScreenToViewportPoint(righttop.position) - lefttop;
+            Vector3 size = cam.ScreenToViewportPoint(righttop.position) - lefttop;
             lefttop.x = lefttop.x * GameManager.GetGameManager().cswidth;
             lefttop.y = lefttop.y * GameManager.GetGameManager().csheight;
-            pos.x = pos.x * GameManager.GetGameManager().cswidth;
-            pos.y = pos.y * GameManager.GetGameManager().csheight;
+            size.x = size.x * GameManager.GetGameManager().cswidth;
+            size.y = size.y * GameManager.GetGameManager().csheight;
         }
     }
 }

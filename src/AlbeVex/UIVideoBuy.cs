@@ -90,8 +90,8 @@ namespace AlbeVex
         public void SetData()
         {
             buybtn.GetComponent<Image>().color = new Color(0.5f, 0.5f, 0.5f, 1f);
-            int pindex = GameManager.GetGameManager().GetPlayerLevel();
-            WeaponData wdata = GunManager.GetIns().GetWeaponData(pindex);
+            int playerLevel = GameManager.GetGameManager().GetPlayerLevel();
+            WeaponData wdata = GunManager.GetIns().GetWeaponData(playerLevel);
             m_prosNum = 5;
             // With fewer than m_prosNum videos the card shows the counter and question icon;
             // otherwise the name and gun icon.

@@ -131,8 +131,8 @@ namespace AlbeVex
         {
             // Setting 0 selects the auto-shoot joystick; any other value selects the manual one,
             // matching what ResetJoySetting activates.
-            int sindex = GameManager.GetGameManager().GetSettingFlag(SettingType.ShootJoy);
-            if (sindex == 0)
+            int shootSetting = GameManager.GetGameManager().GetSettingFlag(SettingType.ShootJoy);
+            if (shootSetting == 0)
             {
                 return autoShootJoy;
             }
@@ -140,8 +140,8 @@ namespace AlbeVex
         }
         public RectTransform GetShootJoy()
         {
-            int sindex = GameManager.GetGameManager().GetSettingFlag(SettingType.ShootJoy);
-            if (sindex == 0)
+            int shootSetting = GameManager.GetGameManager().GetSettingFlag(SettingType.ShootJoy);
+            if (shootSetting == 0)
             {
                 return autoShootJoy;
             }
@@ -151,8 +151,8 @@ namespace AlbeVex
         public void ResetJoySetting()
         {
             // Move setting 0 makes the move joystick Relative; any other value makes it Absolute.
-            int sset = GameManager.GetGameManager().GetSettingFlag(SettingType.MoveJoy);
-            if (sset == 0)
+            int setting = GameManager.GetGameManager().GetSettingFlag(SettingType.MoveJoy);
+            if (setting == 0)
             {
                 leftJoy.GetComponent<GameInput.VirtualJoy>().controlType = GameInput.VirtualJoy.ControlType.Relative;
             }
@@ -161,9 +161,9 @@ namespace AlbeVex
                 leftJoy.GetComponent<GameInput.VirtualJoy>().controlType = GameInput.VirtualJoy.ControlType.Absolute;
             }
 
-            sset = GameManager.GetGameManager().GetSettingFlag(SettingType.ShootJoy);
+            setting = GameManager.GetGameManager().GetSettingFlag(SettingType.ShootJoy);
             // Only one of the two shoot joysticks is active at a time.
-            if (sset == 0)
+            if (setting == 0)
             {
                 shootJoy.gameObject.SetActive(false);
                 autoShootJoy.gameObject.SetActive(true);
