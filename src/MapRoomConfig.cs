@@ -34,9 +34,7 @@ public class MapRoomConfig : MonoBehaviour
 
     public GameObject GetMapRoom(string roomname)
     {
-        GameObject go;
-        go = Resources.Load(folder + roomname) as GameObject;
-        return go;
+        return Resources.Load(folder + roomname) as GameObject;
     }
 
     /// <summary>

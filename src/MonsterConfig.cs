@@ -15,8 +15,6 @@ public class MonsterConfig : MonoBehaviour
     /// </summary>
     public GameObject GetMonster(int index)
     {
-        GameObject go;
-        go = Resources.Load("prefeb/monster/" + monsterIdList[index]) as GameObject;
-        return go;
+        return Resources.Load("prefeb/monster/" + monsterIdList[index]) as GameObject;
     }
 }

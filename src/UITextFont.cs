@@ -10,8 +10,7 @@ public class UITextFont : MonoBehaviour
         Text t = GetComponent<Text>();
         if (t != null)
         {
-            Font textfont = TextConfig.GetIns().GetFont(t.font);
-            t.font = textfont;
+            t.font = TextConfig.GetIns().GetFont(t.font);
         }
     } 
 }

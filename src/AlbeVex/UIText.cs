@@ -18,8 +18,7 @@ namespace AlbeVex
                 t.text = TextConfig.GetIns().GetText(textid);
                 // The font is chosen from the current font, so each Text keeps its own style after
                 // the swap.
-                Font textfont = TextConfig.GetIns().GetFont(t.font);
-                t.font = textfont;
+                t.font = TextConfig.GetIns().GetFont(t.font);
             }
         }
     }
