@@ -40,7 +40,7 @@ public class PolygonPlane : MonoBehaviour {
 		m_linerender.useWorldSpace = false;
 		m_linerender.positionCount = pointnum;
 		// Angle step in radians, e.g. 6 points give 60°, about 1.047 rad.
-		float per = 360f / pointnum * 0.01745329251994329576923690768489f;
+		float per = 360f / pointnum * Mathf.Deg2Rad;
 		for (int i = 0; i < pointnum; i++)
 		{
 			Vector3 point = new Vector3();

@@ -27,7 +27,7 @@ public class ScaleAimingLine : MonoBehaviour {
 			m_delay = 0;
 		// The spread angle shrinks from maxdegreen to 0 over scaledelay seconds. Width is len ×
 		// tan(angle), e.g. len 100 at 15° gives about 26.8.
-		float width = len * Mathf.Tan(maxdegreen * (m_delay / scaledelay) * 0.01745329251994329576923690768489f);
+		float width = len * Mathf.Tan(maxdegreen * (m_delay / scaledelay) * Mathf.Deg2Rad);
 		Line.GetComponent<LineRenderer>().startWidth = 0.06f;
 		Line.GetComponent<LineRenderer>().endWidth = 0.06f + width;
 		Line.GetComponent<LineRenderer>().SetPosition(1, endPoint);
