@@ -96,14 +96,14 @@ namespace AlbeVex
             yield return new WaitForSeconds(1.0f);
             // lightstar is null when the star level is below 1 or beyond the star images.
             lightstar.GetComponent<Image>().DOColor(Color.white, 0.5f);
-            GameObject eff = (GameObject)Instantiate(effectstar, transform);
+            GameObject eff = Instantiate(effectstar, transform);
             eff.transform.position = lightstar.transform.position;
             Destroy(eff, 2f);
         }
 
-        IEnumerator ShowGun(GunData gd, float showdl)
+        IEnumerator ShowGun(GunData gd, float delay)
         {
-            yield return new WaitForSeconds(showdl);
+            yield return new WaitForSeconds(delay);
             GameObject gun = Instantiate(gd.GetGunObj(), gunanchor, false);
             gun.transform.localPosition = new Vector3();
             gun.transform.localRotation = new Quaternion();
@@ -132,7 +132,7 @@ namespace AlbeVex
                 // Destroys only the Text component; the label object remains.
                 Destroy(tx, 0.7f);
                 //show effect
-                GameObject eff = (GameObject)Instantiate(levelupeffect, gunanchor, false);
+                GameObject eff = Instantiate(levelupeffect, gunanchor, false);
                 eff.transform.localPosition = new Vector3();
                 eff.transform.localRotation = new Quaternion();
                 SetEffLayer(eff, LayerMask.NameToLayer("UI_hero"));
@@ -153,7 +153,7 @@ namespace AlbeVex
             tx.GetComponent<RectTransform>().DOAnchorPos(cpos, 0.5f);
             yield return new WaitForSeconds(0.5f);
             //show effect
-            GameObject eff = (GameObject)Instantiate(levelupeffect, gunanchor, false);
+            GameObject eff = Instantiate(levelupeffect, gunanchor, false);
             eff.transform.localPosition = new Vector3();
             eff.transform.localRotation = new Quaternion();
             SetEffLayer(eff, LayerMask.NameToLayer("UI_hero"));
@@ -164,7 +164,7 @@ namespace AlbeVex
         IEnumerator ShowUnlockEffect()
         {
             yield return new WaitForSeconds(0.5f);
-            GameObject eff = (GameObject)Instantiate(levelupeffect, gunanchor, false);
+            GameObject eff = Instantiate(levelupeffect, gunanchor, false);
             eff.transform.localPosition = new Vector3();
             eff.transform.localRotation = new Quaternion();
             SetEffLayer(eff, LayerMask.NameToLayer("UI_hero"));
@@ -175,12 +175,12 @@ namespace AlbeVex
         /// <summary>
         /// Layer is not inherited, so it is set on every child recursively.
         /// </summary>
-        void SetEffLayer(GameObject eff, int ly)
+        void SetEffLayer(GameObject eff, int layer)
         {
-            eff.layer = ly;
+            eff.layer = layer;
             for (int i = 0; i < eff.transform.childCount; i++)
             {
-                SetEffLayer(eff.transform.GetChild(i).gameObject, ly);
+                SetEffLayer(eff.transform.GetChild(i).gameObject, layer);
             }
         }
 
