@@ -326,20 +326,20 @@ namespace AlbeVex
         /// CalDamage, blocked while invulnerable (heals still pass), life kept as a fraction of max
         /// Hp, damage text and life bar (the boss bar for the boss), then Dead once at zero.
         /// </summary>
-        public virtual void BeAttack(DamageData damagenum)
+        public virtual void BeAttack(DamageData damage)
         {
             if (isDead)
             {
                 return;
             }
-            damagenum.CalDamage(GetActorAttribute(AttType.Defence), GetActorAttribute(AttType.Dodge));
-            if (m_actorwudi > 0 && damagenum.calDamageValue > 0)
+            damage.CalDamage(GetActorAttribute(AttType.Defence), GetActorAttribute(AttType.Dodge));
+            if (m_actorwudi > 0 && damage.calDamageValue > 0)
             {
                 return;
             }
             float maxlife = GetActorAttribute(AttType.Hp);
             float lastpercent = m_lifePercent;
-            float life = m_lifePercent * maxlife - damagenum.calDamageValue;
+            float life = m_lifePercent * maxlife - damage.calDamageValue;
             if (life > maxlife)
             {
                 life = maxlife;
@@ -353,7 +353,7 @@ namespace AlbeVex
             UIGamePlay uigame = AutoGameControl.GetIns() != null ? AutoGameControl.GetIns().uigame : null;
             if (uigame != null)
             {
-                uigame.ShowDamageText(gameObject, damagenum);
+                uigame.ShowDamageText(gameObject, damage);
                 if (isboss && uigame.bosslifeBar != null && uigame.bosslifeBar.m_boss == gameObject)
                 {
                     uigame.bosslifeBar.SetLiftBar(false);
@@ -367,7 +367,7 @@ namespace AlbeVex
             if (m_lifePercent <= 0)
             {
                 isDead = true;
-                Dead(damagenum.damageVector);
+                Dead(damage.damageVector);
             }
             else
             {

@@ -22,17 +22,17 @@ namespace AlbeVex
 
         }
 
-        public void BeAttack(DamageData damagenum)
+        public void BeAttack(DamageData damage)
         {
             // A barrel that has already exploded ignores the hits that land before it is removed.
             if (m_currectLife <= 0)
             {
                 return;
             }
-            damagenum.CalDamage(0, 0);
+            damage.CalDamage(0, 0);
             // Life is clamped at zero, so a hit exactly equal to the remaining life still triggers
             // the explosion.
-            m_currectLife -= damagenum.calDamageValue;
+            m_currectLife -= damage.calDamageValue;
             if (m_currectLife <= 0)
             {
                 m_currectLife = 0;

@@ -15,10 +15,10 @@ namespace AlbeVex
             m_currectLife = totleLife;
         }
 
-        public void BeAttack(DamageData damagenum)
+        public void BeAttack(DamageData damage)
         {
-            damagenum.CalDamage(0, 0);
-            m_currectLife -= damagenum.calDamageValue;
+            damage.CalDamage(0, 0);
+            m_currectLife -= damage.calDamageValue;
             // Strictly less than: a hit that takes life to exactly 0 leaves the prop standing.
             if (m_currectLife < 0)
             {

@@ -555,13 +555,13 @@ namespace AlbeVex
             shootState = ShootState.Hold;
         }
 
-        public override void BeAttack(DamageData damagenum)
+        public override void BeAttack(DamageData damage)
         {
             float dodge = AttributeConfig.GetIns().GetAttributeByType(AttributeType.DODGE);
-            damagenum.CalDamage(GetActorAttribute(AttType.Defence, false), dodge);
+            damage.CalDamage(GetActorAttribute(AttType.Defence, false), dodge);
             // While the invincibility counter is positive, only damage is blocked. Zero or
             // negative (healing) values still go through.
-            if (m_actorwudi > 0 && damagenum.calDamageValue > 0)
+            if (m_actorwudi > 0 && damage.calDamageValue > 0)
             {
                 return;
             }
@@ -569,7 +569,7 @@ namespace AlbeVex
             float lastlife = m_lifePercent;
             // Life is stored as a fraction of max HP, so a change in max HP keeps the same
             // percentage. Example: 0.5 of 200 HP with 30 damage gives 70, which is stored as 0.35.
-            float tlife = m_lifePercent * maxlife - damagenum.calDamageValue;
+            float tlife = m_lifePercent * maxlife - damage.calDamageValue;
             // In the tutorial a killing blow leaves 1 HP, so the hero cannot die there.
             if (tlife <= 0)
             {
@@ -588,7 +588,7 @@ namespace AlbeVex
             }
             m_lifePercent = tlife / maxlife;
             float currectlife = m_lifePercent;
-            AutoGameControl.GetIns().uigame.ShowDamageText(gameObject, damagenum);
+            AutoGameControl.GetIns().uigame.ShowDamageText(gameObject, damage);
             uigameplay.heroBar.RefreshLifeBar();
             int flife = (int)tlife;
             // Death is based on the truncated value, so 0.7 HP left also counts as dead. The
@@ -598,7 +598,7 @@ namespace AlbeVex
                 if (isDead == false)
                 {
                     isDead = true;
-                    Dead(damagenum.damageVector);
+                    Dead(damage.damageVector);
                 }
             }
             else
@@ -608,7 +608,7 @@ namespace AlbeVex
                 {
                     transform.GetChild(i).gameObject.SendMessage("PlayBeAttack", SendMessageOptions.DontRequireReceiver);
                 }
-                if (damagenum.damagevalue > 0)
+                if (damage.damagevalue > 0)
                 {
                     uigameplay.FlashScreen(Color.white, 1);
                 }

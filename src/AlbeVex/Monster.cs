@@ -39,7 +39,7 @@ namespace AlbeVex
 	/// Fires one projectile from every attack point at once, so attack, attackPower, shootTime and
 	/// shootSpeed must all be at least attackPoint.Length long.
 	/// </summary>
-	void Attack(AnimationEvent p1)
+	void Attack(AnimationEvent animEvent)
 	{
 		if (isDead)
 		{
@@ -71,14 +71,14 @@ namespace AlbeVex
         /// Animation event: intParameter picks the attack slot and floatParameter, truncated, gives
         /// the projectile count; 0 becomes 1 so an unset float still fires once.
         /// </summary>
-        public void AimAttack(AnimationEvent p1)
+        public void AimAttack(AnimationEvent animEvent)
         {
             if (isDead)
             {
                 return;
             }
-            int index = p1.intParameter;
-            int count = (int)p1.floatParameter;
+            int index = animEvent.intParameter;
+            int count = (int)animEvent.floatParameter;
             if(count == 0)
             {
                 count = 1;
@@ -119,14 +119,14 @@ namespace AlbeVex
     /// position at that height, so it travels horizontally toward the monster; it is destroyed
     /// after shootTime seconds.
     /// </summary>
-    public void LoadAttack(AnimationEvent p1)
+    public void LoadAttack(AnimationEvent animEvent)
     {
         if (isDead)
         {
             return;
         }
-		float height = p1.floatParameter;
-		int index = p1.intParameter;
+		float height = animEvent.floatParameter;
+		int index = animEvent.intParameter;
 		if(index >= 0 && index < attackPoint.Length)
 		{
 			Vector3 vp = -attackPoint[index].right;
@@ -153,14 +153,14 @@ namespace AlbeVex
     /// Fires one projectile turned by floatParameter degrees about the vertical axis from the
     /// attack point's -right direction; unlike the other shots it keeps the prefab's own layer.
     /// </summary>
-    public void ShapeAttack(AnimationEvent p1)
+    public void ShapeAttack(AnimationEvent animEvent)
     {
         if (isDead)
         {
             return;
         }
-        float angle = p1.floatParameter;
-        int index = p1.intParameter;
+        float angle = animEvent.floatParameter;
+        int index = animEvent.intParameter;
         if (index >= 0 && index < attackPoint.Length)
         {
             Vector3 vp = -attackPoint[index].right;
@@ -185,14 +185,14 @@ namespace AlbeVex
     /// Like AimAttack but the fan is centred on the attack point's -right direction instead of the
     /// target.
     /// </summary>
-    public void Attack1(AnimationEvent p1)
+    public void Attack1(AnimationEvent animEvent)
 		{
 			if (isDead)
 			{
 				return;
 			}
-			int index = p1.intParameter;
-		int count = (int)p1.floatParameter;
+			int index = animEvent.intParameter;
+		int count = (int)animEvent.floatParameter;
 		if(count == 0)
 		{
 			count = 1;
@@ -228,14 +228,14 @@ namespace AlbeVex
 		/// Has no index range check, so intParameter must be a valid attack slot or the array
 		/// access throws.
 		/// </summary>
-		void AimingLoadBulletGroup(AnimationEvent p1)
+		void AimingLoadBulletGroup(AnimationEvent animEvent)
 		{
 			if (isDead)
 			{
 				return;
 			}
-			float radio = p1.floatParameter;
-			int index = p1.intParameter;
+			float radio = animEvent.floatParameter;
+			int index = animEvent.intParameter;
 			Vector3 vp = GetComponent<AIbase>().target.transform.position - attackPoint[index].position +new Vector3(0,0.8f,0);
 			GameObject tempobj = GameObject.Instantiate(attack[index], attackPoint[index].position, Quaternion.LookRotation(vp));
 			bulletGroup = tempobj;
@@ -255,14 +255,14 @@ namespace AlbeVex
 		/// Fires a bullet group along the attack point's -right direction flattened to the
 		/// horizontal; intParameter is unchecked and must be a valid slot.
 		/// </summary>
-		public void LoadBulletGroup(AnimationEvent p1)
+		public void LoadBulletGroup(AnimationEvent animEvent)
 		{
 			if (isDead)
 			{
 				return;
 			}
-			float radio = p1.floatParameter;
-			int index = p1.intParameter;
+			float radio = animEvent.floatParameter;
+			int index = animEvent.intParameter;
 			Vector3 vp =  -attackPoint[index].right;
 			// Zeroing y keeps the group level even when the attack point is tilted by the
 			// animation.
@@ -285,15 +285,15 @@ namespace AlbeVex
         /// Parents a hit volume to the attack point so it follows the swing, and destroys it after
         /// floatParameter seconds; a time of 0 destroys it at the end of the frame.
         /// </summary>
-        void SlashAttackStart(AnimationEvent p1)
+        void SlashAttackStart(AnimationEvent animEvent)
         {
             if (isDead)
             {
                 return;
             }
-            SlashAttackEnd(p1);
-            int index = p1.intParameter;
-            float time = p1.floatParameter;
+            SlashAttackEnd(animEvent);
+            int index = animEvent.intParameter;
+            float time = animEvent.floatParameter;
             if (index >= 0 && index < attackPoint.Length)
             {
                 GameObject obj = Instantiate(attack[index]);
@@ -316,14 +316,14 @@ namespace AlbeVex
         /// Snaps the spawn to the centre of a one-unit grid cell: an x of 3.7 becomes 3.5 and -0.2
         /// becomes -0.5.
         /// </summary>
-        void LoadFloorFire(AnimationEvent p1)
+        void LoadFloorFire(AnimationEvent animEvent)
         {
             if (isDead)
             {
                 return;
             }
 
-            int index = p1.intParameter;
+            int index = animEvent.intParameter;
             if (index >= 0 && index < attackPoint.Length)
             {
                 GameObject obj = Instantiate(attack[index]);
@@ -335,7 +335,7 @@ namespace AlbeVex
             }
         }
 
-        void SlashAttackEnd(AnimationEvent p1)
+        void SlashAttackEnd(AnimationEvent animEvent)
         {
             if (isDead)
             {
@@ -348,7 +348,7 @@ namespace AlbeVex
         /// Spawns every configured effect under its matching effect point; null entries are
         /// skipped, and each effect lives 4 seconds.
         /// </summary>
-        void AttackEffect(AnimationEvent p1)
+        void AttackEffect(AnimationEvent animEvent)
 		{
 			if (isDead)
 			{
@@ -373,13 +373,13 @@ namespace AlbeVex
         /// flattened -right direction, so attackPoint must be at least as long as attackEffect
         /// here.
         /// </summary>
-        public void AttackEffect1(AnimationEvent p1)
+        public void AttackEffect1(AnimationEvent animEvent)
         {
             if (isDead)
             {
                 return;
             }
-            int index = p1.intParameter;
+            int index = animEvent.intParameter;
             if (index >= 0 && index < attackEffect.Length)
             {
                 if (attackEffect[index] != null)
@@ -395,13 +395,13 @@ namespace AlbeVex
             }
         }
 
-        public void AttackEffect2(AnimationEvent p1)
+        public void AttackEffect2(AnimationEvent animEvent)
         {
             if (isDead)
             {
                 return;
             }
-            int index = p1.intParameter;
+            int index = animEvent.intParameter;
             if (index >= 0 && index < attackEffect.Length)
             {
                 if (attackEffect[index] != null)
@@ -419,14 +419,14 @@ namespace AlbeVex
         /// <summary>
         /// Same as AttackEffect2 but lifetime comes from floatParameter.
         /// </summary>
-        void AttackEffect3(AnimationEvent p1)
+        void AttackEffect3(AnimationEvent animEvent)
         {
             if (isDead)
             {
                 return;
             }
-            float time = p1.floatParameter;
-            int index = p1.intParameter;
+            float time = animEvent.floatParameter;
+            int index = animEvent.intParameter;
             if (index >= 0 && index < attackEffect.Length)
             {
                 if (attackEffect[index] != null)

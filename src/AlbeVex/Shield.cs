@@ -19,22 +19,22 @@ namespace AlbeVex
         {
             m_lifePercent = 1.0f;
         }
-        public override void BeAttack(DamageData damagenum)
+        public override void BeAttack(DamageData damage)
         {
-            damagenum.CalDamage(GetActorAttribute(AttType.Defence), 0);
+            damage.CalDamage(GetActorAttribute(AttType.Defence), 0);
             // While invulnerable, only positive damage is ignored; zero or negative values still
             // go through.
-            if (m_actorwudi > 0 && damagenum.calDamageValue > 0)
+            if (m_actorwudi > 0 && damage.calDamageValue > 0)
             {
                 return;
             }
             float lastPercent = m_lifePercent;
             // Life is kept as a fraction of max Hp: at 0.5 of 200 Hp a 40-point hit gives (100 -
             // 40) / 200 = 0.3.
-            float remainingHp = (m_lifePercent * GetActorAttribute(AttType.Hp) - damagenum.calDamageValue);
+            float remainingHp = (m_lifePercent * GetActorAttribute(AttType.Hp) - damage.calDamageValue);
             m_lifePercent = remainingHp / GetActorAttribute(AttType.Hp);
             float newPercent = m_lifePercent;
-            AutoGameControl.GetIns().uigame.ShowDamageText(gameObject , damagenum);
+            AutoGameControl.GetIns().uigame.ShowDamageText(gameObject , damage);
             AutoGameControl.GetIns().uigame.ShowMonsterLifeBar(gameObject, lastPercent, newPercent);
             if (m_lifePercent <= 0)
             {
@@ -44,7 +44,7 @@ namespace AlbeVex
                     // Set below zero so any later check of life percent still reads as dead.
                     m_lifePercent = -0.1f;
                     
-                    Dead(damagenum.damageVector);
+                    Dead(damage.damageVector);
                     // Sent after Dead so the holder reacts once the shield has finished its own
                     // death handling; DontRequireReceiver lets holders without BreakShield ignore
                     // it.

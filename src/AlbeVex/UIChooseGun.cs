@@ -26,12 +26,12 @@ namespace AlbeVex
         List<UIChooseGunItem> gunlist;
         GunData m_gd;
         GunData m_cgd;
-        LayoutGroup ly;
+        LayoutGroup layout;
         GameObject m_callpage;
 
         void Awake()
         {
-            ly = gunitem.transform.parent.GetComponent<LayoutGroup>();
+            layout = gunitem.transform.parent.GetComponent<LayoutGroup>();
             gunlist = new List<UIChooseGunItem>();
         }
 
@@ -81,9 +81,9 @@ namespace AlbeVex
             }
             // Forces the layout sizes to be computed now so the content height fits the new items
             // this frame.
-            ly.CalculateLayoutInputHorizontal();
-            ly.CalculateLayoutInputVertical();
-            ly.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ly.preferredHeight);
+            layout.CalculateLayoutInputHorizontal();
+            layout.CalculateLayoutInputVertical();
+            layout.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, layout.preferredHeight);
             // Waits a frame so the layout settles before the highlight attaches to the first item.
             yield return null;
             if (gunlist.Count > 0)

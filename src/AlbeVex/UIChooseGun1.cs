@@ -17,13 +17,13 @@ namespace AlbeVex
 	private List<GunData> gdata;
 	private List<UIChooseGunItem> gunlist;
 	private GunData m_gd;
-	private LayoutGroup ly;
+	private LayoutGroup layout;
 	private GameObject m_callpage;
 	
         // Use this for initialization
         void Awake ()
         {
-	    ly = gunitem.transform.parent.GetComponent<LayoutGroup>();
+	    layout = gunitem.transform.parent.GetComponent<LayoutGroup>();
 	    gunlist = new List<UIChooseGunItem>();
         }
 
@@ -73,10 +73,10 @@ namespace AlbeVex
 		item.SetInfor(gdata[i], gameObject);
 		gunlist.Add(item);
 	    }
-	    ly.CalculateLayoutInputHorizontal();
-	    ly.CalculateLayoutInputVertical();
+	    layout.CalculateLayoutInputHorizontal();
+	    layout.CalculateLayoutInputVertical();
 	    // Resizes the content to the layout's preferred height so the scroll area fits all tiles.
-	    ly.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(UnityEngine.RectTransform.Axis.Vertical, ly.preferredHeight);
+	    layout.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(UnityEngine.RectTransform.Axis.Vertical, layout.preferredHeight);
 	    // Waits a frame so tile positions are final before the marker is parented to the first
 	    // tile.
 	    yield return null;
