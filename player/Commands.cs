@@ -32,7 +32,7 @@ namespace AlbeVexPlayer
                     case "key": Input.PressButton(w[1]); EngineLoop.Step(); EngineLoop.Step(); break;
                     case "tap": Tap(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : null); EngineLoop.Step(); break;
                     case "click": Click(Find(w[1])); EngineLoop.Step(); break;
-                    case "down": Down(Find(w[1]), w.Length > 3 ? new Vector2(F(w[2]), F(w[3])) : (Vector2?)null); EngineLoop.Step(); break;
+                    case "down": Down(Find(w[1]), w.Length > 3 ? new Vector2(F(w[2]), F(w[3])) : null); EngineLoop.Step(); break;
                     case "drag": Drag(Find(w[1]), new Vector2(F(w[2]), F(w[3]))); EngineLoop.Step(); break;
                     case "up": Up(Find(w[1])); EngineLoop.Step(); break;
                     default: output.WriteLine("unknown command: " + w[0]); break;

@@ -95,7 +95,7 @@ namespace UnityEngine
             if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && File.Exists(basePath + ".prefab"))
             {
                 GameObject go = PrefabLoader.Build(File.ReadAllText(basePath + ".prefab"), path);
-                return typeof(Component).IsAssignableFrom(type) ? (Object)go.GetComponent(type) : go;
+                return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
             }
             if ((type == typeof(Object) || typeof(Texture).IsAssignableFrom(type)) && File.Exists(basePath + ".texture"))
             {
